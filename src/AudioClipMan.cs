@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class AudioClipMan : MonoBehaviour {
+	public AudioClip[] _audio;
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class EmoticonsUI : MonoBehaviour
+{
+	public void OnClose()
+	{
+		gameObject.SetActive(false);
+		Destroy(this.gameObject);
+	}
+	
+	// Use this for initialization
+	void Start()
+	{
+	
+	}
+	
+}

@@ -1,0 +1,54 @@
+using UnityEngine;
+
+public sealed class GameMessageType
+{
+	public const string GAME_MSG_ON_FB_TIMELINE_SHARE = "GAME_MSG_ON_FB_TIMELINE_SHARE";
+
+	public const string GAME_MSG_ON_MORE_THAN_BIGWIN = "GAME_MSG_ON_MORE_THAN_BIGWIN";
+    public const string GAME_MSG_ON_WINS = "GAME_MSG_ON_WINS";
+	public const string GAME_MSG_ON_SPIN_RESULT = "GAME_MSG_ON_SPIN_RESULT";
+
+	public const string GAME_MSG_SET_PRESENT_SPIN_STATE = "GAME_MSG_SET_PRESENT_SPIN_STATE";
+	public const string GAME_MSG_PLAY_EXP_EFFECT = "GAME_MSG_PLAY_EXP_EFFECT";
+	public const string GAME_MSG_BONUS_PAYOUT_COIN = "GAME_MSG_BONUS_PAYOUT_COIN";
+    public const string MSG_MORE_BONUS_EFFECT = "GAME_MSG_MORE_BONUS_EFFECT";
+    public const string GAME_MSG_CANCEL_EFFECT = "GAME_MSG_CANCEL_EFFECT";
+
+    public const string GAME_MSG_BUTTON_STATE_SPIN = "GAME_MSG_BUTTON_STATE_SPIN";
+    public const string GAME_MSG_BUTTON_HIDE_BUTTON = "GAME_MSG_BUTTON_HIDE_BUTTON";
+    public const string GAME_MSG_HIDE_AUTO_SPIN_TIMES_BUTTON = "GAME_MSG_HIDE_AUTO_SPIN_TIMES_BUTTON";
+   public const string GAME_MSG_WHEEL_SPIN_BUTTON_STATE = "GAME_MSG_WHEEL_SPIN_BUTTON_STATE";
+    public const string GAME_MSG_PLAY_SOUND = "GAME_MSG_PLAY_SOUND";
+    public const string GAME_MSG_PLAY_WHEEL_GAME_SOUND = "GAME_MSG_PLAY_WHEEL_GAME_SOUND";
+    public const string GAME_MSG_INIT_MINIGAME = "GAME_MSG_INIT_MINIGAME";
+    public const string GAME_MSG_CONTROLLER_INIT_MINIGAME = "GAME_MSG_CONTROLLER_INIT_MINIGAME";
+    public const string GAME_MSG_CONTROLLER_MINIGAME_RESULT = "GAME_MSG_CONTROLLER_MINIGAME_RESULT";
+	public const string GAME_MSG_WHEEL_INITIALIZE = "GAME_MSG_WHEEL_INITIALIZE";
+	public const string GAME_MSG_DO_SPIN = "GAME_MSG_DO_SPIN";
+	public const string GAME_MSG_END_SPIN_WHEEL = "GAME_MSG_END_SPIN_WHEEL";
+	public const string GAME_MSG_DISPLAY_WHEEL_RESULT = "GAME_MSG_DISPLAY_WHEEL_RESULT";
+
+    public const string GAME_MSG_ON_HELP = "GAME_MSG_ON_HELP";
+    public const string GAME_MSG_CLOSE_HELP = "GAME_MSG_CLOSE_HELP";
+
+    public const string PLUS_MYCASH_ANIMATION = "PLUS_MYCASH_ANIMATION";
+    public const string PLUS_MYCASH_ANIMATION_WITH_TIME = "PLUS_MYCASH_ANIMATION_WITH_TIME";
+	public const string REFRESH_MYCASH_ANIMATION = "REFRESH_MYCASH_ANIMATION";
+	public const string REFRESH_MYEXP_ANIMATION = "REFRESH_MYEXP_ANIMATION";
+   public const string REFRESH_MYENERGY_ANIMATION = "REFRESH_MYENERGY_ANIMATION";
+
+	public const string GAME_MSG_END_BONUS_WHEEL = "GAME_MSG_END_BONUS_WHEEL";
+   public const string GAME_MSG_END_WHEEL_GAME = "END_WHEEL_GAME";
+
+	public const string GAME_MSG_ON_RATE_DLG_POPUP = "GAME_MSG_ON_RATE_DLG_POPUP";
+
+   public const string GAME_MSG_UpdateAchStarCount = "UpdateAchStarCount";
+   public const string GAME_MSG_ON_RATE = "GAME_MSG_ON_RATE";
+
+
+    public const string MSG_ON_ERROR = "MSG_ON_ERROR";
+    
+    public const string MSG_REFRESH_MY_CASH = "RefreshMyCash";
+
+    public const string MSG_CLOSE_DIALOG = "MSG_CLOSE_DIALOG";
+}

@@ -1,0 +1,3 @@
+public class LoginRetcode {
+	public const int USE_FB = 2002;
+}

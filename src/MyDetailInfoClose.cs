@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MyDetailInfoClose : MonoBehaviour
+{
+	public void Close()
+	{
+		MyDetailInfoCtrl.Instance().Close();
+	}
+}

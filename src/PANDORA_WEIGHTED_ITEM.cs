@@ -1,0 +1,5 @@
+public struct PANDORA_WEIGHTED_ITEM
+{
+    public short id;
+    public short weight;
+}

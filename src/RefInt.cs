@@ -1,0 +1,8 @@
+public class RefInt
+{
+	public int i;
+
+	public RefInt(int value){
+		i = value;
+	}
+}
