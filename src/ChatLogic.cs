@@ -2,6 +2,7 @@ using UnityEngine;
 
 using DALROVAN.Protocol;
 using DALROVAN.Protocol.chat;
+using DALROVAN.Protocol.slot;
 
 public class ChatLogic : MonoBehaviour
 {

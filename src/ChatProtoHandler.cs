@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using DALROVAN.Protocol;
-using DALROVAN.Protocol.common;
+using DALROVAN.Protocol.friend;
 using DALROVAN.Protocol.chat;
 
 
@@ -13,9 +13,9 @@ public class ChatProtoHandler {
 	protected static List<DALROVAN.Protocol.chat.ChatPublicNtf> _chatPublicMsgList = new List<DALROVAN.Protocol.chat.ChatPublicNtf>();
 
 	public static void InitProtoHandler() {
-		ProtoHandler.RegisterHandler ((uint)ChatProtoTypeDefine.CHAT_PRIVATE_ACK, ChatPrivateAck);	
-		ProtoHandler.RegisterHandler ((uint)ChatProtoTypeDefine.CHAT_PUBLIC_NTF, ChatPublicNtf);
-		ProtoHandler.RegisterHandler ((uint)ChatProtoTypeDefine.CHAT_PRIVATE_NTF, ChatPrivateNtf);
+		ProtoHandler.RegisterHandler ((uint)ChatMsgId.MSGID_PRIVATE_CHAT_ACK, ChatPrivateAck);	
+		ProtoHandler.RegisterHandler ((uint)ChatMsgId.MSGID_PUBLIC_CHAT_NTF, ChatPublicNtf);
+		ProtoHandler.RegisterHandler ((uint)ChatMsgId.MSGID_PRIVATE_CHAT_NTF, ChatPrivateNtf);
 	}
 
 	public static void ChatPrivateAck(uint msgId, byte[] data) {
@@ -28,8 +28,11 @@ public class ChatProtoHandler {
 	public static void ChatPublicNtf(uint msgId, byte[] data) {
 		DALROVAN.Protocol.chat.ChatPublicNtf publicNtf = (DALROVAN.Protocol.chat.ChatPublicNtf)ProtoHandler.ReadMessage (typeof(DALROVAN.Protocol.chat.ChatPublicNtf), data, 0, -1);
 		if (publicNtf != null) {
-			if (!String.Equals(publicNtf.fromUserId, HitMillionsCasinoSDK._uid))
+			if (!String.Equals(publicNtf.fromUserId, HitMillionsCasinoSDK._uid)) {
 				_chatPublicMsgList.Add (publicNtf);
+				if (_chatRoomNotify != null)
+					_chatRoomNotify (publicNtf);
+			}
 		} else
 			Debug.Log ("ChatPublicNtf, null: failed");
 	}
@@ -50,7 +53,7 @@ public class ChatProtoHandler {
 		DALROVAN.Protocol.chat.ChatPrivateReq req = new DALROVAN.Protocol.chat.ChatPrivateReq();
 		req.toUserId = toUserId;
 		req.chatInfo = chatInfo;
-		HitMillionsCasinoSDK.SendProtoReq ((int)ChatProtoTypeDefine.CHAT_PRIVATE_REQ, req);
+		HitMillionsCasinoSDK.SendProtoReq ((int)ChatMsgId.MSGID_PRIVATE_CHAT_REQ, req);
 	}
 	public static void ChatPublicReq(string fromId, int type, string content) {
 
@@ -62,7 +65,7 @@ public class ChatProtoHandler {
 		req.chatInfo = chatInfo;
 
 		Debug.Log ("[REQ]发送聊天FromUserId:" + fromId + " Type:" + type + " Content:" + content);
-		HitMillionsCasinoSDK.SendProtoReq ((int)CSMsgType.MSG_CHAT_CHAT_REQ, req);
+		HitMillionsCasinoSDK.SendProtoReq ((int)DALROVAN.Protocol.slot.SlotMsgId.MSGID_TABLE_CHAT_NTF, req);
 	}
 	/**
 		好友请求，发起者一方由 1101（请求搜索）->1103（请求添加好友）->1105（确认成为好友）
@@ -72,35 +75,35 @@ public class ChatProtoHandler {
 		DALROVAN.Protocol.friend.FriendInviteReq req = new DALROVAN.Protocol.friend.FriendInviteReq();
 		req.dstUserId = dstUserId;
 		req.myNickname = myNickname;
-		HitMillionsCasinoSDK.SendProtoReq ((int)FriendProtoTypeDefine.FRIEND_INVITE_REQ, req);
+		HitMillionsCasinoSDK.SendProtoReq ((int)FriendMsgId.MSGID_FRIEND_INVITE_REQ, req);
 	}
 	public static void FriendSearchReq(string dstUserId) {
 		DALROVAN.Protocol.friend.FriendSearchReq req = new DALROVAN.Protocol.friend.FriendSearchReq ();
 		req.dstUserId = dstUserId;
-		HitMillionsCasinoSDK.SendProtoReq ((int)FriendProtoTypeDefine.FRIEND_SEARCH_REQ, req);
+		HitMillionsCasinoSDK.SendProtoReq ((int)FriendMsgId.MSGID_FRIEND_SEARCH_REQ, req);
 	}
 	public static void FriendAcceptReq(string dstUserId, string myNickname) {
 		DALROVAN.Protocol.friend.FriendAcceptReq req = new DALROVAN.Protocol.friend.FriendAcceptReq ();
 		req.dstUserId = dstUserId;
 		req.myNickname = myNickname;
-		HitMillionsCasinoSDK.SendProtoReq ((int)FriendProtoTypeDefine.FRIEND_ACCEPT_REQ, req);
+		HitMillionsCasinoSDK.SendProtoReq ((int)FriendMsgId.MSGID_FRIEND_ACCEPT_REQ, req);
 	}
 	public void FriendRefuseReq(string dstUserId, string myNickname) {
 		DALROVAN.Protocol.friend.FriendRefuseReq req = new DALROVAN.Protocol.friend.FriendRefuseReq ();
 		req.dstUserId = dstUserId;
 		req.myNickname = myNickname;
-		HitMillionsCasinoSDK.SendProtoReq ((int)FriendProtoTypeDefine.FRIEND_REFUSE_REQ, req);
+		HitMillionsCasinoSDK.SendProtoReq ((int)FriendMsgId.MSGID_FRIEND_REFUSE_REQ, req);
 	}
 	public static void FriendListReq(string userId = null) {
-		DALROVAN.Protocol.friend.FriendSearchReq req = new DALROVAN.Protocol.friend.FriendSearchReq ();
-		req.dstUserId = userId;
-		HitMillionsCasinoSDK.SendProtoReq ((int)FriendProtoTypeDefine.FRIEND_LIST_REQ, req);
+		DALROVAN.Protocol.friend.FriendListReq req = new DALROVAN.Protocol.friend.FriendListReq ();
+		req.userId = userId;
+		HitMillionsCasinoSDK.SendProtoReq ((int)FriendMsgId.MSGID_FRIEND_LIST_REQ, req);
 	}
 	
 	public static void FriendRemoveReq(string dstUserId, string myNickname) {
 		DALROVAN.Protocol.friend.FriendRemoveReq req = new DALROVAN.Protocol.friend.FriendRemoveReq ();
 		req.dstUserId = dstUserId;
 		req.myNickname = myNickname;
-		HitMillionsCasinoSDK.SendProtoReq ((int)FriendProtoTypeDefine.FRIEND_REMOVE_REQ, req);
+		HitMillionsCasinoSDK.SendProtoReq ((int)FriendMsgId.MSGID_FRIEND_REMOVE_REQ, req);
 	}
 }

@@ -38,6 +38,7 @@ public partial class DataStoreAgent : MonoBehaviour {
 	public string gender;
 	public int userAge;
 	public int userPicID;
+	public bool ForcePostMode;
 
 	public List<int> _daily7Bonus = new List<int>();
 
@@ -696,6 +697,10 @@ public partial class DataStoreAgent : MonoBehaviour {
 		public Action<bool> callback;
 		public List<Action<float>> listOnProgress = new List<Action<float>>();
 		public List<Action<bool>> listCallBack = new List<Action<bool>>();
+		public void AddItem(GabDownloadContext ctx) {
+			listOnProgress.AddRange (ctx.listOnProgress);
+			listCallBack.AddRange (ctx.listCallBack);
+		}
 	}
 
 	GabDownloadContext _ctx;

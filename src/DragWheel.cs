@@ -119,7 +119,7 @@ public class DragWheel : MonoBehaviour {
 	void Start () {
 		mRb = GetComponent<Rigidbody>();
 		
-		_wheelDegree = Random.Range(0, 359);
+		_wheelDegree = UnityEngine.Random.Range(0, 359);
 
 		if(_wheelDegree % 20.0f > 7.0f && _wheelDegree % 20.0f < 13.0f)
 		{
@@ -363,7 +363,7 @@ public class DragWheel : MonoBehaviour {
 		int nCount = candidate.Count;
 		if(nCount > 1)
 		{
-			int index = Random.Range(0, candidate.Count);
+			int index = UnityEngine.Random.Range(0, candidate.Count);
 			resultDegree = (int) candidate[index];
 		}
 		

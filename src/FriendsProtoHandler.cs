@@ -6,16 +6,25 @@
  * zero, and only the search acknowledgement acts on it, by logging the found user.
  */
 using System.Collections.Generic;
-using HitMillions.Model;
 using UnityEngine;
 using DALROVAN.Protocol.chat;
 using DALROVAN.Protocol.friend;
-using DALROVAN.Protocol.room;
 using DALROVAN.HitMillions.Net;
 
 public class FriendsProtoHandler
 {
     #region 好友业务协议
+    public static void InitProtoHandler()
+    {
+        ProtoHandler.RegisterHandler(1102, FriendSearchAck);
+        ProtoHandler.RegisterHandler(1104, FriendInviteAck);
+        ProtoHandler.RegisterHandler(1106, FriendAcceptAck);
+        ProtoHandler.RegisterHandler(1108, FriendRefuseAck);
+        ProtoHandler.RegisterHandler(1110, FriendListAck);
+        ProtoHandler.RegisterHandler(1112, FriendRemoveAck);
+        ProtoHandler.RegisterHandler(1141, FriendMessageNtf);
+    }
+
     /// <summary>
     /// Only non-null decoded notifications are added, in arrival order, and nothing in this class
     /// removes them.

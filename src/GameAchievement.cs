@@ -50,6 +50,7 @@ public class GameAchievement : MonoBehaviour {
 	
 	public class AchieveStatusItem
 	{
+		public const int STATUS_TAP_TO_COMPLETE = 0;
 		public int achieveID;
 		public int status;
 		public int star;

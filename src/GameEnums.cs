@@ -154,13 +154,6 @@ public enum StringEnum
     NOT_OPEN = 0,
 }
 
-public enum UserGender
-{
-    None = 0,
-    Male = 1,
-    Female = 2,
-}
-
 public enum DALROVANSocketError
 {
     BeginConnectError = -102,

@@ -5,11 +5,9 @@
  * whatever one caller removes or clears is gone for every other reader.
  */
 using System.Collections.Generic;
-using HitMillions.Model;
 using UnityEngine;
 using DALROVAN.Protocol.chat;
 using DALROVAN.Protocol.friend;
-using DALROVAN.Protocol.room;
 using DALROVAN.Protocol.sysmsg;
 using DALROVAN.HitMillions.Net;
 

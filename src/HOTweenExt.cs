@@ -21,7 +21,7 @@ public static class HOTweenExt
     /// <param name="time">지속시간</param>
     /// <param name="isLocal">true이면 localPosition으로 처리함.</param>
     /// <param name="callBack">효과 완료후 콜백</param>
-    public static void LinearPathMove(GameObject obj, Vector3[] path, float time, bool isLocal = true, Action callBack = null)
+    public static void LinearPathMove(this GameObject obj, Vector3[] path, float time, bool isLocal = true, Action callBack = null)
     {
         // Total length of the polyline, summed segment by segment, so the whole path takes time
         // seconds at one constant speed; for points (0,0,0), (3,0,0), (3,4,0) the distance is 3 +
@@ -92,7 +92,7 @@ public static class HOTweenExt
     /// <param name="to">종료시 알파 값</param>
     /// <param name="duration">지속시간</param>
     /// <param name="delay">지연시간</param>
-    public static void FadeInByTweenAlpha(GameObject obj, float from, float to, float duration, float delay)
+    public static void FadeInByTweenAlpha(this GameObject obj, float from, float to, float duration, float delay)
     {
         bool noWidget = false;
 
@@ -237,7 +237,7 @@ public static class HOTweenExt
     /// back so the caller can control or chain it; format is passed through for displaying the
     /// number.
     /// </summary>
-    public static Tweener TweenLabelNumber(UILabel label, int fromNumber, int toNumber, float duration = 0.2f, EaseType easeType = EaseType.EaseOutQuad, string format = "#,##0")
+    public static Tweener TweenLabelNumber(this UILabel label, int fromNumber, int toNumber, float duration = 0.2f, EaseType easeType = EaseType.EaseOutQuad, string format = "#,##0")
     {
         Tweener instance = null;
         TweenLabelNumber component = new TweenLabelNumber(fromNumber, label);

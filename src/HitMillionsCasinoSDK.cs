@@ -10,7 +10,7 @@
 using UnityEngine;
 using LitJson;
 using DALROVAN.Protocol.connect;
-using DALROVAN.Proto.slot;
+using DALROVAN.Protocol.slot;
 using DALROVAN.HitMillions.Net;
 using System;
 
@@ -38,8 +38,8 @@ public static class HitMillionsCasinoSDK
     public static bool _isSocketConnect { get; private set; }
     public static bool IsCanSignIn { get; set; }
 
-    public static string _serverIP = "203.0.113.10";
-    public static int _port = 4000;
+    public static string _serverIP;
+    public static int _port;
 
     public static string _strVersion = "1.0.1";
     public static string _strMail = "aaa@bbb.example";
@@ -56,7 +56,7 @@ public static class HitMillionsCasinoSDK
 
     static Texture2D _head;
     // User data
-    public static string _myNickName { get; private set; }
+    public static string _myNickName { get { return DataStoreAgent.Instance().name; } }
     public static string _uid { get; private set; }
     public static string _skey { get; private set; }
     public static Texture2D GetUserHead() { return _head; }
@@ -168,7 +168,7 @@ public static class HitMillionsCasinoSDK
 
     public static void SetUserNickName(string nick)
     {
-        _myNickName = nick;
+        DataStoreAgent.Instance().name = nick;
     }
 
     public static void ThirdPlatformUserLogin(string id, string ver, Action<bool> callback)
@@ -258,12 +258,13 @@ public static class HitMillionsCasinoSDK
         // again, so InitSocket is meant to run once; Reconnect reuses the existing socket for that
         // reason.
         ProtoHandler._errorNotify += SocketErrorHandler;
-        ProtoHandler.RegisterHandler((uint)e_Header.VERIFY_ACK, VerifyReqAck);
-        ProtoHandler.RegisterHandler((uint)e_Header.INITGAME_ACK, InitGameAck);
-        ProtoHandler.RegisterHandler((uint)e_Header.INITAPP_ACK, InitAppAck);
+        ProtoHandler.RegisterHandler((uint)ConnectMsgId.MSGID_VERIFY_ACK, VerifyReqAck);
+        ProtoHandler.RegisterHandler((uint)ConnectMsgId.MSGID_INIT_GAME_ACK, InitGameAck);
+        ProtoHandler.RegisterHandler((uint)ConnectMsgId.MSGID_INIT_APP_ACK, InitAppAck);
         SlotProtoHandler.InitProtoHandler();
         ChatProtoHandler.InitProtoHandler();
         GameNotificationMsgHandler.InitProtoHandler();
+        FriendsProtoHandler.InitProtoHandler();
     }
 
 
@@ -315,7 +316,6 @@ public static class HitMillionsCasinoSDK
     static void SocketErrorHandler(int code, string msg)
     {
         Debug.Log("SocketError code: " + code + " msg: " + msg);
-        Reconnect();
     }
 
     public static void VerifyReqAck(uint msgId, byte[] data)
@@ -389,8 +389,9 @@ public static class HitMillionsCasinoSDK
         VerifyReq request = new VerifyReq();
         request.userId = DataStoreAgent.Instance().Uid;
         request.sessionKey = DataStoreAgent.Instance().Skey;
+        _uid = request.userId;
         Debug.Log("SendVerifyReq: userId: " + request.userId + " isInitSocket: " + _isInitSocket);
-        SendProtoReq((int)e_Header.VERIFY_REQ, request);
+        SendProtoReq((int)ConnectMsgId.MSGID_VERIFY_REQ, request);
     }
 
     /// <summary>
@@ -403,7 +404,7 @@ public static class HitMillionsCasinoSDK
         request.userId = userId;
         request.sessionKey = sessionId;
         Debug.Log("SendVerifyReq2: userId: " + request.userId + " isInitSocket: " + _isInitSocket);
-        SendProtoReq((int)e_Header.VERIFY_REQ, request);
+        SendProtoReq((int)ConnectMsgId.MSGID_VERIFY_REQ, request);
     }
 
     public static void SendInitGameReq(string type, string name)
@@ -412,7 +413,7 @@ public static class HitMillionsCasinoSDK
         InitGameReq request = new InitGameReq();
         request.type = type;
         request.name = name;
-        SendProtoReq((int)e_Header.INITGAME_REQ, request);
+        SendProtoReq((int)ConnectMsgId.MSGID_INIT_GAME_REQ, request);
     }
 
     public static void SendInitAppReq(string type, string name)
@@ -420,13 +421,13 @@ public static class HitMillionsCasinoSDK
         InitAppReq request = new InitAppReq();
         request.type = type;
         request.name = name;
-        SendProtoReq((int)e_Header.INITAPP_REQ, request);
+        SendProtoReq((int)ConnectMsgId.MSGID_INIT_APP_REQ, request);
     }
 
     public static void SendHeartBeatReq()
     {
         // Heartbeats carry no body, so null is queued as the payload.
-        SendProtoReq((int)e_Header.HEARTBEAT_REQ, null);
+        SendProtoReq((int)ConnectMsgId.MSGID_HEARTBEAT_NTF, null);
     }
 
 }

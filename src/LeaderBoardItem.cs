@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using DALROVAN.Protocol;
-using DALROVAN.Protocol.user;
 using DALROVAN.Protocol.slot;
 
 public class LeaderBoardItem : MonoBehaviour

@@ -1,5 +1,4 @@
 using DALROVAN.Protocol.slot;
-using DALROVAN.Protocol.common;
 using UnityEngine;
 using DALROVAN.Data;
 public class PlayerDetailInfo : MonoBehaviour {

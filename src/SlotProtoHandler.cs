@@ -9,7 +9,6 @@
  */
 using System;
 using System.Collections.Generic;
-using HitMillions.Model;
 using UnityEngine;
 using DALROVAN.Protocol.chat;
 using DALROVAN.Protocol.friend;
@@ -73,7 +72,7 @@ public static class SlotProtoHandler
         {
             // Any non-zero result is reported to MSG_ON_ERROR listeners and leaves the player list
             // as it was.
-            Messenger.Broadcast<ProtoErrorCode>("MSG_ON_ERROR", ProtoErrorCode.JOIN_TABLE_ERROR);
+            Messenger.Broadcast<int>("MSG_ON_ERROR", (int)ProtoErrorCode.JOIN_TABLE_ERROR);
         }
     }
 

@@ -3,8 +3,8 @@ using UnityEngine;
 
 public class SocketTest : MonoBehaviour
 {
-    public string _serverIP = "192.168.1.103";        //Server
-    public int _port = 4000;                           //Server port
+    public string _serverIP = HitMillionsCasinoSDK._serverIP;        //Server
+    public int _port = HitMillionsCasinoSDK._port;                           //Server port
 
     //Heart beat time interval 30s
     private int _heartBeatSecond = 30;

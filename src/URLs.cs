@@ -4,7 +4,7 @@ using System;
 public static class URLs 
 {
 
-    public const string URL_PREFIX = "http://slot.gameserver.example";
+    public static string URL_PREFIX = "http://slot.gameserver.example";
 	public const string CUR_VER = "3.0.1";
 	public const string FACE_PATH = "/static/face/";
 	public const string LOGIN_URL = "/api/user/login";
@@ -93,6 +93,6 @@ public static class URLs
 
 	public static string getGameDataURL(string gameId, int ver)
 	{
-		return "http://slot.gameserver.example/static/gd/"+gameId+"_"+ver.ToString();
+		return URL_PREFIX + "/static/gd/"+gameId+"_"+ver.ToString();
 	}
 }

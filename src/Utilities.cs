@@ -5,7 +5,7 @@ using System;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
-public class Utilities {
+public static class Utilities {
 
 
 
@@ -165,7 +165,7 @@ public class Utilities {
 		return maxData;
 	}
 
-	public static int GetMaxData (List<int> listData)
+	public static int GetMaxData (this List<int> listData)
 	{
 		int maxData = -99999999;
 		foreach (int intA in listData) {
@@ -695,11 +695,11 @@ public class Utilities {
 		return datetime.AddDays(1-datetime.Day);
 	}
 
-	public static System.DateTime LastDayOfMonth(System.DateTime datetime){
+	public static System.DateTime LastDayOfMonth(this System.DateTime datetime){
 		return datetime.AddDays(1-datetime.Day).AddMonths(1).AddDays(-1);
 	}
 
-	public static System.DateTime FirstDayOfPreviousMonth(System.DateTime datetime){
+	public static System.DateTime FirstDayOfPreviousMonth(this System.DateTime datetime){
 		return datetime.AddDays(1-datetime.Day).AddMonths(-1);
 		
 	}

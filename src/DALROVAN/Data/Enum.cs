@@ -20,7 +20,8 @@ namespace DALROVAN.Data
         FREEPLAY,
         DELAYFREEPLAY,
         FREEMANUALPLAY,
-        NEWMINIGAME
+        NEWMINIGAME,
+        TOKENEXPTRUSTC
 
     }
 

@@ -58,21 +58,21 @@ namespace DALROVAN.HitMillions.Net
 				if(this._protocol.ToLower() == "tcp") {
 					proto = ProtocolType.Tcp;
 				}
-				this.clientSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, proto);
+				Socket sock = this.clientSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, proto);
 				IPAddress ipAdd = IPAddress.Parse(this._host);
 				IPEndPoint remoteEndPoint = new IPEndPoint(ipAdd, this._port);
 				
 				this.clientSocket.BeginConnect(remoteEndPoint, new AsyncCallback( (IAsyncResult ar) => {
 					//关键是检测连接是否成功
-					if(!this.clientSocket.Connected)
+					if(!sock.Connected)
 					{
+						sock.Close();
 						Notify(-102, "connect is failure!");
-						this.Close();
 					}
 					else
 					{
-						this.clientSocket.EndConnect(ar);
-						this._socketPkt = new BaseSocket.SocketPacket ( this.clientSocket, 0);
+						sock.EndConnect(ar);
+						this._socketPkt = new BaseSocket.SocketPacket ( sock, 0);
 						if(this._socketPkt != null) {
 							WaitForData(this._socketPkt);//开始监听接收的数据
 						}
@@ -271,7 +271,7 @@ namespace DALROVAN.HitMillions.Net
 				int thisRead = socketPkt.CurrentSockect.EndReceive(asyn);//返回length
 				
 				if (thisRead == 0) { // 关闭客户端连接
-					clientSocket.Close();
+					socketPkt.CurrentSockect.Close();
 					return;
 				}
 				socketPkt.Received += (UInt32)thisRead;
@@ -354,18 +354,4 @@ namespace DALROVAN.HitMillions.Net
 		}
 		#endregion
 	}
-	#region Event
-	public class NotifyEventArgs : System.EventArgs {
-		public string message;
-		public int notify;
-		public NotifyEventArgs(int _notify, string _message) {
-			message = _message;
-			notify = _notify;
-		}
-	}
-	
-	public delegate void OnNotifyHandler(object sender, NotifyEventArgs e);
-	
-
-	#endregion
 }

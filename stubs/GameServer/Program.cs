@@ -1,0 +1,27 @@
+// Stand-in for the game's server: serves on the host and ports that Resources/Config/server.json names.
+using System;
+using System.IO;
+using System.Text.Json.Nodes;
+using System.Threading;
+
+namespace GameServer
+{
+	public static class Program
+	{
+		public static int Main(string[] args)
+		{
+			JsonNode s = Server.Setting(Directory.GetCurrentDirectory()) ?? Server.Setting(AppContext.BaseDirectory);
+			if (s == null) { Console.Error.WriteLine("Resources/Config/server.json not found"); return 1; }
+			var web = new Uri((string)s["web"]);
+			var server = new Server();
+			server.Start(web.Port, (int)s["port"], (string)s["host"]);
+			Console.WriteLine("game server on " + web + " and tcp " + s["host"] + ":" + s["port"]);
+			var done = new ManualResetEvent(false);
+			Console.CancelKeyPress += (o, e) => { e.Cancel = true; done.Set(); };
+			AppDomain.CurrentDomain.ProcessExit += (o, e) => done.Set();
+			done.WaitOne();
+			server.Stop();
+			return 0;
+		}
+	}
+}

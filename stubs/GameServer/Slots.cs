@@ -1,0 +1,162 @@
+// Stand-in for the game server's slot logic: spins by the project's engines fed through DataManager, mini-games by the config's trigger blocks.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using DALROVAN.Data;
+using DALROVAN.Protocol.slot;
+
+namespace GameServer
+{
+	public static class Slots
+	{
+		static readonly object _lock = new object();
+		static State _s;
+		static User _u;
+
+		static string ConfigFile(State s, string id)
+		{
+			JsonNode tile = s.Data("lobby")["layout"].AsArray().FirstOrDefault(t => (string)t["id"] == id);
+			return tile == null ? null : Path.Combine(s.DataDir, "static", "gd", id + "_" + (int)tile["data_version"]);
+		}
+
+		public static JsonNode Config(State s, string id)
+		{
+			string f = ConfigFile(s, id);
+			return f != null && File.Exists(f) ? JsonNode.Parse(File.ReadAllText(f)) : null;
+		}
+
+		static bool Read(string id, out byte[] data)
+		{
+			string f = ConfigFile(_s, id);
+			data = f != null && File.Exists(f) ? File.ReadAllBytes(f) : null;
+			return data != null;
+		}
+
+		static long GameData(string key)
+		{
+			JsonNode v = _u.ExtraConf[key];
+			long n;
+			return v != null && long.TryParse(v.ToString(), out n) ? n : -1;
+		}
+
+		static int? Param(string key)
+		{
+			JsonNode gc = _s.Data("lobby")["game_config"];
+			if (key == ConfigDataTag.L_max_Multiple) return (int)gc["max_Multiple"];
+			if (key == ConfigDataTag.L_free_spins) return (int)gc[_u.VipPoints > 0 ? "vip_free_spins" : "free_spins"];
+			return null;
+		}
+
+		// Runs f with DataManager's delegates pointed at this user's server-side store, then puts the host's back.
+		static T With<T>(State s, User u, Func<T> f)
+		{
+			lock (_lock)
+			{
+				DataManager d = DataManager.Instance;
+				var keep = (d.readDataFile, d.getUserChip, d.modifyUserChip, d.getUserExp, d.getGameDataLong, d.setGameDataLong, d.getInterSceneParamInt, d.clearInterSceneParamInt, d.getAsyncParamIntData, d.outputLog);
+				_s = s;
+				_u = u;
+				d.readDataFile = Read;
+				d.getUserChip = () => _u.Chips;
+				d.modifyUserChip = (delta, c) => _u.Chips += delta;
+				d.getUserExp = () => _u.Exp;
+				d.getGameDataLong = GameData;
+				d.setGameDataLong = (k, v) => _u.ExtraConf[k] = v;
+				d.getInterSceneParamInt = Param;
+				d.clearInterSceneParamInt = k => _u.ExtraConf.Remove(k);
+				d.getAsyncParamIntData = (k, cb) => cb(null);
+				d.outputLog = Console.WriteLine;
+				try { return f(); }
+				finally { (d.readDataFile, d.getUserChip, d.modifyUserChip, d.getUserExp, d.getGameDataLong, d.setGameDataLong, d.getInterSceneParamInt, d.clearInterSceneParamInt, d.getAsyncParamIntData, d.outputLog) = keep; }
+			}
+		}
+
+		public static SlotEngine Engine(State s, User u, string id)
+		{
+			object e;
+			if (u.Engines.TryGetValue(id, out e)) return (SlotEngine)e;
+			JsonNode conf = Config(s, id);
+			Type t = conf == null ? null : typeof(SlotEngine).Assembly.GetType("DALROVAN.Data." + (string)conf["name"] + "SlotEngine");
+			if (t == null) return null;
+			SlotEngine engine = (SlotEngine)Activator.CreateInstance(t);
+			if (!With(s, u, engine.Initialize)) return null;
+			u.Engines[id] = engine;
+			return engine;
+		}
+
+		static int Pick(JsonArray list, System.Random rnd)
+		{
+			if (list[0] is JsonArray)
+			{
+				int r = rnd.Next(list.Sum(x => (int)x[1]));
+				foreach (JsonNode x in list)
+					if ((r -= (int)x[1]) < 0) return (int)x[0];
+			}
+			return (int)list[rnd.Next(list.Count)];
+		}
+
+		// Spins u's current machine; chips move on u: the bet out, line and mini-game wins in.
+		public static SlotSpinAck Spin(State s, User u, int betLines, int betUnit, out long win)
+		{
+			win = 0;
+			var ack = new SlotSpinAck { matrix = "", longWins = "[]" };
+			// SlotBase takes an empty matrix as a failed spin before it looks at result 208, so 208 carries "[]".
+			SlotEngine engine = u.Game == null ? null : Engine(s, u, u.Game);
+			if (engine == null || betLines <= 0 || betUnit <= 0) { ack.result = 1; return ack; }
+			int free;
+			u.FreeSpins.TryGetValue(u.Game, out free);
+			if (free == 0 && u.Chips < (long)betLines * betUnit) { ack.result = 208; ack.matrix = "[]"; return ack; }
+			ISpinResult r = With(s, u, () => engine.Spin(betUnit, betLines, free > 0));
+			bool wasFree = free > 0;
+			int pay = wasFree ? 0 : r.PayToken;
+			u.Chips -= pay;
+			if (wasFree) free--;
+			JsonNode conf = Config(s, u.Game);
+			var rnd = new System.Random();
+			long mini = r.TotalMiniGamePayout;
+			foreach (var m in conf.AsObject().Where(p => p.Key == "scatter" || p.Key == "bonus"))
+			{
+				if ((m.Key == "scatter" ? r.Scatter : r.Bonus) < (int)m.Value["count"]) continue;
+				string trig = (string)m.Value["trigger"];
+				JsonArray spec = conf["results"]?[trig]?.AsArray();
+				JsonArray list = conf["miniGame"]?[trig]?.AsArray();
+				if (spec == null || list == null) continue;
+				var g = new SlotGameResult { name = trig, resultId = (int)spec[0], resultType = (string)spec[1], lineNum = r.BetLines };
+				int v = Pick(list, rnd);
+				if (g.resultType.Contains("FREEPLAY"))
+				{
+					g.bonusPayout = v;
+					g.listData = "null";
+					free += v;
+				}
+				else
+				{
+					var picks = new List<int> { v, Pick(list, rnd), Pick(list, rnd) };
+					g.multiplier = v;
+					g.bonusPayout = v * r.BetUnit;
+					g.totalPayout = v * r.BetUnit;
+					g.listData = JsonSerializer.Serialize(picks);
+					mini += g.totalPayout;
+					u.Chips += g.totalPayout;
+				}
+				ack.gameResults.Add(g);
+			}
+			u.FreeSpins[u.Game] = free;
+			short[,] mx = r.Matrix;
+			ack.matrix = JsonSerializer.Serialize(Enumerable.Range(0, mx.GetLength(0)).Select(i => Enumerable.Range(0, mx.GetLength(1)).Select(j => mx[i, j])));
+			ack.longWins = JsonSerializer.Serialize(r.LineWins);
+			ack.bonusPayout = r.BonusPayout;
+			ack.isFreeSpin = wasFree;
+			ack.freeSpinRemaining = free;
+			ack.payToken = pay;
+			ack.presentSpinRemaining = r.PresentSpinRemaining;
+			ack.totalLinePayout = r.TotalLinePayout;
+			ack.totalMiniGamePayout = mini;
+			win = r.TotalLinePayout + mini;
+			return ack;
+		}
+	}
+}

@@ -1,0 +1,65 @@
+// Stand-in for the engine's player executable: loads the first scene, runs frames on the wall clock and takes typed commands from stdin.
+using System;
+using System.Collections.Concurrent;
+using System.Globalization;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+
+static class Program
+{
+	static int Main()
+	{
+		Assembly.Load("SlotClient");
+		EngineHost.RealTime = true;
+		BlockingCollection<string> lines = new BlockingCollection<string>();
+		Thread reader = new Thread(() => { string l; while ((l = Console.ReadLine()) != null) lines.Add(l); lines.Add("quit"); });
+		reader.IsBackground = true;
+		reader.Start();
+		EngineHost.LoadScene("Loading");
+		string line;
+		while (true)
+		{
+			if (!lines.TryTake(out line)) { EngineHost.RunFor(EngineHost.FrameTime); continue; }
+			try { if (!Run(line.Trim())) break; }
+			catch (Exception e) { Console.WriteLine("command failed: " + e.Message); }
+		}
+		EngineHost.Quit();
+		return 0;
+	}
+
+	static float Seconds(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+	static bool Run(string line)
+	{
+		int sp = line.IndexOf(' ');
+		string cmd = sp < 0 ? line : line.Substring(0, sp), arg = sp < 0 ? "" : line.Substring(sp + 1).Trim();
+		int last = arg.LastIndexOf(' '), first = arg.IndexOf(' ');
+		switch (cmd)
+		{
+			case "": break;
+			case "click": EngineHost.Click(arg); break;
+			case "press": EngineHost.Press(arg.Substring(0, last), Seconds(arg.Substring(last + 1))); break;
+			case "type": TypeInto(first < 0 ? arg : arg.Substring(0, first), first < 0 ? "" : arg.Substring(first + 1)); break;
+			case "key": EngineHost.Key(arg); break;
+			case "wait": EngineHost.RunFor(Seconds(arg)); break;
+			case "dump": Console.Write(EngineHost.Dump(arg)); break;
+			case "scene": Console.WriteLine(EngineHost.SceneName); break;
+			case "open": EngineHost.Open(arg); break;
+			case "gui": EngineHost.Gui(arg); break;
+			case "quit": return false;
+			default: Console.WriteLine("unknown command " + cmd); break;
+		}
+		return true;
+	}
+
+	static void TypeInto(string path, string text)
+	{
+		GameObject g = EngineHost.Find(path);
+		Component input = null;
+		if (g != null) foreach (Component c in g.GetComponents<Component>()) if (c.GetType().Name == "UIInput") input = c;
+		if (input == null) { Console.WriteLine("no UIInput at " + path); return; }
+		input.GetType().GetProperty("value").SetValue(input, text);
+		input.GetType().GetMethod("Submit", Type.EmptyTypes).Invoke(input, null);
+	}
+}

@@ -1,0 +1,130 @@
+// Stand-in for the Facebook Unity SDK (FB, AccessToken, results): a local sign-in whose Graph calls answer from profile.json beside this file.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using UnityEngine;
+
+namespace Facebook.Unity
+{
+	public delegate void FacebookDelegate<T>(T result) where T : IResult;
+	public enum HttpMethod { GET }
+	public interface IResult { string Error { get; } string RawResult { get; } }
+	public interface IGraphResult : IResult {}
+	public interface ILoginResult : IResult {}
+	public interface IShareResult : IResult {}
+	public interface IAppRequestResult : IResult {}
+
+	public class AccessToken
+	{
+		public static AccessToken CurrentAccessToken { get; internal set; }
+		public string TokenString { get; private set; }
+		public string UserId { get; private set; }
+		internal AccessToken(string token, string userId) { TokenString = token; UserId = userId; }
+	}
+
+	public static class FB
+	{
+		class Result : IGraphResult, ILoginResult, IShareResult, IAppRequestResult
+		{
+			public string Error { get; set; }
+			public string RawResult { get; set; }
+		}
+		static JsonNode data;
+		static int lastId;
+
+		public static bool IsInitialized { get; private set; }
+		public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
+		public static string AppId { get { return (string)Data["appId"]; } }
+
+		static JsonNode Data { get { if (data == null) data = JsonNode.Parse(File.ReadAllText(FindFile())); return data; } }
+		static string Me { get { return (string)Data["me"]["id"]; } }
+
+		static string FindFile()
+		{
+			string p = Path.Combine(AppContext.BaseDirectory, "profile.json");
+			if (File.Exists(p)) return p;
+			foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+				for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
+					if (File.Exists(p = Path.Combine(d.FullName, "stubs", "Plugins", "Facebook", "profile.json"))) return p;
+			throw new FileNotFoundException("stubs/Plugins/Facebook/profile.json not found");
+		}
+
+		static void Answer<T>(FacebookDelegate<T> callback, string error, JsonNode raw) where T : IResult
+		{
+			if (error != null) Debug.Log("FB: " + error);
+			if (callback != null) callback((T)(IResult)new Result { Error = error, RawResult = raw == null ? null : raw.ToJsonString() });
+		}
+
+		static JsonNode Person(string id)
+		{
+			if (id == "me" || id == Me) return Data["me"];
+			return Data["friends"].AsArray().FirstOrDefault(f => (string)f["id"] == id);
+		}
+
+		static JsonObject Picture(JsonNode p)
+		{
+			return new JsonObject { ["data"] = new JsonObject { ["url"] = URLs.getFullFaceURL((string)p["picture"]) } };
+		}
+
+		static JsonArray Friends()
+		{
+			return new JsonArray(Data["friends"].AsArray().Select(f => (JsonNode)new JsonObject { ["id"] = (string)f["id"], ["name"] = (string)f["name"], ["picture"] = Picture(f) }).ToArray());
+		}
+
+		public static void Init(Action onInitComplete)
+		{
+			IsInitialized = true;
+			Debug.Log("FB.Init app " + AppId);
+			if (onInitComplete != null) onInitComplete();
+		}
+
+		public static void ActivateApp()
+		{
+			Debug.Log("FB.ActivateApp");
+		}
+
+		public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
+		{
+			AccessToken.CurrentAccessToken = new AccessToken(Guid.NewGuid().ToString("N"), Me);
+			Debug.Log("FB.Login " + Me + " with " + string.Join(",", permissions));
+			Answer(callback, null, new JsonObject { ["user_id"] = Me, ["access_token"] = AccessToken.CurrentAccessToken.TokenString });
+		}
+
+		public static void LogOut()
+		{
+			AccessToken.CurrentAccessToken = null;
+		}
+
+		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)
+		{
+			Debug.Log("FB.API " + method + " " + query);
+			if (!IsLoggedIn) { Answer(callback, "not logged in", null); return; }
+			int i = query.IndexOf("://");
+			if (i >= 0) query = query.Substring(query.IndexOf('/', i + 3));
+			string path = query.Split('?')[0].Trim('/');
+			JsonNode raw = null, p;
+			if (path == "me" && query.Contains("invitable_friends")) raw = new JsonObject { ["invitable_friends"] = new JsonObject { ["data"] = Friends() } };
+			else if (path == "me/friends") raw = new JsonObject { ["data"] = Friends() };
+			else if (path == "me/apprequests") raw = new JsonObject { ["data"] = new JsonArray() };
+			else if (path.EndsWith("/picture")) { if ((p = Person(path.Substring(0, path.Length - 8))) != null) raw = Picture(p); }
+			else if ((p = Person(path)) != null) raw = new JsonObject { ["id"] = (string)p["id"], ["name"] = (string)p["name"] };
+			Answer(callback, raw == null ? "no such object " + path : null, raw);
+		}
+
+		public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null, int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
+		{
+			List<string> ids = to != null ? to.ToList() : Data["friends"].AsArray().Select(f => (string)f["id"]).Take(maxRecipients ?? 50).ToList();
+			Debug.Log("FB.AppRequest \"" + message + "\" data " + data + " to " + string.Join(",", ids));
+			Answer(callback, null, new JsonObject { ["request"] = (++lastId).ToString(), ["to"] = new JsonArray(ids.Select(s => (JsonNode)s).ToArray()) });
+		}
+
+		public static void FeedShare(string toId, Uri link, string linkName, string linkCaption, string linkDescription, Uri picture, string mediaSource, FacebookDelegate<IShareResult> callback)
+		{
+			string target = string.IsNullOrEmpty(toId) ? Me : toId;
+			Debug.Log("FB.FeedShare " + link + " \"" + linkName + "\" to " + target);
+			Answer(callback, null, new JsonObject { ["id"] = target + "_" + (++lastId) });
+		}
+	}
+}

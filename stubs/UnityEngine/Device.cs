@@ -1,0 +1,45 @@
+// Stand-in for UnityEngine.Screen, Resolution, SystemInfo and TouchScreenKeyboard: a 1280x720 landscape device without an on-screen keyboard.
+using System;
+using System.Runtime.InteropServices;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace UnityEngine
+{
+	public struct Resolution
+	{
+		public int width, height;
+	}
+
+	public static class Screen
+	{
+		public static int width { get { return 1280; } }
+		public static int height { get { return 720; } }
+		public static Resolution currentResolution { get { return new Resolution { width = width, height = height }; } }
+	}
+
+	public static class SystemInfo
+	{
+		public static string deviceModel { get { return RuntimeInformation.OSDescription; } }
+		public static string deviceUniqueIdentifier
+		{
+			get { return Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName))).ToLowerInvariant(); }
+		}
+	}
+
+	public enum TouchScreenKeyboardType { Default = 0, NumberPad = 4 }
+
+	public class TouchScreenKeyboard
+	{
+		public string text;
+		public bool done { get { return true; } }
+		public bool wasCanceled { get { return false; } }
+
+		TouchScreenKeyboard(string text) { this.text = text; }
+
+		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType type = TouchScreenKeyboardType.Default, bool autocorrection = true, bool multiline = false, bool secure = false, bool alert = false, string placeholder = "")
+		{
+			return new TouchScreenKeyboard(text);
+		}
+	}
+}
