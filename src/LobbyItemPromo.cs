@@ -20,7 +20,7 @@ public class LobbyItemPromo : LobbyItemBase
 	}
 	protected override void Awake ()
 	{
-		type = 4;
+		type = LobbyItemType.Promo;
 		status = LobbyItemPromoStatus.DownCount;	
 		downCountLabel = transform.FindChild("downCountLabel").GetComponent<UILabel>();
 		bgTex = GetComponent<UITexture>();

@@ -278,7 +278,7 @@ public class LobbyItemSlot : LobbyItemBase
             {
 				if(Flag != LobbyItemSlotFlag.ComingSoon)
 				{
-	                if (status == LobbyItemSlotStatus.Normal)
+	                if (status == LobbyItemSlotStatus.Active)
 	                {
 	                    lockedGroup.gameObject.SetActive(false);
 	                }

@@ -292,7 +292,7 @@ public class LobbySceneCtrl : MonoBehaviour
         //if the game asset bundle has been downloading by others, go to downloading state directly
         if (WebServiceClient.Instance().IsDownloadingGAB(gameId))
         {
-            item.SetDownloadFlag(LobbyItemSlot.DownloadFlag.DOWNLOADING);
+            item.SetDownloadFlag((int)LobbyItemSlotDownloadFlag.Downloading);
             item.DownloadAssetBundle();
             return;
         }
@@ -300,7 +300,7 @@ public class LobbySceneCtrl : MonoBehaviour
         //if the download queue already contain this game, go to waiting state
         if (DataStoreAgent.Instance().IsInDownloadQueue(gameId))
         {
-            item.SetDownloadFlag(LobbyItemSlot.DownloadFlag.WAITING);
+            item.SetDownloadFlag((int)LobbyItemSlotDownloadFlag.Wait);
             return;
         }
 

@@ -204,7 +204,7 @@ public class SystemBroadcast : MonoBehaviour
             if (_lastType != promt.type)
             {
                 _lastType = promt.type;
-                if (promt.type == (int)PromptType.Normal)
+                if (promt.type == (int)PromptType.BroadCast)
                     labelColor = Color.white;
                 else if (promt.type == (int)PromptType.SystemMessage)
                     labelColor = Color.yellow;

@@ -15,6 +15,7 @@ namespace Facebook.Unity
 	public interface ILoginResult : IResult {}
 	public interface IShareResult : IResult {}
 	public interface IAppRequestResult : IResult {}
+	public interface IPayResult : IResult {}
 
 	public class AccessToken
 	{
@@ -26,7 +27,7 @@ namespace Facebook.Unity
 
 	public static class FB
 	{
-		class Result : IGraphResult, ILoginResult, IShareResult, IAppRequestResult
+		class Result : IGraphResult, ILoginResult, IShareResult, IAppRequestResult, IPayResult
 		{
 			public string Error { get; set; }
 			public string RawResult { get; set; }
@@ -125,6 +126,14 @@ namespace Facebook.Unity
 			string target = string.IsNullOrEmpty(toId) ? Me : toId;
 			Debug.Log("FB.FeedShare " + link + " \"" + linkName + "\" to " + target);
 			Answer(callback, null, new JsonObject { ["id"] = target + "_" + (++lastId) });
+		}
+
+		public static class Canvas
+		{
+			public static void Pay(string product, string action, int quantity, int? quantityMin, int? quantityMax, string requestId, string pricepointId, string testCurrency, FacebookDelegate<IPayResult> callback)
+			{
+				Answer(callback, "payments unavailable: " + product + " not paid", null);
+			}
 		}
 	}
 }

@@ -75,7 +75,7 @@ namespace Holoville.HOTween
 				bool rel = (bool)p.props[i][2];
 				Type tt = target.GetType();
 				MemberInfo m = (MemberInfo)tt.GetProperty(name, BindingFlags.Public | BindingFlags.Instance) ?? tt.GetField(name, BindingFlags.Public | BindingFlags.Instance);
-				if (m == null) throw new MissingMemberException(tt.Name, name);
+				if (m == null) { Debug.LogWarning("HOTween: no property or field " + name + " on " + tt.Name); continue; }
 				members[i] = m;
 				Type type = TypeOf(m);
 				object start = Get(m);
@@ -87,7 +87,7 @@ namespace Holoville.HOTween
 				if (start is Vector3) { from[i] = start; to[i] = rel ? (Vector3)start + (Vector3)end : (Vector3)end; }
 				else { double s = Convert.ToDouble(start), e = Convert.ToDouble(end); from[i] = s; to[i] = rel ? s + e : e; }
 			}
-			if (p.speedBased && n > 0)
+			if (p.speedBased && n > 0 && members[0] != null)
 			{
 				float dist = from[0] is Vector3 ? Vector3.Distance((Vector3)from[0], (Vector3)to[0]) : (float)Math.Abs((double)to[0] - (double)from[0]);
 				duration = duration > 0 ? dist / duration : 0;
@@ -116,6 +116,7 @@ namespace Holoville.HOTween
 			float e = t >= 1f ? 1f : Ease(p.ease, t);
 			for (int i = 0; i < members.Length; i++)
 			{
+				if (members[i] == null) continue;
 				Type type = TypeOf(members[i]);
 				object v;
 				if (from[i] is Vector3)

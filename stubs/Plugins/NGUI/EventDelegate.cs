@@ -30,7 +30,12 @@ public class EventDelegate
 	public static void Execute(List<EventDelegate> list)
 	{
 		if (list == null) return;
-		foreach (EventDelegate d in list.ToArray()) if (d != null) d.Execute();
+		foreach (EventDelegate d in list.ToArray())
+		{
+			if (d == null) continue;
+			try { d.Execute(); }
+			catch (System.Exception e) { Debug.LogException(e is TargetInvocationException && e.InnerException != null ? e.InnerException : e); }
+		}
 	}
 
 	public static void Add(List<EventDelegate> list, Callback callback) { Add(list, new EventDelegate(callback)); }

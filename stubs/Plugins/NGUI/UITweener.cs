@@ -31,8 +31,6 @@ public abstract class UITweener : MonoBehaviour
 		}
 	}
 
-	public float tweenFactor { get { return mFactor; } set { mFactor = Math.Max(0f, Math.Min(1f, value)); } }
-
 	protected virtual void Start() { Update(); }
 
 	protected virtual void OnDisable() { mStarted = false; }
@@ -123,7 +121,7 @@ public class TweenAlpha : UITweener
 	UIRect mRect;
 	UIRect rect { get { if (mRect == null) { mRect = GetComponent<UIRect>(); if (mRect == null) mRect = GetComponentInChildren<UIRect>(); } return mRect; } }
 
-	public float value { get { return rect != null ? rect.alpha : 1f; } set { if (rect != null) rect.alpha = value; } }
+	float value { get { return rect != null ? rect.alpha : 1f; } set { if (rect != null) rect.alpha = value; } }
 
 	protected override void OnUpdate(float factor, bool isFinished) { value = Mathf.Lerp(from, to, factor); }
 

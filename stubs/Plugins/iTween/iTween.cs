@@ -13,7 +13,7 @@ public class iTween : MonoBehaviour
 	float time = 1f, delay, elapsed;
 	EaseType ease = EaseType.easeOutExpo;
 	LoopType loop;
-	bool local, running;
+	bool local, begun, running;
 	Vector3 from, to;
 	Vector3[] path;
 
@@ -101,7 +101,6 @@ public class iTween : MonoBehaviour
 	{
 		foreach (iTween t in GetComponents<iTween>())
 			if (t != this && t.running && t.type == type) { t.enabled = false; Destroy(t); }
-		running = true;
 		float dist = 0f;
 		if (type == "scale") { from = transform.localScale; to = (Vector3)args["scale"]; }
 		else if (type == "rotate")
@@ -126,6 +125,7 @@ public class iTween : MonoBehaviour
 			dist = Vector3.Distance(from, to);
 		}
 		if (args.Contains("speed")) time = dist / Convert.ToSingle(args["speed"]);
+		running = true;
 	}
 
 	void Update()
@@ -133,7 +133,8 @@ public class iTween : MonoBehaviour
 		if (args == null) return;
 		elapsed += Time.deltaTime;
 		if (elapsed < delay) return;
-		if (!running) Begin();
+		if (!begun) { begun = true; Begin(); }
+		if (!running) return;
 		float t = time <= 0f ? 1f : Math.Min(1f, (elapsed - delay) / time);
 		float e = t >= 1f ? 1f : Ease(ease, t);
 		if (type == "scale") transform.localScale = from + (to - from) * e;
