@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
+using DALROVAN.Data;
 
 public class Classic7DragWheel : MonoBehaviour
 {

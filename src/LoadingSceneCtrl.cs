@@ -7,6 +7,7 @@ public class LoadingSceneCtrl : MonoBehaviour
 {
     public UI2DSprite _progress = null;
     public UILabel _progressLabel = null;
+    public GameObject _retry = null;
 
     bool _isNewUser;
 
@@ -110,7 +111,8 @@ public class LoadingSceneCtrl : MonoBehaviour
     void Fail(string msg)
     {
         Debug.LogError("loading: " + msg);
-        _progressLabel.text = msg + ", tap to retry";
+        _progressLabel.text = msg;
+        _retry.SetActive(true);
     }
 
     public void OnRetry()

@@ -60,6 +60,7 @@ public class LobbyManager : MonoBehaviour
         // 金币
         _lastMyCash = DataStoreAgent.Instance().getUserChip();
         _myCashLabel.text = _lastMyCash.ToString("#,##0");
+        UpdateMyName();
 
         // 经验
         long userCash = DataStoreAgent.Instance().getUserExp();

@@ -182,7 +182,7 @@ public class ReelItem : MonoBehaviour
         return _type;
     }
 
-    public void ShowChoice(float t, System.Action action = null)
+    public void ShowChoice(float t = 0.5f, System.Action action = null)
     {
         SetChoice(t);
         StartCoroutine(Utilities.DelayAction(t, () =>{

@@ -18,7 +18,7 @@ static class Program
 		reader.Start();
 		EngineHost.LoadScene("Loading");
 		string line;
-		while (true)
+		while (!EngineHost.QuitRequested)
 		{
 			if (!lines.TryTake(out line)) { EngineHost.RunFor(EngineHost.FrameTime); continue; }
 			try { if (!Run(line.Trim())) break; }

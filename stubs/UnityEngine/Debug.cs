@@ -44,5 +44,6 @@ namespace UnityEngine
 		public static void LoadLevel(string name) { Scenes.Request(name); }
 		public static AsyncOperation LoadLevelAsync(string name) { return Scenes.Request(name); }
 		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
+		public static void Quit() { EngineHost.QuitRequested = true; }
 	}
 }

@@ -14,7 +14,7 @@ namespace UnityEngine
 		static string root, data;
 		static Stopwatch wall = Stopwatch.StartNew();
 		static double lastFrame;
-		public static bool RealTime;
+		public static bool RealTime, QuitRequested;
 
 		public static string Root
 		{

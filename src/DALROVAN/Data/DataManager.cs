@@ -40,20 +40,15 @@ namespace DALROVAN.Data
 		public bool DebugMode { get; set; }
 		public bool WebConfigMode { get; set; }
 
-		Dictionary<string, ConfigData> _slotData = new Dictionary<string, ConfigData>();
-		List<List<long>> _levelData = new List<List<long>>();
-
 		// The client has no math-check mode: chips always move.
 		public bool GetCheckDataLogic()
 		{
 			return false;
 		}
 
+		// Read afresh on each call: the engines that ask keep their config.
 		public ConfigData getSlotData(string id)
 		{
-			ConfigData data;
-			if (_slotData.TryGetValue(id, out data))
-				return data;
 			byte[] bytes;
 			if (readDataFile == null || !readDataFile(id, out bytes) || bytes == null)
 				return null;
@@ -63,7 +58,6 @@ namespace DALROVAN.Data
 				if (outputLog != null) outputLog("bad slot data " + id);
 				return null;
 			}
-			_slotData[id] = file._configData;
 			return file._configData;
 		}
 
@@ -77,14 +71,15 @@ namespace DALROVAN.Data
 		public void GetAsyncParamIntData(string key, Action<int?> action) { getAsyncParamIntData(key, action); }
 		public bool IsShieldSpin(int amount) { return isShieldSpin(amount); }
 
-		// Rows as InitLevelConfig builds them: [level, exp that ends it, reward, new bet, new auto, level, max bet, max auto].
+		// Rows as InitLevelConfig builds them from the current lobby data: [level, exp that ends it, reward, new bet, new auto, level, max bet, max auto].
 		public List<List<long>> LevelDataList
 		{
 			get
 			{
-				if (_levelData.Count == 0 && initLevelConfig != null && !initLevelConfig(_levelData))
-					_levelData.Clear();
-				return _levelData;
+				List<List<long>> rows = new List<List<long>>();
+				if (initLevelConfig != null && !initLevelConfig(rows))
+					rows.Clear();
+				return rows;
 			}
 		}
 

@@ -5,7 +5,6 @@ using System.Collections;
 using Holoville.HOTween;
 using UnityEngine;
 using DALROVAN.Data;
-using DALROVAN.GameServices;
 
 namespace DALROVAN.MiniGame
 {
@@ -226,7 +225,7 @@ private void showPreOpenButtons()
 UILabel money = _listClickedButtons[i].transform.FindChild("money").GetComponent<UILabel>();
 if (money != null)
 {
-HOTweenExt.TweenLabelNumber(money, (long)_result.ListData[i], (long)(_result.ListData[i] * _result.Multiplier), 1f,EaseType.EaseOutQuad, "$#,##0");
+HOTweenExt.TweenLabelLongNumber(money, (long)_result.ListData[i], (long)(_result.ListData[i] * _result.Multiplier), 1f,EaseType.EaseOutQuad, "$#,##0");
 }
 }
 }

@@ -1,4 +1,5 @@
-// Loopback peer for the socket tests: accepts the client, reads its frames, answers what the test sets.
+// Loopback peer for the socket tests: accepts the client, reads its frames, answers what the test sets;
+// LoopLink joins a SocketClient to it, routed by ProtoHandler.
 using System;
 using System.IO;
 using System.Net;
@@ -6,9 +7,10 @@ using System.Net.Sockets;
 using System.Threading;
 using ProtoBuf;
 using DALROVAN.Protocol;
+using DALROVAN.HitMillions.Net;
 using Xunit;
 
-sealed class TestListener : IDisposable
+public sealed class TestListener : IDisposable
 {
     readonly TcpListener l = new TcpListener(IPAddress.Loopback, 0);
     Socket s;
@@ -61,4 +63,35 @@ sealed class TestListener : IDisposable
 
     public void Drop() { s.Close(); }
     public void Dispose() { s?.Close(); l.Stop(); }
+}
+
+public abstract class LoopLink : IDisposable
+{
+    protected readonly TestListener srv = new TestListener();
+    protected readonly SocketClient cli;
+
+    protected LoopLink()
+    {
+        GameNotificationMsgHandler.InitProtoHandler();
+        FriendsProtoHandler.InitProtoHandler();
+        cli = new SocketClient("127.0.0.1", srv.Port);
+        cli.OnData += ProtoHandler.OnData;
+        cli.Connect();
+        srv.Accept();
+        Until(cli.IsConnected);
+    }
+
+    public void Dispose() { cli.Close(); srv.Dispose(); }
+
+    protected static void Until(Func<bool> f)
+    {
+        for (int i = 0; !f(); i++) { Assert.True(i < 500, "timed out"); Thread.Sleep(10); }
+    }
+
+    // The request reaches the peer under its id with its fields.
+    protected void Ask<T>(int id, T req, Func<T, string> fields, string want)
+    {
+        Assert.True(cli.SendPBMessage(id, req));
+        Assert.Equal(want, fields(srv.Read<T>(id)));
+    }
 }

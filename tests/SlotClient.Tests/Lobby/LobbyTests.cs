@@ -1,0 +1,118 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+using Assert = Xunit.Assert;
+
+[CollectionDefinition("lobby", DisableParallelization = true)]
+public class LobbyCollection { }
+
+// The start and the lobby as the Player runs them: Loading scene against the server stand-in on loopback ports.
+[Collection("lobby")]
+public class LobbyTests : IDisposable
+{
+	readonly GameServer.Server srv = new GameServer.Server();
+
+	public LobbyTests()
+	{
+		EngineHost.Root = Path.GetFullPath(Path.Combine(Here(), "../../../.."));
+		EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "lobby-tests-" + Guid.NewGuid().ToString("N"));
+		int http = Port(), tcp = Port();
+		srv.Start(http, tcp);
+		URLs.URL_PREFIX = "http://127.0.0.1:" + http;
+		HitMillionsCasinoSDK._serverIP = "127.0.0.1";
+		HitMillionsCasinoSDK._port = tcp;
+		HitMillionsCasinoSDK.CloseSocket();
+		Start();
+	}
+
+	public void Dispose() { HitMillionsCasinoSDK.CloseSocket(); srv.Stop(); }
+
+	static string Here([CallerFilePath] string f = "") { return f; }
+
+	static int Port()
+	{
+		var l = new TcpListener(IPAddress.Loopback, 0);
+		l.Start();
+		int p = ((IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		return p;
+	}
+
+	static void Until(Func<bool> done)
+	{
+		for (int i = 0; i < 1500 && !done(); i++) { EngineHost.Step(0.02f); Thread.Sleep(2); }
+		Assert.True(done());
+	}
+
+	static void Start()
+	{
+		EngineHost.LoadScene("Loading");
+		Until(() => EngineHost.SceneName == "Lobby" && Label("topUI/btnCollection/tokenCountLabel") != "");
+		EngineHost.RunFor(0.2f);
+	}
+
+	static T Get<T>(string path) { return EngineHost.Find("UI Root/" + path).GetComponent<T>(); }
+	static string Label(string path) { return Get<UILabel>(path).text; }
+	GameServer.User User { get { return srv.State.Users[DataStoreAgent.Instance().Uid]; } }
+
+	[Fact]
+	public void NewPlayerLogsInThenTheSameAfterRestart()
+	{
+		string uid = DataStoreAgent.Instance().Uid;
+		Assert.Equal(User.Skey, DataStoreAgent.Instance().Skey);
+		Assert.Equal(5, DataStoreAgent.Instance().GetInterSceneParamInt("new_user_free_cnt"));
+		Until(() => HitMillionsCasinoSDK._isVerifyOK);
+		Start();
+		Assert.Equal(uid, DataStoreAgent.Instance().Uid);
+		Assert.Single(srv.State.Users);
+	}
+
+	[Fact]
+	public void LobbyShowsPlayerAndOneTilePerMachineLockedByLevel()
+	{
+		User.Exp = 250;
+		User.Name = "Ann";
+		Start();
+		Assert.Equal("Ann", Label("xiaui/MyInfo/name"));
+		Assert.Equal("50,000", Label("xiaui/MyInfo/cash"));
+		Assert.Equal("2", Label("xiaui/MyInfo/level"));
+		Assert.Equal(0.5f, Get<UISprite>("xiaui/MyInfo/exp").fillAmount, 3);
+		for (int i = 1; i <= 9; i++)
+		{
+			GameObject tile = EngineHost.Find("UI Root/menuView/Widget/s" + i);
+			Assert.Equal(i > 2, tile.transform.Find("locked").gameObject.activeSelf);
+		}
+		Assert.Equal("5", Label("menuView/Widget/s4/locked/levelLabel"));
+	}
+
+	[Fact]
+	public void FreeCoinsCollectWhenReadyAndRefusedBefore()
+	{
+		Assert.Equal("COLLECT", Label("topUI/btnCollection/tokenCountLabel"));
+		EngineHost.Click("UI Root/topUI/btnCollection");
+		Until(() => Label("xiaui/MyInfo/cash") == "52,000");
+		Assert.Equal(52000, User.Chips);
+		Assert.StartsWith("00:59:", Label("topUI/btnCollection/tokenCountLabel"));
+		EngineHost.Click("UI Root/topUI/btnCollection");
+		EngineHost.RunFor(1);
+		Assert.StartsWith("Free coins in 00:59:", Label("promptLabel"));
+		Assert.Equal(52000, User.Chips);
+	}
+
+	[Fact]
+	public void EscapeOpensTheExitDialogAndNoClosesIt()
+	{
+		GameObject dlg = EngineHost.Find("UI Root/exitDlg");
+		Assert.False(dlg.activeSelf);
+		EngineHost.Key("Escape");
+		EngineHost.Step(0.02f);
+		Assert.True(dlg.activeSelf);
+		EngineHost.Click("UI Root/exitDlg/no");
+		Assert.False(dlg.activeSelf);
+	}
+}
