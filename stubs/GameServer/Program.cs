@@ -14,6 +14,7 @@ namespace GameServer
 			if (s == null) { Console.Error.WriteLine("Resources/Config/server.json not found"); return 1; }
 			var web = new Uri((string)s["web"]);
 			var server = new Server();
+			server.State.Load(Server.SaveFile);
 			server.Start(web.Port, (int)s["port"], (string)s["host"]);
 			Console.WriteLine("game server on " + web + " and tcp " + s["host"] + ":" + s["port"]);
 			var done = new ManualResetEvent(false);

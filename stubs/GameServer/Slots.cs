@@ -109,8 +109,8 @@ namespace GameServer
 			int free;
 			u.FreeSpins.TryGetValue(u.Game, out free);
 			if (free == 0 && u.Chips < (long)betLines * betUnit) { ack.result = 208; ack.matrix = "[]"; return ack; }
-			ISpinResult r = With(s, u, () => engine.Spin(betUnit, betLines, free > 0));
 			bool wasFree = free > 0;
+			ISpinResult r = With(s, u, () => engine.Spin(betUnit, betLines, wasFree));
 			int pay = wasFree ? 0 : r.PayToken;
 			u.Chips -= pay;
 			if (wasFree) free--;

@@ -4,7 +4,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
+using System.Text.Json;
 using System.Text.Json.Nodes;
+using System.Text.Json.Serialization;
 
 namespace GameServer
 {
@@ -19,10 +21,10 @@ namespace GameServer
 		public JsonArray Achievements = new JsonArray();
 		public HashSet<string> Seqs = new HashSet<string>(), Friends = new HashSet<string>();
 		public string Game;
-		public Table Table;
+		[JsonIgnore] public Table Table;
 		public int Seat;
-		public Tcp.Session Session;
-		public Dictionary<string, object> Engines = new Dictionary<string, object>();
+		[JsonIgnore] public Tcp.Session Session;
+		[JsonIgnore] public Dictionary<string, object> Engines = new Dictionary<string, object>();
 		public Dictionary<string, int> FreeSpins = new Dictionary<string, int>();
 		public Dictionary<string, JsonObject> Persist = new Dictionary<string, JsonObject>();
 	}
@@ -45,6 +47,31 @@ namespace GameServer
 
 		public State(string dataDir) { DataDir = dataDir; }
 
+		// The users outlive a restart where a file is named for them (the standalone server and the Player's).
+		static readonly JsonSerializerOptions SaveOptions = new JsonSerializerOptions { IncludeFields = true };
+		public string SaveFile;
+
+		public void Load(string file)
+		{
+			SaveFile = file;
+			if (!File.Exists(file)) return;
+			foreach (User u in JsonSerializer.Deserialize<List<User>>(File.ReadAllText(file), SaveOptions))
+			{
+				Users[u.Uid] = u;
+				_next = Math.Max(_next, int.Parse(u.Uid));
+			}
+		}
+
+		public void Save()
+		{
+			if (SaveFile == null) return;
+			lock (Lock)
+			{
+				Directory.CreateDirectory(Path.GetDirectoryName(SaveFile));
+				File.WriteAllText(SaveFile, JsonSerializer.Serialize(Users.Values.ToList(), SaveOptions));
+			}
+		}
+
 		public JsonNode Data(string name)
 		{
 			return JsonNode.Parse(File.ReadAllText(Path.Combine(DataDir, name + ".json")));
@@ -66,6 +93,7 @@ namespace GameServer
 					Users[u.Uid] = u;
 				}
 				u.Skey = Convert.ToHexString(RandomNumberGenerator.GetBytes(8)).ToLowerInvariant();
+				Save();
 				return u;
 			}
 		}

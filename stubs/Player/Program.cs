@@ -12,6 +12,7 @@ static class Program
 	{
 		Assembly.Load("SlotClient");
 		EngineHost.RealTime = true;
+		StartServerIfDown();
 		BlockingCollection<string> lines = new BlockingCollection<string>();
 		Thread reader = new Thread(() => { string l; while ((l = Console.ReadLine()) != null) lines.Add(l); lines.Add("quit"); });
 		reader.IsBackground = true;
@@ -26,6 +27,19 @@ static class Program
 		}
 		EngineHost.Quit();
 		return 0;
+	}
+
+	// The host's start also brings up the game server stand-in, in-process, when nothing answers on the setting's port.
+	static void StartServerIfDown()
+	{
+		System.Text.Json.Nodes.JsonNode s = GameServer.Server.Setting(EngineHost.Root);
+		if (s == null) return;
+		try { using (var c = new System.Net.Sockets.TcpClient()) c.Connect((string)s["host"], (int)s["port"]); return; }
+		catch (System.Net.Sockets.SocketException) { }
+		var server = new GameServer.Server();
+		server.State.Load(GameServer.Server.SaveFile);
+		server.Start(new Uri((string)s["web"]).Port, (int)s["port"], (string)s["host"]);
+		Console.WriteLine("game server stand-in started on " + s["web"] + " and tcp " + s["host"] + ":" + s["port"]);
 	}
 
 	static float Seconds(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }

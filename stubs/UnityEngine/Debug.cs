@@ -24,17 +24,14 @@ namespace UnityEngine
 	{
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
 		static LogCallback handler;
-		public static event LogCallback logMessageReceived;
 		public static void RegisterLogCallback(LogCallback callback) { handler = callback; }
 
-		internal static void Emit(string text, LogType type) { Emit(text, type, handler != null || logMessageReceived != null ? Environment.StackTrace : ""); }
+		internal static void Emit(string text, LogType type) { Emit(text, type, handler != null ? Environment.StackTrace : ""); }
 		internal static void Emit(string text, LogType type, string stack)
 		{
 			Console.WriteLine(type == LogType.Log ? text : type + ": " + text);
 			if (type == LogType.Exception) Console.WriteLine(stack);
 			LogCallback h = handler;
-			if (h != null) h(text, stack, type);
-			h = logMessageReceived;
 			if (h != null) h(text, stack, type);
 		}
 

@@ -141,6 +141,15 @@ namespace UnityEngine
 			else if (f != null && f.FieldType == type) sb.AppendFormat(format, f.GetValue(c));
 		}
 
+		public static void Reset()
+		{
+			foreach (GameObject r in Engine.roots.ToArray()) Engine.DestroyNow(r);
+			Engine.routines.Clear(); Engine.invokes.Clear(); Engine.doomed.Clear();
+			Engine.pendingScene = null;
+			Scenes.current = "";
+			QuitRequested = false;
+		}
+
 		public static void Quit()
 		{
 			foreach (MonoBehaviour mb in Engine.behaviours.ToArray())

@@ -92,6 +92,7 @@ namespace UnityEngine
 
 		public static GameObject Find(string name)
 		{
+			name = name.TrimStart('/');
 			foreach (GameObject r in Engine.roots.ToArray())
 			{
 				if (!r.activeSelf0 || r.destroyed) continue;
@@ -163,6 +164,5 @@ namespace UnityEngine
 			get { return enabledSelf; }
 			set { if (enabledSelf == value) return; enabledSelf = value; if (go != null) Engine.Refresh(go, false); }
 		}
-		public bool isActiveAndEnabled { get { return enabledSelf && go != null && go.activeInHierarchy; } }
 	}
 }

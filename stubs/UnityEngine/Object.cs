@@ -29,6 +29,8 @@ namespace UnityEngine
 			foreach (KeyValuePair<Object, Object> p in map)
 				if (p.Key is Component && !(p.Key is Transform)) CopyFields(p.Key, p.Value, map);
 			copy.name = go.name + "(Clone)";
+			copy.transform.localPosition = go.transform.position;
+			copy.transform.localRotation = go.transform.rotation;
 			copy.world = true;
 			Engine.roots.Add(copy);
 			Engine.Refresh(copy);

@@ -8,8 +8,8 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public string text { get; private set; }
-		public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
 		internal TextAsset(string name, string text) { this.name = name; this.text = text; }
+		public override string ToString() { return text; }
 	}
 
 	public static class Resources
@@ -20,29 +20,30 @@ namespace UnityEngine
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 		public static Object Load(string path, Type type)
 		{
-			string key = type.Name + ":" + path;
-			Object o;
-			if (cache.TryGetValue(key, out o) && o) return o;
-			string file = Path.Combine(EngineHost.Root, "Resources", path);
-			string shortName = Path.GetFileName(path);
 			bool view = type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type);
-			if (view && File.Exists(file + ".json"))
+			string key = (view ? "view" : type.Name) + ":" + path;
+			Object o;
+			if (!cache.TryGetValue(key, out o) || !o)
 			{
-				GameObject g = ViewLoader.BuildFile(file + ".json", false);
-				g.name = shortName;
-				o = typeof(Component).IsAssignableFrom(type) ? g.GetComponent(type) : g;
+				string file = Path.Combine(EngineHost.Root, "Resources", path);
+				o = null;
+				if (view && File.Exists(file + ".json"))
+				{
+					GameObject g = ViewLoader.BuildFile(file + ".json", false);
+					g.name = Path.GetFileName(path);
+					o = g;
+				}
+				else if (!view && !type.IsAbstract && type != typeof(TextAsset))
+					o = (Object)Activator.CreateInstance(type, true);
+				if (o != null) { o.name = Path.GetFileName(path); cache[key] = o; }
 			}
-			else if (type == typeof(TextAsset) || type == typeof(Object))
+			if (o != null && typeof(Component).IsAssignableFrom(type)) return ((GameObject)o).GetComponent(type);
+			if (o == null && (type == typeof(TextAsset) || type == typeof(Object)))
 			{
-				string f = File.Exists(file + ".txt") ? file + ".txt" : File.Exists(file + ".json") ? file + ".json" : null;
-				if (f != null) o = new TextAsset(shortName, File.ReadAllText(f));
+				string f = Path.Combine(EngineHost.Root, "Resources", path);
+				f = File.Exists(f + ".txt") ? f + ".txt" : File.Exists(f + ".json") ? f + ".json" : null;
+				if (f != null) o = new TextAsset(Path.GetFileName(path), File.ReadAllText(f));
 			}
-			else if (!view && !type.IsAbstract)
-			{
-				o = (Object)Activator.CreateInstance(type, true);
-				o.name = shortName;
-			}
-			if (o != null) cache[key] = o;
 			return o;
 		}
 

@@ -48,7 +48,7 @@ namespace UnityEngine
 	public class AssetBundle : Object
 	{
 		string[] scenes = new string[0];
-		public static AssetBundle LoadFromMemory(byte[] binary)
+		static AssetBundle LoadFromMemory(byte[] binary)
 		{
 			AssetBundle a = new AssetBundle();
 			using (JsonDocument doc = JsonDocument.Parse(Encoding.UTF8.GetString(binary)))

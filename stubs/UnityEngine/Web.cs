@@ -83,7 +83,6 @@ namespace UnityEngine
 				return t;
 			}
 		}
-		public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
 		public void Dispose() { }
 	}
 }

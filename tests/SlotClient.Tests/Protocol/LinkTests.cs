@@ -47,7 +47,7 @@ public class LinkTests : LoopLink
     {
         Ask(101, new SlotJoinTableReq { slotId = "s3" }, r => r.slotId, "s3");
         srv.Send(102, new SlotJoinTableAck { tableId = 7, seatno = 1, players = { new PlayerInfo { userId = "p2", seatno = 2, chips = 5000000000 } } });
-        Until(() => SlotProtoHandler._joinTableAck != null && SlotProtoHandler._joinTableAck.tableId == 7);
+        Until(() => SlotProtoHandler.GetPlayerInfoByUID("p2") != null);
         Assert.Equal(5000000000, SlotProtoHandler.GetPlayerInfoByUID("p2").chips);
         SlotProtoHandler.ClearSlotData();
         Ask(105, new SlotGetDataReq { slotId = "s3" }, r => r.slotId, "s3");

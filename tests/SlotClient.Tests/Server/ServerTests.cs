@@ -6,7 +6,6 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using DALROVAN.Data;
-using DALROVAN.Protocol.slot;
 using UnityEngine;
 using Xunit;
 using Assert = Xunit.Assert;
@@ -30,9 +29,10 @@ public sealed class ServerFixture : IDisposable
 		DataStoreAgent.Instance().Uid = Login.uid;
 		DataStoreAgent.Instance().Skey = Login.skey;
 		DataStoreAgent.Instance().UpdateUserData(Login.userData);
+		HitMillionsCasinoSDK.CloseSocket();
 		HitMillionsCasinoSDK.Init();
 		HitMillionsCasinoSDK.SendVerifyReq();
-		Until(() => HitMillionsCasinoSDK._isVerifyOK);
+		Until(() => HitMillionsCasinoSDK._isVerifyOK && User.Session != null);
 	}
 
 	static int FreePort()
