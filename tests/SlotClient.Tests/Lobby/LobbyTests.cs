@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using UnityEngine;
@@ -21,7 +19,7 @@ public class LobbyTests : IDisposable
 	{
 		EngineHost.Root = Path.GetFullPath(Path.Combine(Here(), "../../../.."));
 		EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "lobby-tests-" + Guid.NewGuid().ToString("N"));
-		int http = Port(), tcp = Port();
+		int http = ServerFixture.FreePort(), tcp = ServerFixture.FreePort();
 		srv.Start(http, tcp);
 		URLs.URL_PREFIX = "http://127.0.0.1:" + http;
 		HitMillionsCasinoSDK._serverIP = "127.0.0.1";
@@ -33,15 +31,6 @@ public class LobbyTests : IDisposable
 	public void Dispose() { HitMillionsCasinoSDK.CloseSocket(); srv.Stop(); }
 
 	static string Here([CallerFilePath] string f = "") { return f; }
-
-	static int Port()
-	{
-		var l = new TcpListener(IPAddress.Loopback, 0);
-		l.Start();
-		int p = ((IPEndPoint)l.LocalEndpoint).Port;
-		l.Stop();
-		return p;
-	}
 
 	static void Until(Func<bool> done)
 	{

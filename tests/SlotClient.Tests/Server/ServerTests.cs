@@ -35,7 +35,7 @@ public sealed class ServerFixture : IDisposable
 		Until(() => HitMillionsCasinoSDK._isVerifyOK && User.Session != null);
 	}
 
-	static int FreePort()
+	public static int FreePort()
 	{
 		var l = new TcpListener(IPAddress.Loopback, 0);
 		l.Start();
