@@ -32,9 +32,10 @@ public class LobbyTests : IDisposable
 
 	static string Here([CallerFilePath] string f = "") { return f; }
 
+	// Frames at twice the wall clock: the client's own 12 s HTTP timeout stays well above a loaded machine's answer time.
 	static void Until(Func<bool> done)
 	{
-		for (int i = 0; i < 1500 && !done(); i++) { EngineHost.Step(0.02f); Thread.Sleep(2); }
+		for (int i = 0; i < 1500 && !done(); i++) { EngineHost.Step(0.02f); Thread.Sleep(10); }
 		Assert.True(done());
 	}
 

@@ -52,7 +52,7 @@ public sealed class ServerFixture : IDisposable
 		{
 			EngineHost.Step(0.02f);
 			HitMillionsCasinoSDK.Update();
-			Thread.Sleep(2);
+			Thread.Sleep(10);
 		}
 		Assert.True(done());
 	}
