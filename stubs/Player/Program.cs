@@ -54,7 +54,13 @@ static class Program
 			case "": break;
 			case "click": EngineHost.Click(arg); break;
 			case "press": EngineHost.Press(arg.Substring(0, last), Seconds(arg.Substring(last + 1))); break;
-			case "type": TypeInto(first < 0 ? arg : arg.Substring(0, first), first < 0 ? "" : arg.Substring(first + 1)); break;
+			case "type":
+				// PATH may hold spaces ("UI Root/…"): it is the longest front part that names an object.
+				int cut = arg.Length;
+				while (cut > 0 && EngineHost.Find(arg.Substring(0, cut)) == null) cut = arg.LastIndexOf(' ', cut - 1);
+				if (cut <= 0) cut = first < 0 ? arg.Length : first;
+				TypeInto(arg.Substring(0, cut), cut < arg.Length ? arg.Substring(cut + 1) : "");
+				break;
 			case "key": EngineHost.Key(arg); break;
 			case "wait": EngineHost.RunFor(Seconds(arg)); break;
 			case "dump": Console.Write(EngineHost.Dump(arg)); break;
