@@ -91,8 +91,10 @@ namespace GameServer
 			if (path.StartsWith("/static/"))
 			{
 				string file = Path.GetFullPath(Path.Combine(_s.DataDir, path.Substring(1)));
-				if (!file.StartsWith(Path.GetFullPath(_s.DataDir)) || !File.Exists(file)) { status = 404; return Err(404, "not found"); }
-				byte[] b = File.ReadAllBytes(file);
+				// Pictures (faces, gift backgrounds) that have no file are blank ones, as missing art is.
+				bool picture = path.StartsWith("/static/face/") || path.StartsWith("/static/pic/");
+				if (!file.StartsWith(Path.GetFullPath(_s.DataDir)) || !File.Exists(file) && !picture) { status = 404; return Err(404, "not found"); }
+				byte[] b = File.Exists(file) ? File.ReadAllBytes(file) : new UnityEngine.Texture2D(1, 1).EncodeToPNG();
 				c.Response.ContentType = "application/octet-stream";
 				c.Response.OutputStream.Write(b, 0, b.Length);
 				c.Response.Close();
@@ -102,7 +104,13 @@ namespace GameServer
 			{
 				case "/api/version/check": return Ok(null);
 				case "/api/user/login": return Login(c, f);
-				case "/api/lobby": return Ok(_s.Data("lobby"));
+				case "/api/lobby":
+				{
+					// A gift's background picture is an address on this server.
+					JsonNode l = _s.Data("lobby");
+					foreach (JsonNode g in l["gifts_config"].AsArray()) g["image"] = "http://" + c.Request.Url.Authority + "/static/pic/gift" + g["id"] + ".png";
+					return Ok(l);
+				}
 				case "/api/shop": return Ok(_s.Data("shop"));
 				case "/api/achievement": return Ok(Newer("achievements", q["clientVer"]));
 				case "/api/vipconf": return Ok(Newer("vip", q["clientVer"]));
