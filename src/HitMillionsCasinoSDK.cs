@@ -389,7 +389,6 @@ public static class HitMillionsCasinoSDK
         VerifyReq request = new VerifyReq();
         request.userId = DataStoreAgent.Instance().Uid;
         request.sessionKey = DataStoreAgent.Instance().Skey;
-        _uid = request.userId;
         Debug.Log("SendVerifyReq: userId: " + request.userId + " isInitSocket: " + _isInitSocket);
         SendProtoReq((int)ConnectMsgId.MSGID_VERIFY_REQ, request);
     }

@@ -19,14 +19,8 @@ public static class PandoraConst
 		return DALROVAN.Data.PandoraSlotLinePlay.PANDORA_ICON_GET_ID(x);
 	}
 
-	// [reel, item, 0] = symbol id of the tiles shown before the first spin (the table SlotDiamond and SlotWitch also hold).
-	public static short[,,] reelsConfig = new short[,,] {
-		{ { 2, 1 }, { 3, 1 }, { 1, 1 }, { 4, 1 }, { 9, 1 }, { 2, 1 }, { 5, 1 }, { 1, 1 }, { 6, 1 }, { 1, 1 }, { 7, 1 } },
-		{ { 3, 1 }, { 2, 1 }, { 1, 1 }, { 7, 1 }, { 3, 1 }, { 5, 1 }, { 9, 1 }, { 2, 1 }, { 1, 1 }, { 4, 1 }, { 6, 1 } },
-		{ { 1, 1 }, { 4, 1 }, { 3, 1 }, { 9, 1 }, { 2, 1 }, { 1, 1 }, { 4, 1 }, { 6, 1 }, { 5, 1 }, { 2, 1 }, { 7, 1 } },
-		{ { 2, 1 }, { 9, 1 }, { 1, 1 }, { 6, 1 }, { 5, 1 }, { 3, 1 }, { 7, 1 }, { 4, 1 }, { 5, 1 }, { 2, 1 }, { 9, 1 } },
-		{ { 3, 1 }, { 1, 1 }, { 4, 1 }, { 9, 1 }, { 6, 1 }, { 5, 1 }, { 7, 1 }, { 4, 1 }, { 6, 1 }, { 3, 1 }, { 2, 1 } },
-	};
+	// [reel, item, 0] = symbol id of the tiles shown before the first spin: SlotDiamond's table (SlotWitch holds the same).
+	public static short[,,] reelsConfig = SlotDiamond.reelsConfig;
 
 	// Wheel segments as (multiple, degree), eight of 45 degrees; a 0 row would end the table. A wheel config's multiples must be among these.
 	public static int[,] wheelPayDegree = new int[,] {

@@ -1,6 +1,5 @@
 // Stand-in for the game's server: serves on the host and ports that Resources/Config/server.json names.
 using System;
-using System.IO;
 using System.Text.Json.Nodes;
 using System.Threading;
 
@@ -10,7 +9,7 @@ namespace GameServer
 	{
 		public static int Main(string[] args)
 		{
-			JsonNode s = Server.Setting(Directory.GetCurrentDirectory()) ?? Server.Setting(AppContext.BaseDirectory);
+			JsonNode s = Server.Setting(UnityEngine.EngineHost.Root);
 			if (s == null) { Console.Error.WriteLine("Resources/Config/server.json not found"); return 1; }
 			var web = new Uri((string)s["web"]);
 			var server = new Server();

@@ -33,18 +33,14 @@ namespace GameServer
 		// Where the standalone server and the Player's keep the users: beside the client's saved data.
 		public static string SaveFile
 		{
-			get { return Path.Combine(Environment.GetEnvironmentVariable("SLOTCLIENT_DATA") ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SlotClient"), "gameserver-users.json"); }
+			get { return Path.Combine(UnityEngine.EngineHost.DataPath, "gameserver-users.json"); }
 		}
 
-		// The setting file Resources/Config/server.json, looked for from dir upwards.
-		public static JsonNode Setting(string dir)
+		// The setting file Resources/Config/server.json of the project root (EngineHost.Root), or null.
+		public static JsonNode Setting(string root)
 		{
-			for (; dir != null; dir = Path.GetDirectoryName(dir))
-			{
-				string f = Path.Combine(dir, "Resources", "Config", "server.json");
-				if (File.Exists(f)) return JsonNode.Parse(File.ReadAllText(f));
-			}
-			return null;
+			string f = Path.Combine(root, "Resources", "Config", "server.json");
+			return File.Exists(f) ? JsonNode.Parse(File.ReadAllText(f)) : null;
 		}
 	}
 }

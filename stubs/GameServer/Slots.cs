@@ -76,8 +76,8 @@ namespace GameServer
 
 		public static SlotEngine Engine(State s, User u, string id)
 		{
-			object e;
-			if (u.Engines.TryGetValue(id, out e)) return (SlotEngine)e;
+			SlotEngine e;
+			if (u.Engines.TryGetValue(id, out e)) return e;
 			JsonNode conf = Config(s, id);
 			Type t = conf == null ? null : typeof(SlotEngine).Assembly.GetType("DALROVAN.Data." + (string)conf["name"] + "SlotEngine");
 			if (t == null) return null;

@@ -24,7 +24,7 @@ namespace GameServer
 		[JsonIgnore] public Table Table;
 		public int Seat;
 		[JsonIgnore] public Tcp.Session Session;
-		[JsonIgnore] public Dictionary<string, object> Engines = new Dictionary<string, object>();
+		[JsonIgnore] public Dictionary<string, DALROVAN.Data.SlotEngine> Engines = new Dictionary<string, DALROVAN.Data.SlotEngine>();
 		public Dictionary<string, int> FreeSpins = new Dictionary<string, int>();
 		public Dictionary<string, JsonObject> Persist = new Dictionary<string, JsonObject>();
 	}

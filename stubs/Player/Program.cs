@@ -76,10 +76,9 @@ static class Program
 	static void TypeInto(string path, string text)
 	{
 		GameObject g = EngineHost.Find(path);
-		Component input = null;
-		if (g != null) foreach (Component c in g.GetComponents<Component>()) if (c.GetType().Name == "UIInput") input = c;
+		UIInput input = g == null ? null : g.GetComponent<UIInput>();
 		if (input == null) { Console.WriteLine("no UIInput at " + path); return; }
-		input.GetType().GetProperty("value").SetValue(input, text);
-		input.GetType().GetMethod("Submit", Type.EmptyTypes).Invoke(input, null);
+		input.value = text;
+		input.Submit();
 	}
 }

@@ -141,19 +141,10 @@ namespace UnityEngine
 			else if (f != null && f.FieldType == type) sb.AppendFormat(format, f.GetValue(c));
 		}
 
-		public static void Reset()
-		{
-			foreach (GameObject r in Engine.roots.ToArray()) Engine.DestroyNow(r);
-			Engine.routines.Clear(); Engine.invokes.Clear(); Engine.doomed.Clear();
-			Engine.pendingScene = null;
-			Scenes.current = "";
-			QuitRequested = false;
-		}
-
 		public static void Quit()
 		{
 			foreach (MonoBehaviour mb in Engine.behaviours.ToArray())
-				if (!mb.destroyed && Engine.Method(mb.GetType(), "OnApplicationQuit") != null) Engine.Invoke(mb, "OnApplicationQuit", null, false);
+				if (!mb.destroyed) Engine.Invoke(mb, "OnApplicationQuit", null, false);
 		}
 	}
 }

@@ -113,7 +113,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject r in Engine.roots.ToArray())
 			{
-				Component c = r.activeSelf ? r.GetComponentInChildren(type) : null;
+				Component c = r.GetComponentInChildren(type);
 				if (c != null) return c;
 			}
 			return null;

@@ -15,9 +15,10 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (map == null || loadedFrom != File_)
+				string file = File_;
+				if (map == null || loadedFrom != file)
 				{
-					loadedFrom = File_;
+					loadedFrom = file;
 					map = File.Exists(loadedFrom) ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(loadedFrom)) : new Dictionary<string, JsonElement>();
 				}
 				return map;
@@ -39,7 +40,6 @@ namespace UnityEngine
 		public static void DeleteAll() { Map.Clear(); Save(); }
 		public static void Save()
 		{
-			Directory.CreateDirectory(EngineHost.DataPath);
 			File.WriteAllText(File_, JsonSerializer.Serialize(Map));
 		}
 	}

@@ -22,17 +22,12 @@ namespace UnityEngine
 		{
 			bool view = type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type);
 			string key = (view ? "view" : type.Name) + ":" + path;
+			string file = Path.Combine(EngineHost.Root, "Resources", path);
 			Object o;
 			if (!cache.TryGetValue(key, out o) || !o)
 			{
-				string file = Path.Combine(EngineHost.Root, "Resources", path);
 				o = null;
-				if (view && File.Exists(file + ".json"))
-				{
-					GameObject g = ViewLoader.BuildFile(file + ".json", false);
-					g.name = Path.GetFileName(path);
-					o = g;
-				}
+				if (view && File.Exists(file + ".json")) o = ViewLoader.BuildFile(file + ".json", false);
 				else if (!view && !type.IsAbstract && type != typeof(TextAsset))
 					o = (Object)Activator.CreateInstance(type, true);
 				if (o != null) { o.name = Path.GetFileName(path); cache[key] = o; }
@@ -40,8 +35,7 @@ namespace UnityEngine
 			if (o != null && typeof(Component).IsAssignableFrom(type)) return ((GameObject)o).GetComponent(type);
 			if (o == null && (type == typeof(TextAsset) || type == typeof(Object)))
 			{
-				string f = Path.Combine(EngineHost.Root, "Resources", path);
-				f = File.Exists(f + ".txt") ? f + ".txt" : File.Exists(f + ".json") ? f + ".json" : null;
+				string f = File.Exists(file + ".txt") ? file + ".txt" : File.Exists(file + ".json") ? file + ".json" : null;
 				if (f != null) o = new TextAsset(Path.GetFileName(path), File.ReadAllText(f));
 			}
 			return o;

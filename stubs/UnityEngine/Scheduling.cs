@@ -69,13 +69,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		static void Message(MonoBehaviour mb, string name)
-		{
-			if (Method(mb.GetType(), name) == null) return;
-			IEnumerator e = Invoke(mb, name, null, false) as IEnumerator;
-			if (e != null) StartRoutine(mb, e, name);
-		}
-
 		internal static void Refresh(GameObject g) { Refresh(g, true); }
 		internal static void Refresh(GameObject g, bool deep)
 		{
@@ -85,13 +78,13 @@ namespace UnityEngine
 				if (mb == null || mb.destroyed) continue;
 				if (g.activeInHierarchy)
 				{
-					if (!mb.awoken) { mb.awoken = true; behaviours.Add(mb); Message(mb, "Awake"); }
-					if (mb.enabledSelf && !mb.on && !mb.destroyed && g.activeInHierarchy) { mb.on = true; Message(mb, "OnEnable"); }
-					else if (!mb.enabledSelf && mb.on) { mb.on = false; Message(mb, "OnDisable"); }
+					if (!mb.awoken) { mb.awoken = true; behaviours.Add(mb); Send(mb, "Awake", null); }
+					if (mb.enabledSelf && !mb.on && !mb.destroyed && g.activeInHierarchy) { mb.on = true; Send(mb, "OnEnable", null); }
+					else if (!mb.enabledSelf && mb.on) { mb.on = false; Send(mb, "OnDisable", null); }
 				}
 				else
 				{
-					if (mb.on) { mb.on = false; Message(mb, "OnDisable"); }
+					if (mb.on) { mb.on = false; Send(mb, "OnDisable", null); }
 					StopRoutines(mb, null, null);
 				}
 			}
@@ -182,7 +175,7 @@ namespace UnityEngine
 		static void Each(string name)
 		{
 			foreach (MonoBehaviour mb in behaviours.ToArray())
-				if (mb.on && mb.started && !mb.destroyed && Method(mb.GetType(), name) != null) Invoke(mb, name, null, false);
+				if (mb.on && mb.started && !mb.destroyed) Invoke(mb, name, null, false);
 		}
 
 		internal static void Frame(float dt)
@@ -191,7 +184,7 @@ namespace UnityEngine
 			Input.BeginFrame();
 			for (fixedTime += Time.deltaTime; fixedTime >= Time.fixedDeltaTime; fixedTime -= Time.fixedDeltaTime) Each("FixedUpdate");
 			foreach (MonoBehaviour mb in behaviours.ToArray())
-				if (mb.on && !mb.started && !mb.destroyed) { mb.started = true; Message(mb, "Start"); }
+				if (mb.on && !mb.started && !mb.destroyed) { mb.started = true; Send(mb, "Start", null); }
 			Each("Update");
 			Resume(false);
 			RunInvokes();
@@ -240,8 +233,8 @@ namespace UnityEngine
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb != null && !mb.destroyed)
 			{
-				if (mb.on) { mb.on = false; Message(mb, "OnDisable"); }
-				if (mb.awoken) Message(mb, "OnDestroy");
+				if (mb.on) { mb.on = false; Send(mb, "OnDisable", null); }
+				if (mb.awoken) Send(mb, "OnDestroy", null);
 				StopRoutines(mb, null, null);
 				invokes.RemoveAll(i => i.owner == (object)mb);
 			}

@@ -9,9 +9,7 @@ public class NcEffectBehaviour : MonoBehaviour
 
 public class NcCurveAnimation : NcEffectBehaviour
 {
-	float m_fStartTime;
-
-	public void ResetAnimation() { m_fStartTime = Time.time; }
+	public void ResetAnimation() { }
 }
 
 public static class NsEffectManager

@@ -39,18 +39,8 @@ namespace Facebook.Unity
 		public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
 		public static string AppId { get { return (string)Data["appId"]; } }
 
-		static JsonNode Data { get { if (data == null) data = JsonNode.Parse(File.ReadAllText(FindFile())); return data; } }
+		static JsonNode Data { get { if (data == null) data = JsonNode.Parse(File.ReadAllText(Path.Combine(EngineHost.Root, "stubs", "Plugins", "Facebook", "profile.json"))); return data; } }
 		static string Me { get { return (string)Data["me"]["id"]; } }
-
-		static string FindFile()
-		{
-			string p = Path.Combine(AppContext.BaseDirectory, "profile.json");
-			if (File.Exists(p)) return p;
-			foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
-				for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
-					if (File.Exists(p = Path.Combine(d.FullName, "stubs", "Plugins", "Facebook", "profile.json"))) return p;
-			throw new FileNotFoundException("stubs/Plugins/Facebook/profile.json not found");
-		}
 
 		static void Answer<T>(FacebookDelegate<T> callback, string error, JsonNode raw) where T : IResult
 		{

@@ -1,4 +1,4 @@
-// Stand-in for NGUI's NGUITools and NGUIText helpers, and the layout/animation drivers UIGrid, UIScrollView, UIPlayTween.
+// Stand-in for NGUI's NGUITools and NGUIText helpers, and the drivers UIScrollView, UIPlayTween.
 using System.Text.RegularExpressions;
 using UnityEngine;
 
@@ -59,34 +59,6 @@ public static class NGUIText
 	static readonly Regex Symbol = new Regex(@"\[(-|/?[bisuc]|/?sub|/?sup|url=[^\]]*|/url|[0-9A-Fa-f]{2}|[0-9A-Fa-f]{6}|[0-9A-Fa-f]{8})\]");
 
 	public static string StripSymbols(string text) { return text == null ? null : Symbol.Replace(text, ""); }
-}
-
-public class UIGrid : MonoBehaviour
-{
-	public enum Arrangement { Horizontal, Vertical }
-
-	public Arrangement arrangement = Arrangement.Horizontal;
-	public int maxPerLine;
-	public float cellWidth = 200f;
-	public float cellHeight = 200f;
-	public bool repositionNow;
-
-	void Start() { Reposition(); }
-
-	void Update() { if (repositionNow) { repositionNow = false; Reposition(); } }
-
-	public void Reposition()
-	{
-		int x = 0, y = 0;
-		for (int i = 0; i < transform.childCount; i++)
-		{
-			Transform t = transform.GetChild(i);
-			if (!t.gameObject.activeSelf) continue;
-			float z = t.localPosition.z;
-			t.localPosition = arrangement == Arrangement.Horizontal ? new Vector3(cellWidth * x, -cellHeight * y, z) : new Vector3(cellWidth * y, -cellHeight * x, z);
-			if (++x >= maxPerLine && maxPerLine > 0) { x = 0; ++y; }
-		}
-	}
 }
 
 public class UIScrollView : MonoBehaviour

@@ -80,7 +80,7 @@ public class UIProgressBar : MonoBehaviour
 		get { return mValue; }
 		set
 		{
-			float v = System.Math.Max(0f, System.Math.Min(1f, value));
+			float v = Mathf.Clamp01(value);
 			if (v == mValue) return;
 			mValue = v;
 			if (current != null) return;

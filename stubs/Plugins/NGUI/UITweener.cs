@@ -53,7 +53,7 @@ public abstract class UITweener : MonoBehaviour
 		}
 		if (style == Style.Once && (duration == 0f || mFactor > 1f || mFactor < 0f))
 		{
-			mFactor = Math.Max(0f, Math.Min(1f, mFactor));
+			mFactor = Mathf.Clamp01(mFactor);
 			Sample(mFactor, true);
 			enabled = false;
 			if (current != null) return;
@@ -71,7 +71,7 @@ public abstract class UITweener : MonoBehaviour
 
 	public void Sample(float factor, bool isFinished)
 	{
-		float v = Math.Max(0f, Math.Min(1f, factor));
+		float v = Mathf.Clamp01(factor);
 		if (method == Method.EaseIn) v = 1f - (float)Math.Sin(0.5 * Math.PI * (1f - v));
 		else if (method == Method.EaseOut) v = (float)Math.Sin(0.5 * Math.PI * v);
 		else if (method == Method.EaseInOut) v = v - (float)(Math.Sin(2 * Math.PI * v) / (2 * Math.PI));
@@ -167,6 +167,6 @@ public class TweenRotation : UITweener
 
 	protected override void OnUpdate(float factor, bool isFinished)
 	{
-		transform.localRotation = Quaternion.Euler(new Vector3(Mathf.Lerp(from.x, to.x, factor), Mathf.Lerp(from.y, to.y, factor), Mathf.Lerp(from.z, to.z, factor)));
+		transform.localRotation = Quaternion.Euler(Vector3.Lerp(from, to, factor));
 	}
 }

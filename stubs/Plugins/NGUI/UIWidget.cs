@@ -69,7 +69,7 @@ public class UIWidget : UIRect
 public class UIBasicSprite : UIWidget
 {
 	float mFill = 1f;
-	public float fillAmount { get { return mFill; } set { mFill = System.Math.Max(0f, System.Math.Min(1f, value)); } }
+	public float fillAmount { get { return mFill; } set { mFill = Mathf.Clamp01(value); } }
 }
 
 public class UISprite : UIBasicSprite
@@ -98,7 +98,7 @@ public class UIPanel : UIRect
 	float mAlpha = 1f;
 	public Vector2 clipOffset;
 
-	public override float alpha { get { return mAlpha; } set { mAlpha = System.Math.Max(0f, System.Math.Min(1f, value)); } }
+	public override float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp01(value); } }
 
 	public Vector2 GetWindowSize() { return WindowSize(transform); }
 

@@ -17,8 +17,6 @@ namespace Vectrosity
 		public string endCap;
 		public GameObject vectorObject;
 		static LineManager manager;
-		static Camera cam3D;
-		static Dictionary<string, object[]> endCaps = new Dictionary<string, object[]>();
 
 		public static LineManager lineManager { get { if (manager == null) manager = new LineManager(); return manager; } }
 
@@ -55,11 +53,11 @@ namespace Vectrosity
 
 		public void Draw3D() { }
 
-		public static void SetCamera3D(Camera camera) { cam3D = camera; }
-		public static void ClearCamera3D() { cam3D = null; }
+		public static void SetCamera3D(Camera camera) { }
+		public static void ClearCamera3D() { }
 
-		public static void SetEndCap(string name, EndCap capType, Material material, params Texture2D[] textures) { endCaps[name] = new object[] { capType, material, textures }; }
-		public static void RemoveEndCap(string name) { endCaps.Remove(name); }
+		public static void SetEndCap(string name, EndCap capType, Material material, params Texture2D[] textures) { }
+		public static void RemoveEndCap(string name) { }
 
 		public static void Destroy(ref VectorLine line)
 		{

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 using Assert = Xunit.Assert;
@@ -19,12 +18,7 @@ public class LobbyTests : IDisposable
 	{
 		EngineHost.Root = Path.GetFullPath(Path.Combine(Here(), "../../../.."));
 		EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "lobby-tests-" + Guid.NewGuid().ToString("N"));
-		int http = ServerFixture.FreePort(), tcp = ServerFixture.FreePort();
-		srv.Start(http, tcp);
-		URLs.URL_PREFIX = "http://127.0.0.1:" + http;
-		HitMillionsCasinoSDK._serverIP = "127.0.0.1";
-		HitMillionsCasinoSDK._port = tcp;
-		HitMillionsCasinoSDK.CloseSocket();
+		ServerFixture.Serve(srv);
 		Start();
 	}
 
@@ -32,17 +26,10 @@ public class LobbyTests : IDisposable
 
 	static string Here([CallerFilePath] string f = "") { return f; }
 
-	// Frames at twice the wall clock: the client's own 12 s HTTP timeout stays well above a loaded machine's answer time.
-	static void Until(Func<bool> done)
-	{
-		for (int i = 0; i < 1500 && !done(); i++) { EngineHost.Step(0.02f); Thread.Sleep(10); }
-		Assert.True(done());
-	}
-
 	static void Start()
 	{
 		EngineHost.LoadScene("Loading");
-		Until(() => EngineHost.SceneName == "Lobby" && Label("topUI/btnCollection/tokenCountLabel") != "");
+		ServerFixture.Until(() => EngineHost.SceneName == "Lobby" && Label("topUI/btnCollection/tokenCountLabel") != "");
 		EngineHost.RunFor(0.2f);
 	}
 
@@ -56,7 +43,7 @@ public class LobbyTests : IDisposable
 		string uid = DataStoreAgent.Instance().Uid;
 		Assert.Equal(User.Skey, DataStoreAgent.Instance().Skey);
 		Assert.Equal(5, DataStoreAgent.Instance().GetInterSceneParamInt("new_user_free_cnt"));
-		Until(() => HitMillionsCasinoSDK._isVerifyOK);
+		ServerFixture.Until(() => HitMillionsCasinoSDK._isVerifyOK);
 		Start();
 		Assert.Equal(uid, DataStoreAgent.Instance().Uid);
 		Assert.Single(srv.State.Users);
@@ -85,7 +72,7 @@ public class LobbyTests : IDisposable
 	{
 		Assert.Equal("COLLECT", Label("topUI/btnCollection/tokenCountLabel"));
 		EngineHost.Click("UI Root/topUI/btnCollection");
-		Until(() => Label("xiaui/MyInfo/cash") == "52,000");
+		ServerFixture.Until(() => Label("xiaui/MyInfo/cash") == "52,000");
 		Assert.Equal(52000, User.Chips);
 		Assert.StartsWith("00:59:", Label("topUI/btnCollection/tokenCountLabel"));
 		EngineHost.Click("UI Root/topUI/btnCollection");

@@ -1,5 +1,3 @@
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using DALROVAN.HitMillions.Net;
 using DALROVAN.Protocol.connect;
@@ -31,10 +29,7 @@ public class FramingTests : LoopLink
     [Fact]
     public void FailedConnectRetriedFromItsNoticeDoesNotThrow()
     {
-        var l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        var dead = new SocketClient("127.0.0.1", ((IPEndPoint)l.LocalEndpoint).Port);
-        l.Stop();
+        var dead = new SocketClient("127.0.0.1", ServerFixture.FreePort());
         int n = 0;
         dead.OnNotify += (s, e) => { if (Interlocked.Increment(ref n) < 3) dead.Reconnect(); };
         dead.Connect();

@@ -19,17 +19,12 @@ public sealed class ServerFixture : IDisposable
 	public ServerFixture()
 	{
 		EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "server-tests-" + Guid.NewGuid().ToString("N"));
-		int http = FreePort(), tcp = FreePort();
-		Server.Start(http, tcp);
-		URLs.URL_PREFIX = "http://127.0.0.1:" + http;
-		HitMillionsCasinoSDK._serverIP = "127.0.0.1";
-		HitMillionsCasinoSDK._port = tcp;
+		Serve(Server);
 		WebServiceClient.Instance().Login(null, null, true, r => Login = r);
 		Until(() => Login != null);
 		DataStoreAgent.Instance().Uid = Login.uid;
 		DataStoreAgent.Instance().Skey = Login.skey;
 		DataStoreAgent.Instance().UpdateUserData(Login.userData);
-		HitMillionsCasinoSDK.CloseSocket();
 		HitMillionsCasinoSDK.Init();
 		HitMillionsCasinoSDK.SendVerifyReq();
 		Until(() => HitMillionsCasinoSDK._isVerifyOK && User.Session != null);
@@ -44,16 +39,24 @@ public sealed class ServerFixture : IDisposable
 		return p;
 	}
 
+	// Starts server on two free loopback ports and points the client's web prefix and socket at them, with no socket open.
+	public static void Serve(GameServer.Server server)
+	{
+		int http = FreePort(), tcp = FreePort();
+		server.Start(http, tcp);
+		URLs.URL_PREFIX = "http://127.0.0.1:" + http;
+		HitMillionsCasinoSDK._serverIP = "127.0.0.1";
+		HitMillionsCasinoSDK._port = tcp;
+		HitMillionsCasinoSDK.CloseSocket();
+	}
+
 	public GameServer.User User { get { return Server.State.Users[Login.uid]; } }
 
+	// Frames at twice the wall clock: the client's own 12 s HTTP timeout stays well above a loaded machine's answer time.
+	// The kept DataStoreAgent's Update runs HitMillionsCasinoSDK.Update (heartbeat, socket messages) each frame.
 	public static void Until(Func<bool> done)
 	{
-		for (int i = 0; i < 1500 && !done(); i++)
-		{
-			EngineHost.Step(0.02f);
-			HitMillionsCasinoSDK.Update();
-			Thread.Sleep(10);
-		}
+		for (int i = 0; i < 1500 && !done(); i++) { EngineHost.Step(0.02f); Thread.Sleep(10); }
 		Assert.True(done());
 	}
 
