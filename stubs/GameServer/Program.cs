@@ -11,11 +11,7 @@ namespace GameServer
 		{
 			JsonNode s = Server.Setting(UnityEngine.EngineHost.Root);
 			if (s == null) { Console.Error.WriteLine("Resources/Config/server.json not found"); return 1; }
-			var web = new Uri((string)s["web"]);
-			var server = new Server();
-			server.State.Load(Server.SaveFile);
-			server.Start(web.Port, (int)s["port"], (string)s["host"]);
-			Console.WriteLine("game server on " + web + " and tcp " + s["host"] + ":" + s["port"]);
+			Server server = Server.StartFromSetting(s);
 			var done = new ManualResetEvent(false);
 			Console.CancelKeyPress += (o, e) => { e.Cancel = true; done.Set(); };
 			AppDomain.CurrentDomain.ProcessExit += (o, e) => done.Set();

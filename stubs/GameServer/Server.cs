@@ -30,6 +30,16 @@ namespace GameServer
 			if (_tcp != null) _tcp.Stop();
 		}
 
+		// The standalone server's and the Player's start: the setting's host and ports, the users kept from the last run.
+		public static Server StartFromSetting(JsonNode s)
+		{
+			var server = new Server();
+			server.State.Load(SaveFile);
+			server.Start(new Uri((string)s["web"]).Port, (int)s["port"], (string)s["host"]);
+			Console.WriteLine("game server stand-in on " + s["web"] + " and tcp " + s["host"] + ":" + s["port"]);
+			return server;
+		}
+
 		// Where the standalone server and the Player's keep the users: beside the client's saved data.
 		public static string SaveFile
 		{

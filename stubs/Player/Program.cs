@@ -36,10 +36,7 @@ static class Program
 		if (s == null) return;
 		try { using (var c = new System.Net.Sockets.TcpClient()) c.Connect((string)s["host"], (int)s["port"]); return; }
 		catch (System.Net.Sockets.SocketException) { }
-		var server = new GameServer.Server();
-		server.State.Load(GameServer.Server.SaveFile);
-		server.Start(new Uri((string)s["web"]).Port, (int)s["port"], (string)s["host"]);
-		Console.WriteLine("game server stand-in started on " + s["web"] + " and tcp " + s["host"] + ":" + s["port"]);
+		GameServer.Server.StartFromSetting(s);
 	}
 
 	static float Seconds(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
