@@ -128,6 +128,8 @@ namespace UnityEngine
 				Show(c, "text", typeof(string), " \"{0}\"", sb);
 				Show(c, "spriteName", typeof(string), " [{0}]", sb);
 				Show(c, "value", typeof(float), " ={0}", sb);
+				SpriteRenderer sr = c as SpriteRenderer;
+				if (sr != null && sr.enabled && (object)sr.sprite != null) sb.Append(" <").Append(sr.sprite.name).Append('>');
 			}
 			sb.AppendLine();
 			foreach (Transform ch in g.transform.children) Dump(ch.gameObject, depth + 1, sb);
