@@ -1289,6 +1289,8 @@ public partial class DataStoreAgent : MonoBehaviour {
             return "Diamond";
         else if (slotMachineId == "s9")
             return "Witch";
+        else if (slotMachineId == "s10")
+            return "IceFire";
 
         return null;
     }

@@ -5,6 +5,7 @@ namespace DALROVAN.Data
 		public DiamondSlotEngine()
 		{
 			_id = "s8";
+			_matrixRow = 5;
 		}
 
 		public override string MachineName { get { return "Diamond"; } }

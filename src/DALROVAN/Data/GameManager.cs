@@ -79,6 +79,7 @@ public class GameManager {
 		case SlotGameName.MYTHSOFGREECE:
 			slotGameEngine = new MythsOfGreeceSlotEngine();
 			break;
+		case SlotGameName.s10:
 		case SlotGameName.ICEFIRE:
 			slotGameEngine = new IceFireSlotEngine();
 			break;

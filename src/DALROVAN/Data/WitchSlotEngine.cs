@@ -11,6 +11,7 @@ namespace DALROVAN.Data
 		public WitchSlotEngine ()
 		{
 			_id = "s9";
+			_matrixRow = 5;
 		}
 
         public override string MachineName

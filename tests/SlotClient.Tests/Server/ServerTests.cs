@@ -92,8 +92,8 @@ public class ServerTests : IClassFixture<ServerFixture>
 		LobbyData lobby = null;
 		WebServiceClient.Instance().GetLobby(d => lobby = d);
 		ServerFixture.Until(() => lobby != null);
-		Assert.Equal(9, lobby.items.FindAll(i => i.type == 3).Count);
-		Assert.Equal("s9", lobby.items[lobby.items.Count - 1].gameId);
+		Assert.Equal(10, lobby.items.FindAll(i => i.type == 3).Count);
+		Assert.Equal("s10", lobby.items[lobby.items.Count - 1].gameId);
 		Assert.Equal(20, lobby.levelConfig.Count);
 		Assert.Equal(2000, lobby.freeChipsConf.amount);
 		Assert.Equal(10001, lobby.giftsConf.items[0].id);

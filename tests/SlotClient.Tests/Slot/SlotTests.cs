@@ -14,6 +14,11 @@ public class SlotTests : IDisposable
 
 	public SlotTests()
 	{
+		Start();
+	}
+
+	void Start()
+	{
 		EngineHost.Root = Path.GetFullPath(Path.Combine(Here(), "../../../.."));
 		EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "slot-tests-" + Guid.NewGuid().ToString("N"));
 		ServerFixture.Serve(srv);
@@ -74,5 +79,35 @@ public class SlotTests : IDisposable
 		Assert.Equal(50000 - ack.payToken + ack.totalLinePayout + ack.totalMiniGamePayout, User.Chips);
 		Assert.Equal(User.Chips.ToString("#,##0"), Label(Bottom + "MyInfo/MyCashLabel"));
 		Assert.Equal(User.Chips, DataStoreAgent.Instance().getUserChip());
+	}
+
+	[Fact]
+	public void MachineNotBuiltInIsDownloadedByTheFirstTapAndEnteredByTheNext()
+	{
+		EngineHost.Click("UI Root/menuView/Widget/s2/BGSprite");
+		ServerFixture.Until(() => DataStoreAgent.Instance().IsGameAssetBundleCached("s2", 1));
+		EngineHost.RunFor(2);
+		Assert.Equal("Lobby", EngineHost.SceneName);
+		Enter("s2", "LuckyVegas");
+		Assert.Equal("s2", User.Game);
+		Assert.NotNull(EngineHost.Find("UI Root/mainCamera/GameMain/Reels/Reel05/ReelItem06"));
+	}
+
+	[Fact]
+	public void IceFireHasALobbyTileAndItsSceneSpinsWithItsEngine()
+	{
+		User.Exp = 30000;
+		HitMillionsCasinoSDK.CloseSocket();
+		Start();
+		ServerFixture.Until(() => DataStoreAgent.Instance().IsGameDataCached("s10", 1));
+		EngineHost.Click("UI Root/menuView/Widget/s10/BGSprite");
+		ServerFixture.Until(() => DataStoreAgent.Instance().IsGameAssetBundleCached("s10", 1));
+		Enter("s10", "IceFire");
+		Assert.Equal("s10", User.Game);
+		Assert.Equal(159, EngineHost.Find("UI Root/mainCamera/GameMain/Reels/Reel02").transform.localPosition.x);
+		SlotSpinAck ack = Spin();
+		short[,] m = Matrix(ack);
+		for (int reel = 0; reel < 5; reel++)
+			Assert.Equal(m[0, reel] - 1, Reel(reel, 5));
 	}
 }
