@@ -87,17 +87,6 @@ namespace GameServer
 			return engine;
 		}
 
-		static int Pick(JsonArray list, System.Random rnd)
-		{
-			if (list[0] is JsonArray)
-			{
-				int r = rnd.Next(list.Sum(x => (int)x[1]));
-				foreach (JsonNode x in list)
-					if ((r -= (int)x[1]) < 0) return (int)x[0];
-			}
-			return (int)list[rnd.Next(list.Count)];
-		}
-
 		// Spins u's current machine; chips move on u: the bet out, line and mini-game wins in.
 		public static SlotSpinAck Spin(State s, User u, int betLines, int betUnit, out long win)
 		{
@@ -115,35 +104,9 @@ namespace GameServer
 			u.Chips -= pay;
 			if (wasFree) free--;
 			JsonNode conf = Config(s, u.Game);
-			var rnd = new System.Random();
-			long mini = r.TotalMiniGamePayout;
-			foreach (var m in conf.AsObject().Where(p => p.Key == "scatter" || p.Key == "bonus"))
-			{
-				if ((m.Key == "scatter" ? r.Scatter : r.Bonus) < (int)m.Value["count"]) continue;
-				string trig = (string)m.Value["trigger"];
-				JsonArray spec = conf["results"]?[trig]?.AsArray();
-				JsonArray list = conf["miniGame"]?[trig]?.AsArray();
-				if (spec == null || list == null) continue;
-				var g = new SlotGameResult { name = trig, resultId = (int)spec[0], resultType = (string)spec[1], lineNum = r.BetLines };
-				int v = Pick(list, rnd);
-				if (g.resultType.Contains("FREEPLAY"))
-				{
-					g.bonusPayout = v;
-					g.listData = "null";
-					free += v;
-				}
-				else
-				{
-					var picks = new List<int> { v, Pick(list, rnd), Pick(list, rnd) };
-					g.multiplier = v;
-					g.bonusPayout = v * r.BetUnit;
-					g.totalPayout = v * r.BetUnit;
-					g.listData = JsonSerializer.Serialize(picks);
-					mini += g.totalPayout;
-					u.Chips += g.totalPayout;
-				}
-				ack.gameResults.Add(g);
-			}
+			long mini = r.TotalMiniGamePayout, trust = 0;
+			MiniGames.Play(conf, r, u, engine, ack, ref free, ref mini, ref trust);
+			u.Trust += trust;
 			u.FreeSpins[u.Game] = free;
 			short[,] mx = r.Matrix;
 			ack.matrix = JsonSerializer.Serialize(Enumerable.Range(0, mx.GetLength(0)).Select(i => Enumerable.Range(0, mx.GetLength(1)).Select(j => mx[i, j])));

@@ -85,7 +85,7 @@ namespace DALROVAN.MiniGame
                     }
                 }
             }
-            if (null == item) return false;
+            if (null == item) { ExitMiniGame(); return false; }
             item.ShowChoice(0.5f, null);
 
             StartCoroutine(BonusHotweenAnim());

@@ -113,7 +113,10 @@ public class DiamondRedRoseFly : MiniGame
 			}
 		}
 		if(reelItem == null)
+		{
+			ExitMiniGame();
 			return false;
+		}
 		
 		StartCoroutine(BonusHotweenAnim());
 		

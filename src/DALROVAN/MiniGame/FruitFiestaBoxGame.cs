@@ -103,7 +103,10 @@ namespace DALROVAN.MiniGame
             }
 
             if (choiceObj == null)
+            {
+                ExitMiniGame();
                 return false;
+            }
 
             choiceObj.ShowChoice();
 

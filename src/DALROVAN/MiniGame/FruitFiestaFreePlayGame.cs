@@ -106,7 +106,7 @@ namespace DALROVAN.MiniGame
                 {
                     Animator anim = tf.gameObject.GetComponent<Animator>() as Animator;
                     anim.enabled = false;
-                    tf.localScale = bonusButtonOriginScales[i];
+                    tf.localScale = bonusButtonOriginScales[i++];
                 }
                 _miniGameBG.SetActive(false);
                 _gameRoot.SetActive(false);

@@ -78,6 +78,7 @@ namespace DALROVAN.MiniGame
 			if(false == base.OnMiniGameResult(result, next)) return false;
 
 			this._bonusGameObject = null;
+			this._bonusItem = null;
 			for (int i = 0; i < 5; i++)
 			{
 				for (int j = 0; j < 3; j++)
@@ -107,7 +108,7 @@ namespace DALROVAN.MiniGame
 				}
 			}
 			
-			if(this._bonusItem == null) return false;
+			if(this._bonusItem == null) { this.ExitMiniGame(); return false; }
 			this._bonusItem.ShowChoice(0.5f, null);
 			StartCoroutine(this.BonusHotweenAnim());
 

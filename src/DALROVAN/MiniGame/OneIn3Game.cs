@@ -22,6 +22,7 @@ namespace DALROVAN.MiniGame
 		protected override void Awake()
 		{
 			base.Awake();
+			_resuldId = (MiniGameResultId)_resultId;
 
 			//获取所有可用按钮
 			int itemId = 1;

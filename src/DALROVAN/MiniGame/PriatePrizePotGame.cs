@@ -73,7 +73,7 @@ namespace DALROVAN.MiniGame
             if (result.Multiplier > 0)
             {
                 System.Action sFullStar = ()=>{
-                    HOTweenExt.TweenLabelNumber(_lableEnergyPercent, (int)lPercent, result.BonusPayout, 0.5f, Holoville.HOTween.EaseType.Linear, "#%");
+                    HOTweenExt.TweenLabelNumber(_lableEnergyPercent, (int)lPercent, result.BonusPayout, 0.5f, Holoville.HOTween.EaseType.Linear, "0'%'");
                     int iT = (int)lPercent*10;
                     int iN = result.BonusPayout*10;
                     HOTweenExt.TweenFillAmount(_spritePercent, iT, iN, 0.5f, Holoville.HOTween.EaseType.EaseOutQuad);

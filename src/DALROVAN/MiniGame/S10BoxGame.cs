@@ -96,7 +96,10 @@ namespace DALROVAN.MiniGame
             }
 
             if (bonusItem == null)
+            {
+                ExitMiniGame();
                 return false;
+            }
 
             bonusItem.ShowChoice(0.5f);
 

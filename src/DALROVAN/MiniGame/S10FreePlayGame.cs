@@ -116,7 +116,7 @@ namespace DALROVAN.MiniGame
                     Animator animator = btnTransform.gameObject.GetComponent<Animator>();
                     animator.enabled = false;
 
-                    btnTransform.localScale = bonusButtonOriginScales[btnCount];
+                    btnTransform.localScale = bonusButtonOriginScales[btnCount++];
                 }
                 _miniGameBG.SetActive(false);
                 _gameRoot.SetActive(false);
