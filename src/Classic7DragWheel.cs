@@ -191,6 +191,7 @@ public class Classic7DragWheel : MonoBehaviour
         StartCoroutine(Utilities.DelayAction(exitDelay,()=>{
             _exitGaming = true;
             Messenger.Broadcast("GAME_MSG_DISPLAY_WHEEL_RESULT");
+            EndSpinWheel();
         }));
 
     }

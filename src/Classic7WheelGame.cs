@@ -292,6 +292,9 @@ public class Classic7WheelGame : MiniGame
         {
             _wheelObj = wheelObj;
             _wheelObj.SetActive(true);
+            _wheelCamera.SetActive(true);
+            _light.SetActive(true);
+            _btnSpin.gameObject.SetActive(true);
 
             //보너스 값이 달라져서 값 넣어주면서 다시 후부.. ㅠㅠ
             _result.BonusPayout = _betUnit * _result.Multiplier;

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Animation, AnimationState and Animator: play state kept by name, a clip plays for its length in game time.
+// Stand-in for UnityEngine.Animation, AnimationState and Animator: play state kept by name, a clip plays for its length in game time
+// and its events reach the object's scripts on time. An Animator's states are clips by name; SetBool(p, true) enters the state named p.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -47,6 +48,7 @@ namespace UnityEngine
 			}
 			foreach (AnimationState o in states) o.end = float.NegativeInfinity;
 			s.end = Time.time + (s.clip != null ? s.clip.length : 0f);
+			Engine.Cue(this, s.clip);
 			return true;
 		}
 
@@ -72,10 +74,15 @@ namespace UnityEngine
 	public class Animator : Behaviour
 	{
 		readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+		[SerializeField] List<AnimationState> states = new List<AnimationState>();
 		public float speed = 1f;
 
-		public void Play(string stateName) { }
-		public void SetBool(string name, bool value) { bools[name] = value; }
+		public void Play(string stateName)
+		{
+			AnimationState s = states.Find(x => x.name == stateName);
+			if (s != null) Engine.Cue(this, s.clip);
+		}
+		public void SetBool(string name, bool value) { bools[name] = value; if (value) Play(name); }
 		public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) && v; }
 		public void Rebind() { bools.Clear(); }
 	}

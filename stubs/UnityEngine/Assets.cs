@@ -74,5 +74,13 @@ namespace UnityEngine
 	public class AnimationClip : Object
 	{
 		public float length;
+		public AnimationEvent[] events = new AnimationEvent[0];
+	}
+
+	// A clip's event: at time into the clip, the engine sends functionName to the animated object's scripts.
+	public class AnimationEvent
+	{
+		public float time;
+		public string functionName;
 	}
 }

@@ -156,6 +156,27 @@ namespace UnityEngine
 			routines.RemoveAll(c => c.done);
 		}
 
+		// Animation events waiting for their time: (animation component, event, time due).
+		static List<(Behaviour, AnimationEvent, float)> cues = new List<(Behaviour, AnimationEvent, float)>();
+
+		internal static void Cue(Behaviour anim, AnimationClip clip)
+		{
+			cues.RemoveAll(c => c.Item1 == (object)anim);
+			if (clip != null) foreach (AnimationEvent e in clip.events) cues.Add((anim, e, Time.time + e.time));
+		}
+
+		static void RunCues()
+		{
+			foreach (var c in cues.ToArray())
+			{
+				if (c.Item1.destroyed) { cues.Remove(c); continue; }
+				Animator a = c.Item1 as Animator;
+				if (Time.time < c.Item3 || a != null && a.speed == 0f) continue;
+				cues.Remove(c);
+				c.Item1.gameObject.SendMessage(c.Item2.functionName, null, SendMessageOptions.DontRequireReceiver);
+			}
+		}
+
 		internal static void AddInvoke(MonoBehaviour mb, string name, float time, float rate)
 		{
 			invokes.Add(new Invocation { owner = mb, method = name, at = Time.time + time, rate = rate });
@@ -188,6 +209,7 @@ namespace UnityEngine
 			Each("Update");
 			Resume(false);
 			RunInvokes();
+			RunCues();
 			Each("LateUpdate");
 			Each("OnGUI");
 			Resume(true);

@@ -40,6 +40,9 @@ namespace DALROVAN.MiniGame
             base.Awake();
 
             _resuldId = MiniGameResultId.FruitFiesta_Wheel;
+
+            Messenger.AddListener<Action>("CONTINUE_WHEEL_GAME", OnContinueWheelGame);
+            Messenger.AddListener("Exit_Bonus_Wheel", ExitBonusWheel);
         }
 
         protected override bool OnMiniGameResult(IMiniGameResult result, Action next)
@@ -47,9 +50,27 @@ namespace DALROVAN.MiniGame
             if (!base.OnMiniGameResult(result, next))
                 return false;
 
-            ExitMiniGame();
+            _betUnit = _result.BonusPayout / _result.Multiplier;
+            SlotBase.Inst.DisEnableBottomBts();
+            _gameRoot.SetActive(true);
+            // DragWheel spins to the multiple; WheelGameResult offers back (Exit_Bonus_Wheel) or continue.
+            Messenger.Broadcast<IMiniGameResult, Action>("GAME_MSG_WHEEL_INITIALIZE", _result, _nextAction);
 
             return true;
+        }
+
+        private void OnContinueWheelGame(Action action)
+        {
+            _result.BonusPayout = _betUnit * _result.Multiplier;
+            _result.TotalPayout += _result.BonusPayout;
+            Messenger.Broadcast<IMiniGameResult, Action>("GAME_MSG_WHEEL_INITIALIZE", _result, _nextAction);
+        }
+
+        private void ExitBonusWheel()
+        {
+            _gameRoot.SetActive(false);
+            SlotBase.Inst.EnableBottomBts();
+            ExitMiniGame();
         }
     }
 }
