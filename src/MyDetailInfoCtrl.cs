@@ -111,7 +111,7 @@ public class MyDetailInfoCtrl : MonoBehaviour
 		if(null == _instance)
 		{
 			var go = PrefebFactory.CreateInRoot("MyDetailInfo");
-			_instance = go.AddComponent<MyDetailInfoCtrl>();
+			_instance = go.GetComponent<MyDetailInfoCtrl>();
 		}
 		return _instance;
 	}

@@ -32,6 +32,7 @@ public class ToutnamentModel
     public void GenTestData()
     {
         DateTime now = DateTime.Now;
+        _toutnamentItems.Clear();
         for (int i = 0; i < 5; i++)
         {
             ToutnamentItem item = new ToutnamentItem();

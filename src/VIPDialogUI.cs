@@ -99,8 +99,9 @@ public class VIPDialogUI : MonoBehaviour {
 	{
 		for (int i = 0; i < _vipConfigList.Count; ++i) {
 			if (_vipLevel == _vipConfigList[i].level) {
-				Debug.Log("GetNextLevelExp, level: " + _vipLevel + " nextLevel: " + _vipConfigList[++i].level);
-				return _vipConfigList[i++].exp;
+				int next = System.Math.Min(i + 1, _vipConfigList.Count - 1);
+				Debug.Log("GetNextLevelExp, level: " + _vipLevel + " nextLevel: " + _vipConfigList[next].level);
+				return _vipConfigList[next].exp;
 			}
 		}
 		return _vipConfigList[0].exp;

@@ -248,7 +248,7 @@ public class WheelGameInLobby : MonoBehaviour {
 		int cost = _spinCost + _addiBonusCost[_addiIndex];
 		long userCoin = DataStoreAgent.Instance().getUserChip();
 		long spinNum = userCoin - cost;
-		if(spinNum >= cost){
+		if(spinNum >= 0){
 			sbCost.Append(cost);
 			sbCost.Append(" ");
 			DataStoreAgent.Instance().modifyUserChip(-cost);

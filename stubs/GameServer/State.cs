@@ -12,7 +12,7 @@ namespace GameServer
 {
 	public class User
 	{
-		public string Uid, Skey, DeviceId, FbId, Name = "Guest", Gender = "0", InviteCode, InviteBy = "";
+		public string Uid, Skey, DeviceId, FbId, Name = "", Gender = "0", InviteCode, InviteBy = "";
 		public long Chips, Exp, DailyWin;
 		public int VipPoints, Age, PicID;
 		public DateTime LastClaimFree = DateTime.UtcNow;
