@@ -92,12 +92,17 @@ namespace UnityEngine
 
 		public static GameObject Find(string name)
 		{
+			bool rooted = name.StartsWith("/");
 			name = name.TrimStart('/');
 			foreach (GameObject r in Engine.roots.ToArray())
 			{
 				if (!r.activeSelf0 || r.destroyed) continue;
 				if (r.name == name) return r;
 				Transform t = name.Contains("/") ? (name.StartsWith(r.name + "/") ? r.transform.Find(name.Substring(r.name.Length + 1)) : null) : Search(r.transform, name);
+				// A path without a leading '/' may start below a root, as the engine's Find allows.
+				int cut = name.IndexOf('/');
+				Transform top = t == null && !rooted && cut > 0 ? Search(r.transform, name.Substring(0, cut)) : null;
+				if (top != null) t = top.Find(name.Substring(cut + 1));
 				if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
 			}
 			return null;
