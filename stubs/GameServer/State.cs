@@ -12,7 +12,7 @@ namespace GameServer
 {
 	public class User
 	{
-		public string Uid, Skey, DeviceId, FbId, Name = "Guest", Gender = "0", InviteCode, InviteBy = "";
+		public string Uid, Skey, DeviceId, FbId, Name = "", Gender = "0", InviteCode, InviteBy = "";
 		public long Chips, Exp, DailyWin;
 		// What the client may still add by its own count of a trust-client mini-game (DOND, wheels).
 		public long Trust;
