@@ -14,8 +14,8 @@ public class DALROVANSocialKitFacebook : MonoBehaviour
     //cache
     private string myName;
     private UnityEngine.Texture2D myHeadTex;
-    private List<DALROVANSocialKitPlayerProfile> myInvitableFriends;
-    private Dictionary<string, UnityEngine.Texture2D> myInvitableFriendHead;
+    public List<DALROVANSocialKitPlayerProfile> myInvitableFriends;
+    public Dictionary<string, UnityEngine.Texture2D> myInvitableFriendHead = new Dictionary<string, UnityEngine.Texture2D>();
     private int MAX_FRINED_FETCHED = 100;
 
     public static DALROVANSocialKitFacebook Inst()
@@ -318,7 +318,13 @@ public class DALROVANSocialKitFacebook : MonoBehaviour
 
     public void Init(Action<bool> cb)
     {
-        FB.Init(() => cb(true));
+        FB.Init(() =>
+        {
+            cb(true);
+            List<Action> pending = pendingOperationsBeforeInitFinished;
+            pendingOperationsBeforeInitFinished = new List<Action>();
+            foreach (Action op in pending) op();
+        });
     }
 
     public bool hasInited()

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 
-// The friends screen's invitable-friend state over the Facebook social kit, and the invite reward (200 chips a friend, as InteractiveInvite gives).
+// The friends screen's invite bookkeeping beside the Facebook social kit (which holds the invitable friends, their heads
+// and the invitation), and the invite reward (200 chips a friend, as InteractiveInvite gives).
 public class FacebookOpenGraph
 {
 	static FacebookOpenGraph _inst;
@@ -10,23 +10,7 @@ public class FacebookOpenGraph
 
 	// Names already invited: their invite buttons are hidden.
 	public static List<string> _excludeNames = new List<string>();
-	public List<DALROVANSocialKitPlayerProfile> invitableUsers;
-	public Dictionary<string, Texture2D> invitableUserHead = new Dictionary<string, Texture2D>();
 	public List<string> invitFriendIds = new List<string>();
-
-	public void GetInvitableFriends(Action<bool> cb)
-	{
-		DALROVANSocialKitFacebook.Inst().GetMyInvitableFriends(list => {
-			invitableUsers = list;
-			cb(list != null);
-		});
-	}
-
-	// Answers the kit's result and the number of friends invited.
-	public static void SendInvitation(List<string> ids, Action<int, string> cb)
-	{
-		DALROVANSocialKitFacebook.Inst().SendInvitation(ids, result => cb(result, ids.Count.ToString()));
-	}
 
 	public static void InviteFriendsRewards(string name, string count)
 	{

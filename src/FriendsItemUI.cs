@@ -8,14 +8,14 @@ public class FriendsItemUI : MonoBehaviour {
 	public void OnBtnInviteClick()
 	{
 		Debug.Log("index: "+ index + " name: "+ _nameLabel.text);
-		var item = FacebookOpenGraph.Inst.invitableUsers[index];
+		var item = DALROVANSocialKitFacebook.Inst().myInvitableFriends[index];
 		var list = new System.Collections.Generic.List<string>();
 		list.Add(item.userId);
-		FacebookOpenGraph.SendInvitation(list,(int reslut,string text)=>
+		DALROVANSocialKitFacebook.Inst().SendInvitation(list,(int reslut)=>
 		                        {
 					if(reslut==-1)
 						return;
-					FacebookOpenGraph.InviteFriendsRewards(_nameLabel.text,text);
+					FacebookOpenGraph.InviteFriendsRewards(_nameLabel.text,list.Count.ToString());
 		});
 	}
 	public void SetName(string name)

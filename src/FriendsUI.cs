@@ -47,16 +47,16 @@ public class FriendsUI : MonoBehaviour {
 					sk.Login((int loginResult)=>
 					         {
 						Debug.Log("InitSdk sk.Login,result: "+ loginResult );
-						FacebookOpenGraph.Inst.GetInvitableFriends(QueryCallback);
+						sk.GetMyInvitableFriends(list => QueryCallback(list != null));
 					});
 				}
 			});
 		}else{
 			Debug.Log("InitSdk sk.hasLoggedIn,hasLoggedIn: "+ sk.hasLoggedIn() );
 			if(!sk.hasLoggedIn())
-				sk.Login((int result)=>FacebookOpenGraph.Inst.GetInvitableFriends(QueryCallback));
+				sk.Login((int result)=>sk.GetMyInvitableFriends(list => QueryCallback(list != null)));
 			else
-				FacebookOpenGraph.Inst.GetInvitableFriends(QueryCallback);
+				sk.GetMyInvitableFriends(list => QueryCallback(list != null));
 				
 		}
 	}
@@ -78,14 +78,14 @@ public class FriendsUI : MonoBehaviour {
 	
 	void InitFriendsInfo()
 	{
-		var list = FacebookOpenGraph.Inst.invitableUsers;
+		var list = sk.myInvitableFriends;
 		if(list==null) return;
 		var count = list.Count;
 		for(int i =0;i<count;i++)
 		{
 			var itemNo = i;
 			var index = itemNo/2;
-			var item = FacebookOpenGraph.Inst.invitableUsers[itemNo];
+			var item = list[itemNo];
             FacebookOpenGraph.Inst.invitFriendIds.Add(item.userId);
 
 			var inst = GameObject.Instantiate(_userPrefeb) as GameObject;
@@ -107,16 +107,16 @@ public class FriendsUI : MonoBehaviour {
 			itemUI.gameObject.SetActive(true);
 			itemUI.index = itemNo;
 			Texture2D tex;
-			if(FacebookOpenGraph.Inst.invitableUserHead.TryGetValue(item.userName,out tex))
+			if(sk.myInvitableFriendHead.TryGetValue(item.userName,out tex))
 			{
 				itemUI.SetFrindsHeadTexture(tex);
 			}
 			else 
 				StartCoroutine(GetFriendPic(item.picUrl,item.userName,(tex2d,name)=>{
 					itemUI.SetFrindsHeadTexture(tex2d);
-					if(FacebookOpenGraph.Inst.invitableUserHead.ContainsKey(name))
-						FacebookOpenGraph.Inst.invitableUserHead.Remove(name);
-					FacebookOpenGraph.Inst.invitableUserHead.Add(name,tex2d);
+					if(sk.myInvitableFriendHead.ContainsKey(name))
+						sk.myInvitableFriendHead.Remove(name);
+					sk.myInvitableFriendHead.Add(name,tex2d);
 				}));
 		}
 	}
@@ -138,12 +138,13 @@ public class FriendsUI : MonoBehaviour {
 	public void OnClickBtnInviteAll()
 	{
 		if(FacebookOpenGraph.Inst.invitFriendIds.Count == 0) return;
-		FacebookOpenGraph.SendInvitation(FacebookOpenGraph.Inst.invitFriendIds,(int reslut,string text)=>
+		var ids = FacebookOpenGraph.Inst.invitFriendIds;
+		sk.SendInvitation(ids,(int reslut)=>
 		{
 			if(reslut==-1)
 				return;
             LocalStorageHelper.UpdateMiscIntConf("invite_all",1);
-			FacebookOpenGraph.InviteFriendsRewards(null,text);
+			FacebookOpenGraph.InviteFriendsRewards(null,ids.Count.ToString());
 		});
 	}
 	public bool IsShowing()

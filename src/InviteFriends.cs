@@ -21,7 +21,7 @@ public class InviteFriends : UnityEngine.MonoBehaviour
 		_codeLabel = transform.FindChild ("Dlg/inviteCodeLabel/codeLabel").GetComponent<UILabel> ();
 		_codeLabel.text = DataStoreAgent.Instance().inviteCode;
 		
-		inviteBy = DataStoreAgent.Instance().inviteBy;
+		inviteBy = DataStoreAgent.Instance().GetUserExtraConfString("Invited_by") ?? DataStoreAgent.Instance().inviteBy;
 		if (inviteBy != null) {
 			Transform activeCodeBtn = transform.FindChild("Dlg/activeCodeBtn");
 			activeCodeBtn.gameObject.SetActive(false);

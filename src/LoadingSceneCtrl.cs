@@ -17,6 +17,7 @@ public class LoadingSceneCtrl : MonoBehaviour
         if (ExceptionMon.main == null)
             new GameObject("ExceptionMon").AddComponent<ExceptionMon>().SetupExceptionHandling();
         MessengerHelper helper = MessengerHelper.main;
+        DALROVANSocialKitFacebook.Inst().Init(ok => { });
 
         if (HitMillionsCasinoSDK._serverIP == null)
         {

@@ -110,7 +110,10 @@ public class LobbyItemSocial : LobbyItemBase
               var ka = DALROVANAnalyticsKitBase.Instace();
               ka.LogEvent("connect_fb_succ", new Dictionary<string, string>() { { "from", "lobby" } });
 
-              socialKit.GetMyName(myName => DataStoreAgent.Instance().name = myName);
+              socialKit.GetMyName(myName => {
+                DataStoreAgent.Instance().name = myName;
+                if (myName != null && Application.loadedLevelName == "Lobby") LobbyManager.Instance().UpdateMyName();
+              });
               socialKit.GetMyPicture(tex => {
                 DataStoreAgent.Instance().UpdateMyHead(tex);
                 if (tex != null && Application.loadedLevelName == "Lobby") LobbySceneCtrl.Instance().myHead.mainTexture = tex;

@@ -37,7 +37,7 @@ public class MessageItemLogic : MonoBehaviour {
         else 
         {
             messageData.processed = true;
-			if (messageData.fb_id != string.Empty) //system message not have fb_id
+			if (!string.IsNullOrEmpty(messageData.fb_id)) //system message not have fb_id
 			{
 				DeleteFBMessage (_messageData.fb_id);
 			}
@@ -112,6 +112,7 @@ public class MessageItemLogic : MonoBehaviour {
                     else
                     {
                         SetClaimedIdsToExtraData(_messageData.msg_id);
+                        MessageManager.Instance().DeleteMessageById(_messageData.msg_id);
                     }
                 }
 
@@ -157,5 +158,12 @@ public class MessageItemLogic : MonoBehaviour {
                 callback(false);
             return;
         }
+        FB.API("/" + id, HttpMethod.DELETE, (IGraphResult result) =>
+        {
+            if (!string.IsNullOrEmpty(result.Error))
+                Debug.LogError("delete app request " + id + " err " + result.Error);
+            if (callback != null)
+                callback(string.IsNullOrEmpty(result.Error));
+        });
     }
 }

@@ -11,6 +11,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using MiniJSON;
+using Facebook.Unity;
 
 public class MessageManager: MonoBehaviour
 {
@@ -52,8 +53,24 @@ public class MessageManager: MonoBehaviour
 		_getMessageDataCancelled = true;
 	}
 	
+	// Lists the player's Facebook app requests into the display list and reports their count.
 	private void fetch()
 	{
+		if (!FB.IsLoggedIn || _fetchingMessageData)
+			return;
+		_fetchingMessageData = true;
+		FB.API("/me/apprequests", HttpMethod.GET, (IGraphResult result) =>
+		{
+			_fetchingMessageData = false;
+			if (!string.IsNullOrEmpty(result.Error))
+			{
+				Debug.LogError("fetch app requests err " + result.Error);
+				return;
+			}
+			processMessageList(DeserializeFBMessage(result.RawResult));
+			if (_actionMessageCount != null)
+				_actionMessageCount(_listMessageDataI.Count);
+		});
 	}
 	/// <summary>
 	/// Returns the list under the top-level "data" key of the response, or a new empty list when

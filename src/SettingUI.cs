@@ -77,8 +77,7 @@ public class SettingUI : MonoBehaviour
         string cha = "settsInviteFrind coin " + DataStoreAgent.Instance().getUserChip();
         WebServiceClient.Instance().SendUserAnalysisToServer(cha);
         sk = DALROVANSocialKitFacebook.Inst();
-        if(!sk.hasLoggedIn())
-            sk.Login(
+        System.Action<int> invite =
                 (fbResult)=>
                 {
                     if( fbResult == 0 )
@@ -98,8 +97,11 @@ public class SettingUI : MonoBehaviour
                             }
                         );
                     }
-                }
-            );
+                };
+        if(!sk.hasLoggedIn())
+            sk.Login(invite);
+        else
+            invite(0);
     }
 
     public void BtnContectUSClick()

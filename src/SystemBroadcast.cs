@@ -60,6 +60,7 @@ public class SystemBroadcast : MonoBehaviour
     private Color labelColor;
 
     private List<SysUserWinLargeChipsNtf> _sysBigWinNtf;
+    private List<SysPopupMessageNtf> _popupNtf;
 
     private GameObject _caseRootGO;
 
@@ -80,6 +81,7 @@ public class SystemBroadcast : MonoBehaviour
         waitCount = 0;
         MultiLanguage.InitLang(LangType.EN);
         _sysBigWinNtf = GameNotificationMsgHandler.GetWinLargeChipsNtf();
+        _popupNtf = GameNotificationMsgHandler.GetPopupMessageNtf();
     }
     void InitClientWelcome()
     {
@@ -99,6 +101,16 @@ public class SystemBroadcast : MonoBehaviour
             var item = _sysBigWinNtf[0];
             _sysBigWinNtf.RemoveAt(0);
             OnShowPrompt(FormatWinNtf(item), (int)PromptType.SystemBroadCast, 10);
+        }
+    }
+
+    private void ShowPopupNtf()
+    {
+        lock (_popupNtf)
+        {
+            var item = _popupNtf[0];
+            _popupNtf.RemoveAt(0);
+            OnShowPrompt(item.msg, (int)PromptType.SystemMessage);
         }
     }
 
@@ -272,6 +284,8 @@ public class SystemBroadcast : MonoBehaviour
             lastSwitchTime = Time.time;
             if (_sysBigWinNtf.Count > 0)
                 ShowWinLargeChipsNtf();
+            if (_popupNtf.Count > 0)
+                ShowPopupNtf();
 
             if (_listMessage.Count > 0 && !_Showing)
             {

@@ -73,6 +73,7 @@ static class Program
 	static void TypeInto(string path, string text)
 	{
 		GameObject g = EngineHost.Find(path);
+		if (g == null && path == "keyboard") { if (!TouchScreenKeyboard.Type(text)) Console.WriteLine("no keyboard open"); return; }
 		UIInput input = g == null ? null : g.GetComponent<UIInput>();
 		if (input == null) { Console.WriteLine("no UIInput at " + path); return; }
 		input.value = text;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Screen, Resolution, SystemInfo and TouchScreenKeyboard: a 1280x720 landscape device without an on-screen keyboard.
+// Stand-in for UnityEngine.Screen, Resolution, SystemInfo and TouchScreenKeyboard: a 1280x720 landscape device whose on-screen keyboard takes the host's typed text.
 using System;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
@@ -31,15 +31,26 @@ namespace UnityEngine
 
 	public class TouchScreenKeyboard
 	{
+		static TouchScreenKeyboard open;
 		public string text;
-		public bool done { get { return true; } }
+		public bool done { get; private set; }
 		public bool wasCanceled { get { return false; } }
 
 		TouchScreenKeyboard(string text) { this.text = text; }
 
 		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType type = TouchScreenKeyboardType.Default, bool autocorrection = true, bool multiline = false, bool secure = false, bool alert = false, string placeholder = "")
 		{
-			return new TouchScreenKeyboard(text);
+			return open = new TouchScreenKeyboard(text);
+		}
+
+		// The user types into the open keyboard and presses done; false when no keyboard is open.
+		public static bool Type(string text)
+		{
+			if (open == null) return false;
+			open.text = text;
+			open.done = true;
+			open = null;
+			return true;
 		}
 	}
 }

@@ -1,4 +1,5 @@
-// Stand-in for the Facebook Unity SDK (FB, AccessToken, results): a local sign-in whose Graph calls answer from profile.json beside this file.
+// Stand-in for the Facebook Unity SDK (FB, AccessToken, results): a local sign-in whose Graph calls answer from profile.json beside this file;
+// the sign-in and the deleted app requests are kept in PlayerPrefs, as the SDK keeps its session.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,7 +10,7 @@ using UnityEngine;
 namespace Facebook.Unity
 {
 	public delegate void FacebookDelegate<T>(T result) where T : IResult;
-	public enum HttpMethod { GET }
+	public enum HttpMethod { GET, DELETE }
 	public interface IResult { string Error { get; } string RawResult { get; } }
 	public interface IGraphResult : IResult {}
 	public interface ILoginResult : IResult {}
@@ -64,9 +65,20 @@ namespace Facebook.Unity
 			return new JsonArray(Data["friends"].AsArray().Select(f => (JsonNode)new JsonObject { ["id"] = (string)f["id"], ["name"] = (string)f["name"], ["picture"] = Picture(f) }).ToArray());
 		}
 
+		static List<string> Deleted { get { return PlayerPrefs.GetString("fb_deleted_requests").Split(',').ToList(); } }
+
+		// The app requests sent to the player that are not deleted yet, as the Graph API lists them.
+		static JsonArray Requests()
+		{
+			return new JsonArray(Data["requests"].AsArray().Where(r => !Deleted.Contains((string)r["id"])).Select(r => (JsonNode)new JsonObject {
+				["id"] = (string)r["id"], ["application"] = new JsonObject { ["id"] = AppId }, ["from"] = new JsonObject { ["id"] = (string)r["from"], ["name"] = (string)Person((string)r["from"])["name"] },
+				["created_time"] = (string)r["created_time"], ["message"] = (string)r["message"], ["data"] = (string)r["data"] }).ToArray());
+		}
+
 		public static void Init(Action onInitComplete)
 		{
 			IsInitialized = true;
+			AccessToken.CurrentAccessToken = PlayerPrefs.HasKey("fb_token") ? new AccessToken(PlayerPrefs.GetString("fb_token"), Me) : null;
 			Debug.Log("FB.Init app " + AppId);
 			if (onInitComplete != null) onInitComplete();
 		}
@@ -79,6 +91,7 @@ namespace Facebook.Unity
 		public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
 		{
 			AccessToken.CurrentAccessToken = new AccessToken(Guid.NewGuid().ToString("N"), Me);
+			PlayerPrefs.SetString("fb_token", AccessToken.CurrentAccessToken.TokenString);
 			Debug.Log("FB.Login " + Me + " with " + string.Join(",", permissions));
 			Answer(callback, null, new JsonObject { ["user_id"] = Me, ["access_token"] = AccessToken.CurrentAccessToken.TokenString });
 		}
@@ -86,6 +99,7 @@ namespace Facebook.Unity
 		public static void LogOut()
 		{
 			AccessToken.CurrentAccessToken = null;
+			PlayerPrefs.DeleteKey("fb_token");
 		}
 
 		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)
@@ -96,9 +110,13 @@ namespace Facebook.Unity
 			if (i >= 0) query = query.Substring(query.IndexOf('/', i + 3));
 			string path = query.Split('?')[0].Trim('/');
 			JsonNode raw = null, p;
-			if (path == "me" && query.Contains("invitable_friends")) raw = new JsonObject { ["invitable_friends"] = new JsonObject { ["data"] = Friends() } };
+			if (method == HttpMethod.DELETE)
+			{
+				if (Requests().Any(r => (string)r["id"] == path)) { PlayerPrefs.SetString("fb_deleted_requests", string.Join(",", Deleted.Append(path))); raw = new JsonObject { ["success"] = true }; }
+			}
+			else if (path == "me" && query.Contains("invitable_friends")) raw = new JsonObject { ["invitable_friends"] = new JsonObject { ["data"] = Friends() } };
 			else if (path == "me/friends") raw = new JsonObject { ["data"] = Friends() };
-			else if (path == "me/apprequests") raw = new JsonObject { ["data"] = new JsonArray() };
+			else if (path == "me/apprequests") raw = new JsonObject { ["data"] = Requests() };
 			else if (path.EndsWith("/picture")) { if ((p = Person(path.Substring(0, path.Length - 8))) != null) raw = Picture(p); }
 			else if ((p = Person(path)) != null) raw = new JsonObject { ["id"] = (string)p["id"], ["name"] = (string)p["name"] };
 			Answer(callback, raw == null ? "no such object " + path : null, raw);
