@@ -53,6 +53,13 @@ namespace DALROVAN.MiniGame
             _betUnit = _result.BonusPayout / _result.Multiplier;
             SlotBase.Inst.DisEnableBottomBts();
             _gameRoot.SetActive(true);
+            if (_wheelObj == null)
+            {
+                _wheelObj = Instantiate(wheelPrefab);
+                _wheelObj.transform.parent = _gameRoot.transform;
+            }
+            _wheelObj.SetActive(true);
+            Messenger.Broadcast<bool>("GAME_MSG_BUTTON_STATE_SPIN", true);
             // DragWheel spins to the multiple; WheelGameResult offers back (Exit_Bonus_Wheel) or continue.
             Messenger.Broadcast<IMiniGameResult, Action>("GAME_MSG_WHEEL_INITIALIZE", _result, _nextAction);
 

@@ -1,0 +1,84 @@
+using System;
+using DALROVAN.Protocol.slot;
+using UnityEngine;
+using Xunit;
+using Assert = Xunit.Assert;
+using S = MiniGameScene;
+
+// FruitFiesta's mini-games as a spin brings them: the view plays as the player taps, shows and pays the win, and hands back.
+[Collection("lobby")]
+public class FruitFiestaMiniGameTests : IDisposable
+{
+	readonly S s = new S();
+	const string Mini = "MiniGame/FruitFiestaMiniGames/";
+
+	public FruitFiestaMiniGameTests() { s.Enter("s1", "FruitFiesta"); }
+	public void Dispose() { s.Dispose(); }
+
+	[Fact]
+	public void FreePlayPickGivesFreeSpinsThatRunDownAndPayTheirTotal()
+	{
+		s.Trigger("{\"scatter\":{\"percent\":100,\"trigger\":\"freePlay\"}}", "{\"freePlay\":[3]}");
+		SlotSpinAck ack = s.Spin();
+		Assert.Equal(151, ack.gameResults[0].resultId);
+		s.Trigger("{}");
+		ServerFixture.Until(() => S.Shown(Mini + "FreePlay/root/freePlay2"));
+		EngineHost.RunFor(1);
+		S.Click(Mini + "FreePlay/root/freePlay2");
+		EngineHost.RunFor(0.5f);
+		Assert.Equal("3", S.Label(Mini + "FreePlay/root/freePlay2/label"));
+		ServerFixture.Until(() => S.Shown("MiniGame/freeMiniGameResult"));
+		Assert.Equal(0, s.User.FreeSpins["s1"]);
+		S.Click("MiniGame/freeMiniGameResult/collect");
+		ServerFixture.Until(S.Idle);
+		EngineHost.RunFor(5);
+		Assert.Equal(s.User.Chips, S.Cash());
+	}
+
+	[Fact]
+	public void WheelSpinsContinuesOnceAndBackPaysBothSpinsByTheClientsCount()
+	{
+		s.Trigger("{\"bonus\":{\"percent\":100,\"trigger\":\"wheel\"}}", "{\"wheel\":[20]}");
+		SlotSpinAck ack = s.Spin();
+		s.Trigger("{}");
+		long before = s.User.Chips, win = ack.gameResults[0].bonusPayout;
+		Assert.Equal(20, ack.gameResults[0].multiplier);
+		ServerFixture.Until(() => S.Shown(Mini + "Wheel/root"));
+		S.Click("mainCamera/Bottom/BtnSpin");
+		string result = Mini + "Wheel/root/Wheel(Clone)/result/";
+		ServerFixture.Until(() => S.Shown(result + "continueWheelGameBtn"));
+		Assert.Equal(win.ToString("#,##0"), S.Label(result + "winResult"));
+		S.Click(result + "continueWheelGameBtn");
+		EngineHost.RunFor(0.5f);
+		S.Click("mainCamera/Bottom/BtnSpin");
+		ServerFixture.Until(() => S.Shown(result + "backMainGameBtn"));
+		S.Click(result + "backMainGameBtn");
+		ServerFixture.Until(S.Idle);
+		Assert.False(S.Shown(Mini + "Wheel/root"));
+		Assert.Equal(before + 2 * win, DataStoreAgent.Instance().getUserChip());
+		bool done = false;
+		DataStoreAgent.Instance().FlushLocalLogToServer(DataStoreAgent.Instance().getUserChip(), DataStoreAgent.Instance().getUserExp(), (ok, c, e) => done = true);
+		ServerFixture.Until(() => done);
+		Assert.Equal(before + 2 * win, s.User.Chips);
+	}
+
+	[Fact]
+	public void FifthBoxFliesTheBoxesAndTheEnvelopeOpensOnATapAndPays()
+	{
+		s.User.Persist["s1"] = new System.Text.Json.Nodes.JsonObject { ["FruitFiesta_BoxCount"] = 4 };
+		s.Trigger("{\"box\":{\"percent\":100,\"trigger\":\"box\"}}", "{\"envelope\":[7]}");
+		SlotSpinAck ack = s.Spin();
+		s.Trigger("{}");
+		Assert.Equal(5, ack.gameResults[0].multiplier);
+		Assert.Equal(152, ack.gameResults[1].resultId);
+		ServerFixture.Until(() => S.Shown(Mini + "Envelope/root/envelopBtn"));
+		S.Click(Mini + "Envelope/root/envelopBtn");
+		ServerFixture.Until(() => S.Shown(Mini + "Envelope/root/envelopTokenLabel"));
+		EngineHost.RunFor(1.2f);
+		Assert.Equal((7 * ack.gameResults[1].lineNum > 0 ? ack.gameResults[1].totalPayout : 0).ToString("#,##0"), S.Label(Mini + "Envelope/root/envelopTokenLabel"));
+		ServerFixture.Until(S.Idle);
+		EngineHost.RunFor(5);
+		Assert.Equal(s.User.Chips, S.Cash());
+		Assert.False(S.Shown(Mini + "Box/root/Box1"));
+	}
+}

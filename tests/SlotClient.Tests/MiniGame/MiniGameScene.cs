@@ -1,0 +1,83 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Text.Json.Nodes;
+using DALROVAN.Protocol.slot;
+using UnityEngine;
+
+// A machine entered from the lobby against a server stand-in whose data is a copy: a test rewrites the machine's
+// trigger blocks so that the next spin brings the mini-game it plays.
+public class MiniGameScene : IDisposable
+{
+	public readonly GameServer.Server Srv;
+	readonly string data;
+	public string Game;
+	public const string Root = "UI Root/";
+	public const string Bottom = "UI Root/mainCamera/Bottom/";
+
+	public MiniGameScene()
+	{
+		EngineHost.Root = Path.GetFullPath(Path.Combine(Here(), "../../../.."));
+		EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "minigame-tests-" + Guid.NewGuid().ToString("N"));
+		data = Path.Combine(EngineHost.DataPath, "server");
+		Copy(Path.Combine(EngineHost.Root, "stubs/GameServer/data"), data);
+		Srv = new GameServer.Server(data);
+		ServerFixture.Serve(Srv);
+		EngineHost.LoadScene("Loading");
+		ServerFixture.Until(() => EngineHost.SceneName == "Lobby" && Label("topUI/btnCollection/tokenCountLabel") != "" && HitMillionsCasinoSDK._isVerifyOK);
+	}
+
+	public void Dispose() { HitMillionsCasinoSDK.CloseSocket(); Srv.Stop(); }
+
+	static string Here([CallerFilePath] string f = "") { return f; }
+
+	static void Copy(string from, string to)
+	{
+		Directory.CreateDirectory(to);
+		foreach (string f in Directory.GetFiles(from)) File.Copy(f, Path.Combine(to, Path.GetFileName(f)));
+		foreach (string d in Directory.GetDirectories(from)) Copy(d, Path.Combine(to, Path.GetFileName(d)));
+	}
+
+	public GameServer.User User { get { return Srv.State.Users[DataStoreAgent.Instance().Uid]; } }
+
+	public void Enter(string id, string scene)
+	{
+		Game = id;
+		EngineHost.Click(Root + "menuView/Widget/" + id + "/BGSprite");
+		ServerFixture.Until(() => EngineHost.SceneName == scene && HitMillionsCasinoSDK._isInitGameOK && HitMillionsCasinoSDK._isSocketConnect);
+		EngineHost.RunFor(2);
+	}
+
+	// The machine's config with only these trigger blocks (e.g. {"scatter": {"percent": 100, "trigger": "freePlay"}}) and these value lists.
+	public void Trigger(string blocks, string values = null)
+	{
+		string f = Path.Combine(data, "static", "gd", Game + "_1");
+		JsonObject c = JsonNode.Parse(File.ReadAllText(f)).AsObject();
+		foreach (string k in new[] { "scatter", "bonus", "gift", "box", "prizePot" }) c.Remove(k);
+		foreach (var p in JsonNode.Parse(blocks).AsObject()) c[p.Key] = p.Value.DeepClone();
+		if (values != null) foreach (var p in JsonNode.Parse(values).AsObject()) c["miniGame"][p.Key] = p.Value.DeepClone();
+		File.WriteAllText(f, c.ToJsonString());
+	}
+
+	public SlotSpinAck Spin()
+	{
+		SlotProtoHandler.ClearSlotSpinData();
+		EngineHost.Click(Bottom + "BtnSpin");
+		ServerFixture.Until(() => SlotProtoHandler._spinAck != null);
+		return SlotProtoHandler._spinAck;
+	}
+
+	// True when the spin cycle has handed back to the reels: input open again.
+	public static bool Idle()
+	{
+		object d = typeof(SlotBase).GetField("_slotData", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(SlotBase.Inst);
+		return (bool)d.GetType().GetField("isInput").GetValue(d);
+	}
+
+	public static GameObject Find(string path) { return EngineHost.Find(Root + path); }
+	public static bool Shown(string path) { GameObject g = Find(path); return g != null && g.activeInHierarchy; }
+	public static string Label(string path) { return Find(path).GetComponent<UILabel>().text; }
+	public static void Click(string path) { EngineHost.Click(Root + path); }
+	public static long Cash() { return long.Parse(Label("mainCamera/Bottom/MyInfo/MyCashLabel").Replace(",", "")); }
+}
