@@ -5,6 +5,7 @@ using System.Runtime.CompilerServices;
 using System.Text.Json.Nodes;
 using DALROVAN.Protocol.slot;
 using UnityEngine;
+using DALROVAN.Data;
 
 // A machine entered from the lobby against a server stand-in whose data is a copy: a test rewrites the machine's
 // trigger blocks so that the next spin brings the mini-game it plays.
@@ -41,13 +42,36 @@ public class MiniGameScene : IDisposable
 
 	public GameServer.User User { get { return Srv.State.Users[DataStoreAgent.Instance().Uid]; } }
 
+	// Enters the machine from its lobby tile: a player of a level that opens every machine, the bundle downloaded first where it is not built in.
 	public void Enter(string id, string scene)
 	{
 		Game = id;
+		if (User.Exp < 30000)
+		{
+			User.Exp = 30000;
+			HitMillionsCasinoSDK.CloseSocket();
+			EngineHost.LoadScene("Loading");
+			ServerFixture.Until(() => EngineHost.SceneName == "Lobby" && HitMillionsCasinoSDK._isVerifyOK && DataStoreAgent.Instance().IsGameDataCached(id, 1));
+		}
 		EngineHost.Click(Root + "menuView/Widget/" + id + "/BGSprite");
+		ServerFixture.Until(() => EngineHost.SceneName == scene || DataStoreAgent.Instance().IsGameAssetBundleCached(id, 1));
+		EngineHost.RunFor(2);
+		if (EngineHost.SceneName != scene) EngineHost.Click(Root + "menuView/Widget/" + id + "/BGSprite");
 		ServerFixture.Until(() => EngineHost.SceneName == scene && HitMillionsCasinoSDK._isInitGameOK && HitMillionsCasinoSDK._isSocketConnect);
 		EngineHost.RunFor(2);
 	}
+
+	// Hands one result to the scene's views through MiniGameController, as SlotBase does after a spin; true once a view hands back.
+	public static Func<bool> Play(int id, MiniGameResultType type, int bonus = 0, int total = 0, int multiplier = 0, params int[] list)
+	{
+		bool done = false;
+		var r = new MiniGameResult { ResultId = id, ResultType = type, BonusPayout = bonus, TotalPayout = total, Multiplier = multiplier, LineNum = 10, ListData = new System.Collections.Generic.List<int>(list) };
+		MiniGameController.Instance.ProcessMiniGame(new IMiniGameResult[] { r }, () => done = true);
+		return () => done;
+	}
+
+	// The visible tile at a reel and row (0 = top) of a 3x5 machine, as the views read it.
+	public static void Tile(int reel, int row, int tile) { SlotBase.Inst._reelArray[reel].items[2 + row].SetTileType(tile); }
 
 	// The machine's config with only these trigger blocks (e.g. {"scatter": {"percent": 100, "trigger": "freePlay"}}) and these value lists.
 	public void Trigger(string blocks, string values = null)
