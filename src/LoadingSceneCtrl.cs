@@ -98,7 +98,9 @@ public class LoadingSceneCtrl : MonoBehaviour
                 return;
             }
             SetProgress(1f);
-            Application.LoadLevel("Lobby");
+            PurchaseManager.Instance().GetShopDataWithPrice((ShopData shop) => { });
+            SalesPromotionLogic.Instance.GetPurchaseCfg((bool ok) => { });
+            DataStoreAgent.Instance().fetchPromo("login", (bool ok) => Application.LoadLevel("Lobby"));
         });
     }
 

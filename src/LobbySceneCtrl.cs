@@ -46,6 +46,7 @@ public class LobbySceneCtrl : MonoBehaviour
     public Vector3 menuGroupOffset = new Vector3(0f, 0f, 0f);
     private Transform lobbyBG = null;
     public ExitLobbyDlgLogic exitDlg = null;
+    public NewUserBonusDlgLogic newUserBonusDlg = null;
     public Vector3 menuViewStartPos;
     public Transform CoinImage = null;
     public Transform _CoinStarPos = null;
@@ -197,6 +198,7 @@ public class LobbySceneCtrl : MonoBehaviour
                     StoreKeys.isNotShowProfileUI = true;
                     SetUserProfileUI.Inst.Show();
                 }
+                newUserBonusDlg.SetStatus(true);
             }
             else
             {
@@ -344,6 +346,7 @@ public class LobbySceneCtrl : MonoBehaviour
 		List<LobbyItemData> itemsData = lobbyData.items;
         ArrangeSocialItem(itemsData);
         ArrangeCollectItem(itemsData);
+        ProcessPromoItem(itemsData);
         
         long exp_value = DALROVAN.Data.DataManager.Instance.GetUserExp();
         List<long> _ = DALROVAN.Data.DataManager.Instance.GetLevelData(exp_value);
@@ -404,6 +407,8 @@ public class LobbySceneCtrl : MonoBehaviour
                 LobbyItemCollect logic = go.GetComponent<LobbyItemCollect>();
                 logic.Reload();
             }
+            else if (lid.type == 4)
+                go.GetComponent<LobbyItemPromo>().SetData(DataStoreAgent.Instance().GetPromoData());
         }
 
         menuView.ResetPosition();
@@ -491,6 +496,13 @@ public class LobbySceneCtrl : MonoBehaviour
 
     private void ProcessPromoItem(List<LobbyItemData> itemsData)
     {
+        PromoItemData promo = DataStoreAgent.Instance().GetPromoData();
+        if (promo == null || promo.expireTime.ToUniversalTime() < DateTime.UtcNow)
+            return;
+        LobbyItemData item = new LobbyItemData();
+        item.type = 4;
+        item.gameId = promo.id;
+        itemsData.Insert(0, item);
     }
 
     private void CombineNewGames2LobbyItemDatas(List<LobbyItemData> itemsData)

@@ -139,19 +139,22 @@ public class PurchaseManager : MonoBehaviour
 			return;
 		}
 		buyOngoing = true;
+		PurchasePendingLogic.Instance().Show(() => {});
+		PurchasePendingLogic.Instance().SetChecking(true);
 
 		IAP.getInstance().pay(skuId, 
 			delegate(string payData) {
 				buyOngoing = false;
+				PurchasePendingLogic.Instance().Close();
 
 				if(string.IsNullOrEmpty(payData)){
 					Debug.LogError("got null or empty paydata");		
-					onFinish(-1);
+					procEndBuyFailed(onFinish);
 				}else{
 					string signature = null;
 					string purchaseData = null;
 					if(!parsePayData(payData, out purchaseData, out signature)){
-						onFinish(-1);
+						procEndBuyFailed(onFinish);
 						return;
 					}
 

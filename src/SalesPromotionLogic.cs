@@ -368,7 +368,7 @@ public class SalesPromotionLogic : MonoBehaviour
 
         _startSyncTime = Time.time;
         Dictionary<string, string> conregeDic = new Dictionary<string, string>();
-        conregeDic.Add("uid", "uid");
+        conregeDic.Add("uid", uid);
         WebServiceClient.Instance().PostHttpRequest( conregeDic,"/api/task_purchase_progress",(isSucess, result) =>
         {
             if (isSucess)

@@ -1,9 +1,27 @@
 using UnityEngine;
 
-// The sales-promotion dialog: per-tab counts of finished days, and a refresh of its day items after a sync.
+// The sales-promotion dialog (Prefabs/SalesPromotion, built on first use): per-tab counts of finished days, and a refresh of its day items after a sync.
 public class SalesPromotionUI : MonoBehaviour
 {
-	public static SalesPromotionUI Instance { get; private set; }
+	static SalesPromotionUI _instance;
+	public static SalesPromotionUI Instance
+	{
+		get
+		{
+			if (_instance == null)
+			{
+				UIRoot root = FindObjectOfType<UIRoot>();
+				if (root != null)
+				{
+					GameObject go = NGUITools.AddChild(root.gameObject, Resources.Load<GameObject>("Prefabs/SalesPromotion"));
+					go.name = "SalesPromotion";
+					_instance = go.GetComponent<SalesPromotionUI>();
+				}
+			}
+			return _instance;
+		}
+		private set { _instance = value; }
+	}
 	[SerializeField] UILabel[] _finishedCountLabels;
 	bool _dirty;
 
@@ -14,8 +32,8 @@ public class SalesPromotionUI : MonoBehaviour
 
 	void OnDestroy()
 	{
-		if (Instance == this)
-			Instance = null;
+		if (_instance == this)
+			_instance = null;
 	}
 
 	public void SetFinishedItemCount(int tabIndex)

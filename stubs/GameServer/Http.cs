@@ -171,9 +171,27 @@ namespace GameServer
 						if (int.TryParse(Get(f, "picID"), out n)) u.PicID = n;
 						return Ok(new { });
 					case "/api/task_purchase_progress":
-						return Ok(_s.Data("tasks")["tasks"].AsArray().Select((t, i) => new { cnt_idx = i, cnt_accu = 0, cond_accu = (double)t["cond_accu"],
-							day = t["day"].AsArray().Select((d, j) => new { idx = j, st = 0 }) }));
-					case "/api/task_purchase_recv": return Ok(new { });
+					{
+						if (Get(f, "uid") != u.Uid) return Err(1, "uid does not match the session");
+						// The day in progress is the first one not yet paid; no purchase is verified here, so nothing is paid toward it.
+						return Ok(_s.Data("tasks")["tasks"].AsArray().Select((t, i) => {
+							int[] st = t["day"].AsArray().Select((d, j) => u.Tasks.GetValueOrDefault(i + "_" + j)).ToArray();
+							int cur = Array.IndexOf(st, 0);
+							return new { cnt_idx = cur < 0 ? st.Length - 1 : cur, cnt_accu = 0, cond_accu = (double)t["cond_accu"], day = st.Select((x, j) => new { idx = j, st = x }) };
+						}).ToList());
+					}
+					case "/api/task_purchase_recv":
+					{
+						int bonus = 0;
+						foreach (JsonNode id in JsonNode.Parse(Get(f, "task_ids") ?? "[]").AsArray())
+						{
+							string key = id["class_idx"] + "_" + id["day_idx"];
+							if (u.Tasks.GetValueOrDefault(key) != 1) continue;
+							u.Tasks[key] = 2;
+							bonus += (int)_s.Data("tasks")["tasks"][(int)id["class_idx"]]["day"][(int)id["day_idx"]]["bonus"];
+						}
+						return bonus > 0 ? Ok(new { bonus = bonus }) : Ok(new { });
+					}
 				}
 				if (path.StartsWith("/api/shop/special/"))
 				{

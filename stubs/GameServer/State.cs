@@ -27,6 +27,8 @@ namespace GameServer
 		[JsonIgnore] public Dictionary<string, DALROVAN.Data.SlotEngine> Engines = new Dictionary<string, DALROVAN.Data.SlotEngine>();
 		public Dictionary<string, int> FreeSpins = new Dictionary<string, int>();
 		public Dictionary<string, JsonObject> Persist = new Dictionary<string, JsonObject>();
+		// Sales-promotion task days by "class_day": 1 finished (paid), 2 claimed.
+		public Dictionary<string, int> Tasks = new Dictionary<string, int>();
 	}
 
 	public class Table

@@ -23,6 +23,10 @@ public class EventDelegate
 		{
 			MethodInfo m = t.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, System.Type.EmptyTypes, null);
 			if (m != null) { m.Invoke(target, null); return; }
+			// A method whose parameters all have defaults is called with them, as an inspector entry with no arguments set.
+			m = System.Array.Find(t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly),
+				x => x.Name == methodName && System.Array.TrueForAll(x.GetParameters(), p => p.HasDefaultValue));
+			if (m != null) { m.Invoke(target, System.Array.ConvertAll(m.GetParameters(), p => p.DefaultValue)); return; }
 		}
 		Debug.LogError("EventDelegate: no method " + methodName + " on " + target.GetType().Name);
 	}
