@@ -1,0 +1,157 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using DALROVAN.Protocol.sysmsg;
+using UnityEngine;
+using Xunit;
+using Assert = Xunit.Assert;
+
+// Facebook, invites, codes, messages and notices from the lobby, against the Facebook and server stand-ins.
+[Collection("lobby")]
+public class SocialTests : IDisposable
+{
+	readonly GameServer.Server srv = new GameServer.Server();
+
+	public SocialTests()
+	{
+		EngineHost.Root = Path.GetFullPath(Path.Combine(Here(), "../../../.."));
+		EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "social-tests-" + Guid.NewGuid().ToString("N"));
+		ServerFixture.Serve(srv);
+		Start();
+	}
+
+	public void Dispose() { HitMillionsCasinoSDK.CloseSocket(); srv.Stop(); }
+
+	static string Here([CallerFilePath] string f = "") { return f; }
+
+	static void Start()
+	{
+		EngineHost.LoadScene("Loading");
+		ServerFixture.Until(() => EngineHost.SceneName == "Lobby" && HitMillionsCasinoSDK._isVerifyOK);
+		EngineHost.RunFor(0.2f);
+	}
+
+	static GameObject Find(string path) { return EngineHost.Find("UI Root/" + path); }
+	static string Label(string path) { return Find(path).GetComponent<UILabel>().text; }
+	static long Chips { get { return DataStoreAgent.Instance().getUserChip(); } }
+	GameServer.User User { get { return srv.State.Users[DataStoreAgent.Instance().Uid]; } }
+
+	void Connect()
+	{
+		EngineHost.Click("UI Root/social/facebook");
+		ServerFixture.Until(() => Find("social/facebook").GetComponent<UISprite>().spriteName == "friends");
+	}
+
+	[Fact]
+	public void FacebookConnectsFromTheSocialTileWithRewardNameAndPicture()
+	{
+		long before = Chips;
+		Connect();
+		Assert.True(User.FbConnected);
+		Assert.Equal("1001", User.FbId);
+		Assert.Equal(before + 5000, Chips);
+		ServerFixture.Until(() => Find("xiaui/MyInfo/head").GetComponent<UITexture>().mainTexture != null);
+		Assert.Equal("Local Player", Label("xiaui/MyInfo/name"));
+		Assert.Equal(1, LocalStorageHelper.GetMiscIntConf("last_user_use_fb"));
+	}
+
+	[Fact]
+	public void FriendsScreenInvitesOneThenAll()
+	{
+		long before = Chips;
+		EngineHost.Click("UI Root/social/friends");
+		ServerFixture.Until(() => Find("friendsUI/dlg/view/2") != null);
+		Assert.Equal("Cleo", Label("friendsUI/dlg/view/2/name"));
+		EngineHost.Click("UI Root/friendsUI/dlg/view/1/btnInvite");
+		Assert.Equal(before + 200, Chips);
+		EngineHost.Click("UI Root/friendsUI/dlg/btnInviteAll");
+		Assert.Equal(before + 800, Chips);
+		Assert.Equal(1, LocalStorageHelper.GetMiscIntConf("invite_all"));
+		EngineHost.Click("UI Root/friendsUI/dlg/close");
+		EngineHost.RunFor(0.5f);
+		EngineHost.Click("UI Root/social/friends");
+		ServerFixture.Until(() => Find("friendsUI/dlg/view/2") != null);
+		Assert.False(Find("friendsUI/dlg/view/1/btnInvite").activeSelf);
+		Assert.True(Find("friendsUI/dlg/view/2/btnInvite").activeSelf);
+	}
+
+	[Fact]
+	public void InviteCodePaysOnceAndHidesItsButtonAfter()
+	{
+		lock (srv.State.Lock) srv.State.Users["9"] = new GameServer.User { Uid = "9", Skey = "k", DeviceId = "other", InviteCode = "109999" };
+		Connect();
+		EngineHost.Click("UI Root/social/facebook");
+		EngineHost.RunFor(0.1f);
+		string dlg = "inviteFriends(Clone)/Dlg/";
+		Assert.Equal(User.InviteCode, Label(dlg + "inviteCodeLabel/codeLabel"));
+		long before = Chips;
+		EngineHost.Click("UI Root/" + dlg + "activeCodeBtn");
+		Assert.True(TouchScreenKeyboard.Type("109999"));
+		ServerFixture.Until(() => Chips == before + 4000);
+		Assert.Equal("109999", User.InviteBy);
+		EngineHost.Click("UI Root/" + dlg + "close");
+		EngineHost.RunFor(0.1f);
+		EngineHost.Click("UI Root/social/facebook");
+		EngineHost.RunFor(0.1f);
+		Assert.False(Find(dlg + "activeCodeBtn").activeSelf);
+	}
+
+	static string Msgs = "MessageBoxPrefab_new(Clone)/MessageBox/";
+	static string Items = Msgs + "MessageItemsRoot/UIGrid/";
+
+	static void OpenMessages()
+	{
+		EngineHost.Click("UI Root/social/message");
+		EngineHost.RunFor(0.1f);
+	}
+
+	static void CloseMessages()
+	{
+		EngineHost.Click("UI Root/" + Msgs + "close");
+		EngineHost.RunFor(0.1f);
+	}
+
+	[Fact]
+	public void GiftCodeGivesAMessageWorthThirtyThousand()
+	{
+		EngineHost.Click("UI Root/social/giftCode");
+		Assert.True(TouchScreenKeyboard.Type("hitmillionscasino"));
+		EngineHost.RunFor(0.1f);
+		Assert.False(Find("social/giftCode").activeSelf);
+		OpenMessages();
+		MessageItemLogic gift = Find(Items).GetComponentsInChildren<MessageItemLogic>().Single(m => m._messageData.msg_id == "giftcode");
+		long before = Chips;
+		gift.ButtonClick();
+		Assert.Equal(before + 30000, Chips);
+	}
+
+	[Fact]
+	public void MessagesClaimCoinsAndSpinsThenWelcomeWhenNoneLeft()
+	{
+		Connect();
+		MessageManager.Instance().GetInvititionCode();
+		OpenMessages();
+		MessageItemLogic[] items = Find(Items).GetComponentsInChildren<MessageItemLogic>();
+		Assert.Equal(2, items.Length);
+		long before = Chips;
+		foreach (MessageItemLogic item in items)
+			item.ButtonClick();
+		Assert.Equal(before + 1000 + 500, Chips);
+		Assert.Equal(5, LocalStorageHelper.GetMiscIntConf("present_user_free_cnt"));
+		CloseMessages();
+		Start();
+		OpenMessages();
+		Assert.Equal(1, Find(Items).transform.childCount);
+		Assert.Equal("welcomeMsg(Clone)", Find(Items).transform.GetChild(0).name);
+	}
+
+	[Fact]
+	public void BigWinTickerAndServerPopupShowInTheBroadcast()
+	{
+		UILabel ticker = Find("broadcast/Broadcast/labelH").GetComponent<UILabel>();
+		ServerFixture.Until(() => ticker.text == "Welcome to the casino!");
+		User.Session.Send(1051, new SysUserWinLargeChipsNtf { nickname = "Ann", winchips = 90000, gamename = "s1" });
+		ServerFixture.Until(() => ticker.text.Contains("Ann") && ticker.text.Contains("90000") && ticker.text.Contains("s1"));
+	}
+}
