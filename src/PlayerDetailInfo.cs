@@ -18,12 +18,22 @@ public class PlayerDetailInfo : MonoBehaviour {
 			_inst = go.GetComponent<PlayerDetailInfo>();
 			if (_inst == null)
 				_inst = go.AddComponent<PlayerDetailInfo>();
+			// The view is the one my own info uses: its own-info part stays off for another player.
+			MyDetailInfoCtrl mine = go.GetComponent<MyDetailInfoCtrl>();
+			if (mine != null)
+				mine.enabled = false;
 		}
 		return _inst;
 	}
 
 	public void Show(DALROVAN.Protocol.slot.PlayerInfo playerInfo)
 	{
+		_userId.text = playerInfo.userId;
+		_nameLabel.text = playerInfo.nickname;
+		_cashLabel.text = playerInfo.chips.ToString("#,##0");
+		System.Collections.Generic.List<long> level = DataManager.Instance.GetLevelData(playerInfo.exp);
+		if (level != null)
+			_levelLabel.text = level[0].ToString();
 		if (Application.loadedLevelName != "Lobby")
 			gameObject.transform.localScale = new Vector3(3, 3, 1);
 

@@ -26,6 +26,7 @@ public class SetOtherPlayerInfo : MonoBehaviour
 	private long _oldCoins;
 	void Start ()
 	{
+		UIEventListener.Get(_avatarRootGO).onClick = OnPlayerInfoClick;
 	}
 	
 	public void SetPlayerName( string name )
@@ -121,7 +122,8 @@ public class SetOtherPlayerInfo : MonoBehaviour
 	
 	public void OnPlayerInfoClick(GameObject go)
 	{
-		
-		
+		DALROVAN.Protocol.slot.PlayerInfo info = SlotProtoHandler.GetPlayerInfoByName(GetPlayerName());
+		if (info != null)
+			PlayerDetailInfo.Instance().Show(info);
 	}
 }

@@ -21,9 +21,10 @@ namespace UnityEngine
 	public static class SystemInfo
 	{
 		public static string deviceModel { get { return RuntimeInformation.OSDescription; } }
+		// One device per data folder (its storage), so two Players with their own data are two devices.
 		public static string deviceUniqueIdentifier
 		{
-			get { return Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName))).ToLowerInvariant(); }
+			get { return Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName + "/" + EngineHost.DataPath))).ToLowerInvariant(); }
 		}
 	}
 
