@@ -3,6 +3,10 @@ using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using DALROVAN.Protocol.sysmsg;
+using DALROVAN.Protocol.friend;
+using DALROVAN.Protocol.connect;
+using DALROVAN.Protocol.slot;
+using Chat = DALROVAN.Protocol.chat;
 using UnityEngine;
 using Xunit;
 using Assert = Xunit.Assert;
@@ -153,5 +157,77 @@ public class SocialTests : IDisposable
 		ServerFixture.Until(() => ticker.text == "Welcome to the casino!");
 		User.Session.Send(1051, new SysUserWinLargeChipsNtf { nickname = "Ann", winchips = 90000, gamename = "s1" });
 		ServerFixture.Until(() => ticker.text.Contains("Ann") && ticker.text.Contains("90000") && ticker.text.Contains("s1"));
+	}
+
+	string Me { get { return DataStoreAgent.Instance().Uid; } }
+
+	[Fact]
+	public void FriendsSendAcceptRefuseListAndRemove()
+	{
+		using (var bob = new Peer(srv, "77", "Bob"))
+		{
+			string nick = HitMillionsCasinoSDK._myNickName;
+			ChatProtoHandler.FriendInviteReq("77", nick);
+			FriendMsgInfo got = bob.Wait<FriendMessageNtf>(1141).info;
+			Assert.Equal(Me, got.userId);
+			Assert.Equal(1, got.msgType);
+			ChatProtoHandler.FriendAcceptReq("77", nick);
+			Assert.Equal(2, bob.Wait<FriendMessageNtf>(1141).info.msgType);
+			Assert.Contains("77", User.Friends);
+			new ChatProtoHandler().FriendRefuseReq("77", nick);
+			Assert.Equal(3, bob.Wait<FriendMessageNtf>(1141).info.msgType);
+			ChatProtoHandler.FriendRemoveReq("77", nick);
+			Assert.Equal(5, bob.Wait<FriendMessageNtf>(1141).info.msgType);
+			Assert.DoesNotContain("77", User.Friends);
+			Assert.DoesNotContain(Me, bob.User.Friends);
+		}
+	}
+
+	[Fact]
+	public void PrivateChatReachesTheOtherPlayer()
+	{
+		using (var bob = new Peer(srv, "77", "Bob"))
+		{
+			ChatProtoHandler.ChatPrivateReq("77", new Chat.ChatInfo { type = 2, content = "hi Bob" });
+			Chat.ChatPrivateNtf got = bob.Wait<Chat.ChatPrivateNtf>(1010);
+			Assert.Equal(Me, got.fromUserId);
+			Assert.Equal("hi Bob", got.chatInfo.content);
+		}
+	}
+
+	const string Seats = "UI Root/mainCamera/GameMain/OtherPlayersRoot/";
+
+	static void EnterFruitFiesta()
+	{
+		EngineHost.Click("UI Root/menuView/Widget/s1/BGSprite");
+		ServerFixture.Until(() => EngineHost.SceneName == "FruitFiesta" && HitMillionsCasinoSDK._isInitGameOK && SlotProtoHandler._joinTableAck != null);
+		EngineHost.RunFor(2);
+	}
+
+	static void Join(Peer p)
+	{
+		p.Send(13, new InitGameReq { type = "slot", name = "s1" });
+		p.Send(101, new SlotJoinTableReq { slotId = "s1" });
+		Assert.Equal(0, p.Wait<SlotJoinTableAck>(102).result);
+	}
+
+	[Fact]
+	public void PlayerDetailFromATableSeatAndAddFriend()
+	{
+		EnterFruitFiesta();
+		using (var bob = new Peer(srv, "77", "Bob"))
+		{
+			Join(bob);
+			ServerFixture.Until(() => EngineHost.Find(Seats + "1/name/label").GetComponent<UILabel>().text == "Bob");
+			EngineHost.Click(Seats + "1/avatar");
+			EngineHost.RunFor(0.2f);
+			Assert.Equal("77", Label("MyDetailInfo(Clone)/dlg/ID"));
+			Assert.Equal("Bob", Label("MyDetailInfo(Clone)/dlg/MyInfo/MyNameLabel"));
+			Assert.Equal("1,000", Label("MyDetailInfo(Clone)/dlg/MyInfo/CoinImage/MyCashLabel"));
+			EngineHost.Click("UI Root/MyDetailInfo(Clone)/dlg/addFriend");
+			FriendMsgInfo got = bob.Wait<FriendMessageNtf>(1141).info;
+			Assert.Equal(Me, got.userId);
+			Assert.Equal(1, got.msgType);
+		}
 	}
 }
