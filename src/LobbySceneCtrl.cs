@@ -200,6 +200,9 @@ public class LobbySceneCtrl : MonoBehaviour
             }
             else
             {
+                if (StoreKeys.isRatePopup)
+                    StartCoroutine(Utilities.DelayAction(3f, () => RateDialogPopup()));
+
                 if (StoreKeys.isNotShowPromo) return; //避免重复弹出提示
 
                 StoreKeys.isNotShowPromo = true;
@@ -208,9 +211,6 @@ public class LobbySceneCtrl : MonoBehaviour
                     StoreKeys.isVipPrivPopup = true;
                     PopupVipPrivDlg();
                 }
-
-                if (StoreKeys.isRatePopup)
-                    StartCoroutine(Utilities.DelayAction(3f, () => RateDialogPopup()));
 
                 //activity gift
                 LobbyData lobbyData = DataStoreAgent.Instance().GetLobbyData();
