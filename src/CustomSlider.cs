@@ -23,7 +23,7 @@ public class CustomSlider : MonoBehaviour
                 if(preValue!=percent)                                       //percent不一样时才改变数字
                 {
                     preValue = percent;  
-                    coinLabel.text = arrCoins[percent-1].ToString();
+                    coinLabel.text = arrCoins[System.Math.Min(percent, arrCoins.Length)-1].ToString();
                 }
             }
         }

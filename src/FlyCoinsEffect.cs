@@ -62,7 +62,7 @@ public class FlyCoinsEffect : MonoBehaviour
 	// flying chips technology with tween
 	IEnumerator FlyCoins(int count)
 	{	
-		for (int i = 0; i < count; i++) {
+		for (int i = 1; i <= count; i++) {
 			StartCoroutine(FlyOneCoin(i));
 			yield return GameClock.WaitForSeconds(this, interval);
 		}

@@ -25,7 +25,7 @@ public class FxFollowMove : MonoBehaviour {
 		[SerializeField] private float										FlyTime								=			0.0f;
 
 
-		void Start () {}
+		void Start () { StartCoroutine(FlyFlowEffects()); }
 	
 		void Update () {}
 

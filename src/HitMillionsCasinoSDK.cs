@@ -219,6 +219,7 @@ public static class HitMillionsCasinoSDK
     }
 
     private static SocketClient _socketInst;
+    public static SocketClient Socket { get { return _socketInst; } }
 
     public static void RecommendGameLogic(string id, string ver, Action<bool> callback)
     {

@@ -30,6 +30,7 @@ public class MoreBonusEffect : MonoBehaviour {
 	bool _startTweenMoney = false;
 	
 	bool _hasJackpot = false;
+	bool _hideStarted = false;
 
 	private GameObject _winEffectObject;
 	private GameObject _fxWinEffect;
@@ -186,9 +187,11 @@ public class MoreBonusEffect : MonoBehaviour {
 				this._winEffectObject = null;
 			}
 		}
-		if(this._winEffectObject != null && !this._hasJackpot)
+		if(this._winEffectObject != null && !this._hasJackpot && !this._hideStarted)
 		{
+				this._hideStarted = true;
 				StartCoroutine(Utilities.DelayAction(3.4f, ()=>{
+					this._hideStarted = false;
 					if(this._fxWinEffect != null)
 						this._fxWinEffect = null;
 					

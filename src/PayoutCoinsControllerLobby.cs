@@ -63,7 +63,7 @@ public class PayoutCoinsControllerLobby : MonoBehaviour
 
     private IEnumerator FlyCoins(long count)
     {
-        for (var i = 0; i < count; i++)
+        for (var i = 1; i <= count; i++)
         {
             base.StartCoroutine(FlyOneCoin(i));
             yield return GameClock.WaitForSeconds(this, interval);

@@ -57,6 +57,9 @@ public class SocketTest : MonoBehaviour
 
     private void ConnectServer()
     {
+        // The requests go on the client's own link to the server of the setting, the one VERIFY_REQ logs in.
+        _inst = HitMillionsCasinoSDK.Socket;
+        _inst.OnData += (sender, e) => VerifyReqCallback(e.MsgId, e.Data.body);
     }
 
 
@@ -180,10 +183,14 @@ public class SocketTest : MonoBehaviour
     public void SendJoinTableReq()
     {
         DALROVAN.Protocol.slot.SlotJoinTableReq req1 = new DALROVAN.Protocol.slot.SlotJoinTableReq();
+        req1.slotId = "s1";
+        SendProtoBufMsg(101, req1);
     }
     public void SendGetDataReq()
     {
         DALROVAN.Protocol.slot.SlotGetDataReq req1 = new DALROVAN.Protocol.slot.SlotGetDataReq();
+        req1.slotId = "s1";
+        SendProtoBufMsg(105, req1);
     }
     public void SendSpinReq(int betLines, int betUnit)
     {
