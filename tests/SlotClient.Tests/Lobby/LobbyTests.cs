@@ -22,7 +22,7 @@ public class LobbyTests : IDisposable
 		Start();
 	}
 
-	public void Dispose() { HitMillionsCasinoSDK.CloseSocket(); srv.Stop(); }
+	public void Dispose() { ServerFixture.Stop(srv); }
 
 	static string Here([CallerFilePath] string f = "") { return f; }
 

@@ -22,13 +22,7 @@ public class LobbyScreensTests : IDisposable
 	}
 
 	// A chip flush still on its way when the server stops would hold the client's flush flag for the next test.
-	public void Dispose()
-	{
-		System.Reflection.FieldInfo flushing = typeof(DataStoreAgent).GetField("flushingLogToServer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-		ServerFixture.Until(() => !(bool)flushing.GetValue(DataStoreAgent.Instance()));
-		HitMillionsCasinoSDK.CloseSocket();
-		srv.Stop();
-	}
+	public void Dispose() { ServerFixture.Stop(srv); }
 
 	static string Here([CallerFilePath] string f = "") { return f; }
 

@@ -29,7 +29,7 @@ public class MiniGameScene : IDisposable
 		ServerFixture.Until(() => EngineHost.SceneName == "Lobby" && Label("topUI/btnCollection/tokenCountLabel") != "" && HitMillionsCasinoSDK._isVerifyOK);
 	}
 
-	public void Dispose() { HitMillionsCasinoSDK.CloseSocket(); Srv.Stop(); }
+	public void Dispose() { ServerFixture.Stop(Srv); }
 
 	static string Here([CallerFilePath] string f = "") { return f; }
 

@@ -52,6 +52,16 @@ public sealed class ServerFixture : IDisposable
 
 	public GameServer.User User { get { return Server.State.Users[Login.uid]; } }
 
+	// A chip log flush still on its way ends against this server before it stops: the next test has another data folder.
+	public static void Stop(GameServer.Server server)
+	{
+		DataStoreAgent ds = DataStoreAgent.Instance();
+		bool flushed = false;
+		Until(() => { if (!flushed) ds.FlushLocalLogToServer(ds.getUserChip(), ds.getUserExp(), (ok, c, e) => flushed = true); return flushed; });
+		HitMillionsCasinoSDK.CloseSocket();
+		server.Stop();
+	}
+
 	// Frames at twice the wall clock: the client's own 12 s HTTP timeout stays well above a loaded machine's answer time.
 	// The kept DataStoreAgent's Update runs HitMillionsCasinoSDK.Update (heartbeat, socket messages) each frame.
 	public static void Until(Func<bool> done)

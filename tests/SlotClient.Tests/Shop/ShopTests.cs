@@ -45,15 +45,10 @@ public class ShopTests : IDisposable
 		Start();
 	}
 
-	// A chip log flush still on its way ends against this server before it stops.
 	public void Dispose()
 	{
-		DataStoreAgent ds = DataStoreAgent.Instance();
-		bool flushed = false;
-		ServerFixture.Until(() => { if (!flushed) ds.FlushLocalLogToServer(ds.getUserChip(), ds.getUserExp(), (ok, c, e) => flushed = true); return flushed; });
 		PaidIAP.Unpaid();
-		HitMillionsCasinoSDK.CloseSocket();
-		srv.Stop();
+		ServerFixture.Stop(srv);
 	}
 
 	static string Here([CallerFilePath] string f = "") { return f; }

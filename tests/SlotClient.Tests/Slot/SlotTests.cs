@@ -14,19 +14,19 @@ public class SlotTests : IDisposable
 
 	public SlotTests()
 	{
+		EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "slot-tests-" + Guid.NewGuid().ToString("N"));
 		Start();
 	}
 
 	void Start()
 	{
 		EngineHost.Root = Path.GetFullPath(Path.Combine(Here(), "../../../.."));
-		EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "slot-tests-" + Guid.NewGuid().ToString("N"));
 		ServerFixture.Serve(srv);
 		EngineHost.LoadScene("Loading");
 		ServerFixture.Until(() => EngineHost.SceneName == "Lobby" && Label("UI Root/topUI/btnCollection/tokenCountLabel") != "" && HitMillionsCasinoSDK._isVerifyOK);
 	}
 
-	public void Dispose() { HitMillionsCasinoSDK.CloseSocket(); srv.Stop(); }
+	public void Dispose() { ServerFixture.Stop(srv); }
 
 	static string Here([CallerFilePath] string f = "") { return f; }
 

@@ -25,7 +25,7 @@ public class SocialTests : IDisposable
 		Start();
 	}
 
-	public void Dispose() { HitMillionsCasinoSDK.CloseSocket(); srv.Stop(); }
+	public void Dispose() { ServerFixture.Stop(srv); }
 
 	static string Here([CallerFilePath] string f = "") { return f; }
 
