@@ -41,7 +41,26 @@ public class LoadingSceneCtrl : MonoBehaviour
                 if (ver.isForce) return;
             }
             SetProgress(0.3f);
-            Login();
+            Cache(VipLogic.VIP_FILE_NAME, cb => WebServiceClient.Instance().UpdateVipConfig("0", cb),
+                () => Cache(SalesPromotionLogic.SALES7_FILE_NAME, WebServiceClient.Instance().GetPurchaseCfg, Login));
+        });
+    }
+
+    // VipLogic and SalesPromotionLogic read their cached config before they fetch it: the first start fetches and caches it first
+    void Cache(string file, Action<Action<bool, string>> fetch, Action next)
+    {
+        if (LocalStorageHelper.GetConf(file) != null)
+        {
+            next();
+            return;
+        }
+        fetch((bool ok, string text) =>
+        {
+            var res = ok ? MiniJSON.Json.Deserialize(text) as Dictionary<string, object> : null;
+            string data = res != null && res.ContainsKey("data") ? MiniJSON.Json.Serialize(res["data"]) : "{}";
+            if (data != "{}")
+                LocalStorageHelper.UpdateConfToFile(file, data);
+            next();
         });
     }
 

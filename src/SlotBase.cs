@@ -1459,6 +1459,7 @@ public class SlotBase : MonoBehaviour
 			CheckShowTop();
 			if (_freePlayData.isFreePlay && _freePlayData.freePlayCount > 0)
 			{
+				_slotData.isInput = true;
 				OnSpin();
 				return;
 			}
@@ -1504,7 +1505,7 @@ public class SlotBase : MonoBehaviour
 	        {
 	            longWinsI[i] = long.Parse(LongWins[i].ToString());
 	            if (longWinsI[i] != 0)
-	                _result.TotalLine++;
+	                _result.TotalLine += PandoraConst.PANDORA_LINE_GET_DATA(longWinsI[i]);
 	        }
 	        _result.LineWins = longWinsI;
 		}
@@ -1616,6 +1617,8 @@ public class SlotBase : MonoBehaviour
 			return;
 		
 		_slotData.isInput = false;
+		_result = null;
+		_isForceStop = false;
 		
 		_slotData._totalWin = 0;
 		_slotData._totalMiniGameToken = 0;
@@ -1643,6 +1646,7 @@ public class SlotBase : MonoBehaviour
 		
 		if (_slotData._myCash < _slotData._totalBet && !_freePlayData.isFreePlay)
 		{
+			_slotData.isInput = true;
 			NeedMoreMoney();
 			return;
 		}

@@ -290,7 +290,7 @@ public class SlotDiamond : SlotBase
         }
     }
 
-    protected virtual IEnumerator DoRollFirstOnNetwork()
+    protected override IEnumerator DoRollFirstOnNetwork()
     {
         yield return new WaitForEndOfFrame();
 

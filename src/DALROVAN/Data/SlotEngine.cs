@@ -35,7 +35,7 @@ public abstract class SlotEngine : ISlotEngine
     protected bool _calcPayoutLine;
     protected bool _debugMode;
     //玩家当前激活参与游戏的奖励倍数
-    private int _maxMul;
+    private int _maxMul = 100;
 
     public SlotEngine()
     {
@@ -180,8 +180,8 @@ public abstract class SlotEngine : ISlotEngine
 
         ResetSlotLineData();
         SpinResult result = new SpinResult(++_spinNumber, _betUnit, _betPaylines);
-        result.Matrix = _matrix;
-        result.LineWins = _lineWins;
+        result.Matrix = _matrix = new short[_matrixRow, _matrixCol];
+        result.LineWins = _lineWins = new long[_lineWins.Length];
         result.TotalPayout = 0;
         result.TotalLinePayout = 0;
         result.FreeSpin = _isFreeSpin;
@@ -295,7 +295,7 @@ public abstract class SlotEngine : ISlotEngine
         if (freeCount > 0)
         {
             _freeSpinsRemaining += freeCount;
-            result.FreeSpinRemaining += _freeSpinsRemaining;
+            result.FreeSpinRemaining = _freeSpinsRemaining;
         }
     }
 
