@@ -178,10 +178,12 @@ public abstract class SlotEngine : ISlotEngine
             _betPaylines = betLines;
         }
 
+        _matrix = new short[_matrixRow, _matrixCol];
+        _lineWins = new long[_lineWins.Length];
         ResetSlotLineData();
         SpinResult result = new SpinResult(++_spinNumber, _betUnit, _betPaylines);
-        result.Matrix = _matrix = new short[_matrixRow, _matrixCol];
-        result.LineWins = _lineWins = new long[_lineWins.Length];
+        result.Matrix = _matrix;
+        result.LineWins = _lineWins;
         result.TotalPayout = 0;
         result.TotalLinePayout = 0;
         result.FreeSpin = _isFreeSpin;
@@ -295,7 +297,7 @@ public abstract class SlotEngine : ISlotEngine
         if (freeCount > 0)
         {
             _freeSpinsRemaining += freeCount;
-            result.FreeSpinRemaining = _freeSpinsRemaining;
+            result.FreeSpinRemaining += _freeSpinsRemaining;
         }
     }
 

@@ -10,17 +10,37 @@ using Assert = Xunit.Assert;
 [Collection("lobby")]
 public class SlotTests : IDisposable
 {
-	readonly GameServer.Server srv = new GameServer.Server();
+	readonly GameServer.Server srv;
+	readonly string data;
 
 	public SlotTests()
 	{
+		EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "slot-tests-" + Guid.NewGuid().ToString("N"));
+		data = Path.Combine(EngineHost.DataPath, "server");
+		Copy(Path.Combine(Root, "stubs/GameServer/data"), data);
+		// Plain line spins: no trigger blocks, so no mini-game (their views are not under test here) holds a spin.
+		foreach (string f in Directory.GetFiles(Path.Combine(data, "static", "gd")))
+		{
+			var c = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(f)).AsObject();
+			foreach (string k in new[] { "scatter", "bonus", "gift", "box", "prizePot" }) c.Remove(k);
+			File.WriteAllText(f, c.ToJsonString());
+		}
+		srv = new GameServer.Server(data);
 		Start();
+	}
+
+	static string Root { get { return Path.GetFullPath(Path.Combine(Here(), "../../../..")); } }
+
+	static void Copy(string from, string to)
+	{
+		Directory.CreateDirectory(to);
+		foreach (string f in Directory.GetFiles(from)) File.Copy(f, Path.Combine(to, Path.GetFileName(f)));
+		foreach (string d in Directory.GetDirectories(from)) Copy(d, Path.Combine(to, Path.GetFileName(d)));
 	}
 
 	void Start()
 	{
-		EngineHost.Root = Path.GetFullPath(Path.Combine(Here(), "../../../.."));
-		EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "slot-tests-" + Guid.NewGuid().ToString("N"));
+		EngineHost.Root = Root;
 		ServerFixture.Serve(srv);
 		EngineHost.LoadScene("Loading");
 		ServerFixture.Until(() => EngineHost.SceneName == "Lobby" && Label("UI Root/topUI/btnCollection/tokenCountLabel") != "" && HitMillionsCasinoSDK._isVerifyOK);
@@ -109,5 +129,112 @@ public class SlotTests : IDisposable
 		short[,] m = Matrix(ack);
 		for (int reel = 0; reel < 5; reel++)
 			Assert.Equal(m[0, reel] - 1, Reel(reel, 5));
+	}
+
+	static UIButton SpinButton { get { return EngineHost.Find(Bottom + "BtnSpin").GetComponent<UIButton>(); } }
+
+	[Fact]
+	public void SpinRefusedForWantOfCoinsLeavesTheNextSpinOpen()
+	{
+		User.Chips = 5;
+		HitMillionsCasinoSDK.CloseSocket();
+		Start();
+		Enter("s1", "FruitFiesta");
+		Assert.Equal("10", Label(Bottom + "TotalBet/TotalBetLabel"));
+		EngineHost.Click(Bottom + "BtnSpin");
+		EngineHost.RunFor(3);
+		Assert.Null(SlotProtoHandler._spinAck);
+		Assert.Equal(5, User.Chips);
+		for (int i = 0; i < 9; i++) EngineHost.Click(Bottom + "Lines/Dec");
+		Assert.Equal("1", Label(Bottom + "TotalBet/TotalBetLabel"));
+		SlotSpinAck ack = Spin();
+		Assert.Equal(0, ack.result);
+		Assert.Equal(5 - ack.payToken + ack.totalLinePayout + ack.totalMiniGamePayout, User.Chips);
+	}
+
+	[Fact]
+	public void EmptyReplyDuringFreeSpinsIsAskedAgain()
+	{
+		Enter("s1", "FruitFiesta");
+		User.FreeSpins["s1"] = 2;
+		SlotSpinAck ack = Spin();
+		Assert.True(ack.isFreeSpin);
+		User.Game = null;
+		EngineHost.RunFor(10);
+		Assert.Equal(1, User.FreeSpins["s1"]);
+		User.Game = "s1";
+		ServerFixture.Until(() => User.FreeSpins["s1"] == 0);
+	}
+
+	[Fact]
+	public void SlowReplyKeepsTheReelsRollingInsteadOfStoppingOnTheLastResult()
+	{
+		Enter("s1", "FruitFiesta");
+		Spin();
+		EngineHost.RunFor(8);
+		Assert.True(SpinButton.isEnabled);
+		System.Threading.Monitor.Enter(srv.State.Lock);
+		try
+		{
+			EngineHost.Click(Bottom + "BtnSpin");
+			EngineHost.RunFor(5);
+			Assert.False(SpinButton.isEnabled);
+		}
+		finally { System.Threading.Monitor.Exit(srv.State.Lock); }
+		ServerFixture.Until(() => SlotProtoHandler._spinAck != null);
+		short[,] m = Matrix(SlotProtoHandler._spinAck);
+		EngineHost.RunFor(3);
+		for (int reel = 0; reel < 5; reel++)
+			Assert.Equal(m[0, reel] - 1, Reel(reel, 5));
+	}
+
+	[Fact]
+	public void BigWinIsJudgedByTheWinMultipleNotByTheCountOfLines()
+	{
+		// Three 8s on every line pay 25 each: ten lines win 250 times the bet per line, a big win (80) with no five of a kind.
+		string f = Path.Combine(data, "static", "gd", "s1_1");
+		var c = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(f)).AsObject();
+		var reels = new System.Text.Json.Nodes.JsonArray();
+		for (int i = 0; i < 5; i++) reels.Add(System.Text.Json.Nodes.JsonNode.Parse(i < 3 ? "[[8,1]]" : "[[" + (i - 2) + ",1]]"));
+		c["reels"] = reels;
+		File.WriteAllText(f, c.ToJsonString());
+		Enter("s1", "FruitFiesta");
+		SlotSpinAck ack = Spin();
+		Assert.Equal(250 * 5, ack.totalLinePayout);
+		ServerFixture.Until(() => EngineHost.Find("UI Root/effectCamera/BigWin").activeSelf);
+	}
+
+	[Fact]
+	public void DiamondSpinsWithStickyWildsOfItsFreeSpins()
+	{
+		User.Exp = 30000;
+		HitMillionsCasinoSDK.CloseSocket();
+		Start();
+		ServerFixture.Until(() => DataStoreAgent.Instance().IsGameDataCached("s8", 1));
+		EngineHost.Click("UI Root/menuView/Widget/s8/BGSprite");
+		ServerFixture.Until(() => DataStoreAgent.Instance().IsGameAssetBundleCached("s8", 1));
+		Enter("s8", "Diamond");
+		SlotBase.Inst.OnFreePlay(5);
+		SlotSpinAck ack = Spin();
+		EngineHost.RunFor(8);
+		Assert.True(SpinButton.isEnabled);
+		Assert.Equal(User.Chips.ToString("#,##0"), Label(Bottom + "MyInfo/MyCashLabel"));
+	}
+
+	[Fact]
+	public void FirstStartCachesTheVipAndSalesConfigsBeforeTheyAreRead()
+	{
+		Assert.NotNull(LocalStorageHelper.GetConf(VipLogic.VIP_FILE_NAME));
+		Assert.NotNull(LocalStorageHelper.GetConf(SalesPromotionLogic.SALES7_FILE_NAME));
+		var log = new StringWriter();
+		TextWriter console = Console.Out;
+		Console.SetOut(log);
+		try
+		{
+			VipLogic.Instance.Init();
+			SalesPromotionLogic.Instance.InitSalesCfg();
+		}
+		finally { Console.SetOut(console); }
+		Assert.DoesNotContain("Object reference", log.ToString());
 	}
 }
