@@ -237,4 +237,79 @@ public class SlotTests : IDisposable
 		finally { Console.SetOut(console); }
 		Assert.DoesNotContain("Object reference", log.ToString());
 	}
+
+	static bool Active(string path) { GameObject g = EngineHost.Find(path); return g != null && g.activeInHierarchy; }
+
+	[Fact]
+	public void LinesAndBetPerLineChangeTheTotalBetUpToTheLevelCapTip()
+	{
+		Enter("s1", "FruitFiesta");
+		Assert.Equal("10", Label(Bottom + "Lines/TotalLinesLabel"));
+		EngineHost.Click(Bottom + "Lines/Dec");
+		EngineHost.Click(Bottom + "Lines/Dec");
+		Assert.Equal("8", Label(Bottom + "Lines/TotalLinesLabel"));
+		EngineHost.Click(Bottom + "Lines/Inc");
+		Assert.Equal("9", Label(Bottom + "Lines/TotalLinesLabel"));
+		Assert.Equal("45", Label(Bottom + "TotalBet/TotalBetLabel"));
+		EngineHost.Click(Bottom + "BetPerLine/Dec");
+		Assert.Equal("2", Label(Bottom + "BetPerLine/BetPerLineLabel"));
+		Assert.Equal("18", Label(Bottom + "TotalBet/TotalBetLabel"));
+		EngineHost.Click(Bottom + "BetPerLine/Inc");
+		Assert.Equal("5", Label(Bottom + "BetPerLine/BetPerLineLabel"));
+		Assert.False(Active(Bottom + "BetPerLine/lockTips(Clone)"));
+		EngineHost.Click(Bottom + "BetPerLine/Inc");
+		Assert.Equal("5", Label(Bottom + "BetPerLine/BetPerLineLabel"));
+		Assert.Equal("Unlocks at level 3", Label(Bottom + "BetPerLine/lockTips(Clone)/label"));
+		EngineHost.Click(Bottom + "BetPerLine/Dec");
+		SlotSpinAck ack = Spin();
+		Assert.Equal(18, ack.payToken);
+	}
+
+	[Fact]
+	public void AutoSpinRunsItsCountDownAndStopsWhenTapped()
+	{
+		Enter("s1", "FruitFiesta");
+		EngineHost.Click(Bottom + "BtnAutoSpin");
+		EngineHost.RunFor(1);
+		Assert.True(Active(Bottom + "BtnAutoSpin/Panel/autoSpinTimesBtns/25"));
+		Assert.True(Active(Bottom + "BtnAutoSpin/Panel/autoSpinTimesBtns/50/lockMask(Clone)"));
+		EngineHost.Click(Bottom + "BtnAutoSpin/Panel/autoSpinTimesBtns/10");
+		ServerFixture.Until(() => Active(Bottom + "BtnAutoSpin/autoSpinCntLabel") && Label(Bottom + "BtnAutoSpin/autoSpinCntLabel") == "8");
+		EngineHost.Click(Bottom + "BtnAutoSpin");
+		Assert.True(Active(Bottom + "BtnAutoSpin/autoSpinLabel"));
+		EngineHost.RunFor(12);
+		SlotSpinAck last = SlotProtoHandler._spinAck;
+		EngineHost.RunFor(12);
+		Assert.Same(last, SlotProtoHandler._spinAck);
+		Assert.True(SpinButton.isEnabled);
+		Assert.Equal(User.Chips.ToString("#,##0"), Label(Bottom + "MyInfo/MyCashLabel"));
+	}
+
+	[Fact]
+	public void HelpOpensAndCloses()
+	{
+		Enter("s1", "FruitFiesta");
+		EngineHost.Click("UI Root/mainCamera/Top/Help");
+		Assert.True(Active("UI Root/mainCamera/Help"));
+		EngineHost.Click("UI Root/mainCamera/Help/Close");
+		Assert.False(Active("UI Root/mainCamera/Help"));
+	}
+
+	[Fact]
+	public void HomeGoesBackToTheLobbyAndLeavesTheTable()
+	{
+		Enter("s1", "FruitFiesta");
+		Assert.NotNull(User.Table);
+		EngineHost.Click("UI Root/mainCamera/Top/Home");
+		ServerFixture.Until(() => EngineHost.SceneName == "Lobby" && User.Table == null);
+	}
+
+	[Fact]
+	public void NewMachinePopupTakesThePlayerThere()
+	{
+		Enter("s1", "FruitFiesta");
+		SlotBase.Inst.ShowNewSlotPopup("s3");
+		EngineHost.Click("UI Root/mainCamera/GameMain/Newslots(Clone)/play");
+		ServerFixture.Until(() => EngineHost.SceneName == "Pirate" && User.Game == "s3");
+	}
 }
