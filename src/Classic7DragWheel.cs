@@ -188,10 +188,10 @@ public class Classic7DragWheel : MonoBehaviour
             }
         }
 
+        EndSpinWheel();
         StartCoroutine(Utilities.DelayAction(exitDelay,()=>{
             _exitGaming = true;
             Messenger.Broadcast("GAME_MSG_DISPLAY_WHEEL_RESULT");
-            EndSpinWheel();
         }));
 
     }

@@ -295,6 +295,7 @@ public class Classic7WheelGame : MiniGame
             _wheelCamera.SetActive(true);
             _light.SetActive(true);
             _btnSpin.gameObject.SetActive(true);
+            Messenger.Broadcast<bool>("GAME_MSG_BUTTON_STATE_SPIN", true);
 
             //보너스 값이 달라져서 값 넣어주면서 다시 후부.. ㅠㅠ
             _result.BonusPayout = _betUnit * _result.Multiplier;

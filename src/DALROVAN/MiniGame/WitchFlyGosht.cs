@@ -118,6 +118,10 @@ namespace DALROVAN.MiniGame
 				}
 			}
 			
+			if(_itemGOs.Count == 0){
+				ExitMiniGame();
+				return false;
+			}
 			InitMiniGameAnim();
 			return true;
 		}

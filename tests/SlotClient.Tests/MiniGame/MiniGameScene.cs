@@ -99,6 +99,13 @@ public class MiniGameScene : IDisposable
 		return (bool)d.GetType().GetField("isInput").GetValue(d);
 	}
 
+	// Input closed as during a spin's mini-games, so the spin button reaches only the wheel.
+	public static void Busy()
+	{
+		object d = typeof(SlotBase).GetField("_slotData", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(SlotBase.Inst);
+		d.GetType().GetField("isInput").SetValue(d, false);
+	}
+
 	public static GameObject Find(string path) { return EngineHost.Find(Root + path); }
 	public static bool Shown(string path) { GameObject g = Find(path); return g != null && g.activeInHierarchy; }
 	public static string Label(string path) { return Find(path).GetComponent<UILabel>().text; }
