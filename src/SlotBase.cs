@@ -1422,8 +1422,13 @@ public class SlotBase : MonoBehaviour
 	
 	private void NeedMoreMoney()
     {
-        MiniShopLogic.Instance().SetData(4);
-        MiniShopLogic.Instance().Show(()=>{});
+        if (DailyFreeCoinsDlg.Inst.IsShowing())
+            DailyFreeCoinsDlg.Inst.Show();
+        else
+        {
+            MiniShopLogic.Instance().SetData(4);
+            MiniShopLogic.Instance().Show(()=>{});
+        }
 
 		DALROVANAnalyticsKitBase.Instace().LogEvent("open_mini_shop",new Dictionary<string, string>(){{"from",Application.loadedLevelName} });
 

@@ -261,4 +261,74 @@ public class ShopTests : IDisposable
 		EngineHost.RunFor(0.1f);
 		Assert.False(Shown("SalesPromotion"));
 	}
+
+	const string Bottom = "mainCamera/Bottom/";
+
+	// Enters FruitFiesta from its lobby tile, with the server's chips set first.
+	void EnterFruitFiesta(long chips)
+	{
+		User.Chips = chips;
+		Restart();
+		Click("menuView/Widget/s1/BGSprite");
+		ServerFixture.Until(() => EngineHost.SceneName == "FruitFiesta" && HitMillionsCasinoSDK._isInitGameOK && Shown(Bottom + "BtnSpin"));
+		EngineHost.RunFor(2);
+	}
+
+	[Fact]
+	public void MachineShopOpensFromItsBuyButtonAndAnUnpaidBuyFails()
+	{
+		EnterFruitFiesta(50000);
+		Click("mainCamera/Top/Buy");
+		ServerFixture.Until(() => Shown("ShopPrefab/dlg/shopItem5"));
+		Assert.Equal(3f, Obj("ShopPrefab").transform.localScale.x, 2);
+		Click("ShopPrefab/dlg/shopItem2/anniu");
+		EngineHost.RunFor(0.1f);
+		Assert.True(Shown("Failure"));
+		Assert.Equal("50,000", Label(Bottom + "MyInfo/MyCashLabel"));
+	}
+
+	[Fact]
+	public void OutOfCoinsOpensTheMiniShopWhoseMoreOpensTheShop()
+	{
+		EnterFruitFiesta(5);
+		Click(Bottom + "BtnSpin");
+		ServerFixture.Until(() => Shown("minishop/dlg/mini_jinbi"));
+		Assert.Equal("$49.99", Label("minishop/dlg/mini_jinbi/money"));
+		Assert.Equal("650,000 COINS + 150,000 COINS", Label("minishop/dlg/mini_jinbi/coins"));
+		Click("minishop/dlg/mini_jinbi");
+		EngineHost.RunFor(0.1f);
+		Assert.True(Shown("Failure"));
+		Assert.Equal(5, DataStoreAgent.Instance().getUserChip());
+		Click("Failure/Dlg/ok");
+		Click("minishop/dlg/more_coins");
+		ServerFixture.Until(() => Shown("ShopPrefab/dlg/shopItem5"));
+		Assert.False(Shown("minishop"));
+	}
+
+	[Fact]
+	public void OutOfCoinsOffersTheDailyFreeCoinsWhileAnyAreLeft()
+	{
+		EnterFruitFiesta(5);
+		LocalStorageHelper.UpdateMiscIntConf("daily_free_coins_count", 2);
+		Click(Bottom + "BtnSpin");
+		string dlg = "dailyFreeCoinsDlg(Clone)";
+		ServerFixture.Until(() => Shown(dlg));
+		Assert.False(Shown("minishop"));
+		Assert.Equal("2", Label(dlg + "/NewUserBonusDlg/text2"));
+		Click(dlg + "/NewUserBonusDlg/collect");
+		Assert.Equal(2005, DataStoreAgent.Instance().getUserChip());
+		Assert.Equal(1, LocalStorageHelper.GetMiscIntConf("daily_free_coins_count"));
+		EngineHost.RunFor(1);
+		Assert.Equal("2,005", Label(Bottom + "MyInfo/MyCashLabel"));
+		Assert.False(Shown(dlg));
+	}
+
+	[Fact]
+	public void NewUserBonusYesTakesThePlayerToPirateWithTheFreeSpins()
+	{
+		Click("newUserBonus/NewUserBonusDlg/yes");
+		Assert.False(Shown("newUserBonus"));
+		ServerFixture.Until(() => EngineHost.SceneName == "Pirate" && HitMillionsCasinoSDK._isInitGameOK);
+		Assert.Equal(5, DataStoreAgent.Instance().GetInterSceneParamInt("new_user_free_cnt"));
+	}
 }
