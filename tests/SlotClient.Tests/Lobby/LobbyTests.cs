@@ -62,7 +62,7 @@ public class LobbyTests : IDisposable
 		for (int i = 1; i <= 9; i++)
 		{
 			GameObject tile = EngineHost.Find("UI Root/menuView/Widget/s" + i);
-			Assert.Equal(i > 2, tile.transform.Find("locked").gameObject.activeSelf);
+			Assert.Equal(i > 3, tile.transform.Find("locked").gameObject.activeSelf);
 		}
 		Assert.Equal("5", Label("menuView/Widget/s4/locked/levelLabel"));
 	}

@@ -326,9 +326,13 @@ public class ShopTests : IDisposable
 	[Fact]
 	public void NewUserBonusYesTakesThePlayerToPirateWithTheFreeSpins()
 	{
+		// the lobby fetches each open machine's data a moment after it starts
+		ServerFixture.Until(() => DataStoreAgent.Instance().GetGameData("s3") != null);
 		Click("newUserBonus/NewUserBonusDlg/yes");
 		Assert.False(Shown("newUserBonus"));
 		ServerFixture.Until(() => EngineHost.SceneName == "Pirate" && HitMillionsCasinoSDK._isInitGameOK);
+		// the machine's data came with the lobby, so its engine starts and shows the balance
+		ServerFixture.Until(() => Label(Bottom + "MyInfo/MyCashLabel") == "50,000");
 		Assert.Equal(5, DataStoreAgent.Instance().GetInterSceneParamInt("new_user_free_cnt"));
 	}
 }
