@@ -25,7 +25,14 @@ public class SocialTests : IDisposable
 		Start();
 	}
 
-	public void Dispose() { HitMillionsCasinoSDK.CloseSocket(); srv.Stop(); }
+	// A chip sync still on its way would hold the kept DataStoreAgent's next sync back (the next test's server).
+	public void Dispose()
+	{
+		var flushing = typeof(DataStoreAgent).GetField("flushingLogToServer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		ServerFixture.Until(() => !(bool)flushing.GetValue(DataStoreAgent.Instance()));
+		HitMillionsCasinoSDK.CloseSocket();
+		srv.Stop();
+	}
 
 	static string Here([CallerFilePath] string f = "") { return f; }
 
