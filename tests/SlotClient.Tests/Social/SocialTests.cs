@@ -237,4 +237,25 @@ public class SocialTests : IDisposable
 			Assert.Equal(1, got.msgType);
 		}
 	}
+
+	[Fact]
+	public void RoomChatShowsOwnAndOthersBubbles()
+	{
+		EnterFruitFiesta();
+		using (var bob = new Peer(srv, "77", "Bob"))
+		{
+			Join(bob);
+			ServerFixture.Until(() => EngineHost.Find(Seats + "1/name/label").GetComponent<UILabel>().text == "Bob");
+			EngineHost.Click(Seats + "0/btnChat(Clone)");
+			EngineHost.RunFor(0.1f);
+			EngineHost.Click(Seats + "0/shortWords(Clone)/1");
+			EngineHost.RunFor(0.1f);
+			Assert.Equal("Good luck!", Label("mainCamera/GameMain/OtherPlayersRoot/0/1(Clone)/Label"));
+			Chat.ChatPublicNtf heard = bob.Wait<Chat.ChatPublicNtf>(1020);
+			Assert.Equal(Me, heard.fromUserId);
+			Assert.Equal("Good luck!", heard.chatInfo.content);
+			bob.Send(GameServer.Tcp.TableChat, new TableChatNtf { fromUserId = "77", chatInfo = new DALROVAN.Protocol.slot.ChatInfo { type = 2, content = "Nice win!" } });
+			ServerFixture.Until(() => EngineHost.Find(Seats + "1/shortWordItem(Clone)/Label") != null && Label("mainCamera/GameMain/OtherPlayersRoot/1/shortWordItem(Clone)/Label") == "Nice win!");
+		}
+	}
 }
