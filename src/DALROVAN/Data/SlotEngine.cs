@@ -35,7 +35,7 @@ public abstract class SlotEngine : ISlotEngine
     protected bool _calcPayoutLine;
     protected bool _debugMode;
     //玩家当前激活参与游戏的奖励倍数
-    private int _maxMul;
+    private int _maxMul = 100;
 
     public SlotEngine()
     {
@@ -178,6 +178,8 @@ public abstract class SlotEngine : ISlotEngine
             _betPaylines = betLines;
         }
 
+        _matrix = new short[_matrixRow, _matrixCol];
+        _lineWins = new long[_lineWins.Length];
         ResetSlotLineData();
         SpinResult result = new SpinResult(++_spinNumber, _betUnit, _betPaylines);
         result.Matrix = _matrix;
