@@ -96,8 +96,6 @@ public class GameAchievement : MonoBehaviour {
 		if(Messenger.eventTable.ContainsKey(ACH_KEY_CALL_BACK_WITH_SLOT))
 			Messenger.eventTable.Remove(ACH_KEY_CALL_BACK_WITH_SLOT);
 		
-		Messenger.MarkAsPermanent(ACH_KEY_CALL_BACK);
-		Messenger.MarkAsPermanent(ACH_KEY_CALL_BACK_WITH_SLOT);
 		Messenger.AddListener<int,long>(ACH_KEY_CALL_BACK,OnAchieveItemTtriger);
 		Messenger.AddListener<int,int,string>(ACH_KEY_CALL_BACK_WITH_SLOT,OnAchieveItemTtrigerWithSlot);
 

@@ -109,23 +109,28 @@ public class LobbyScreensTests : IDisposable
 		Click("xiaui/achieve");
 		ServerFixture.Until(() => Shown("AchieveUI/dlg/grid/3"));
 		Assert.Equal("1/9", Label("AchieveUI/dlg/stars"));
-		Assert.Equal("Spin 10 times", Label("AchieveUI/dlg/grid/1/desc"));
+		Assert.Equal("Hold 55,000 coins", Label("AchieveUI/dlg/grid/1/desc"));
 		Click("AchieveUI/dlg/grid/1/claim");
-		Assert.Equal("12/100", Label("AchieveUI/dlg/grid/1/progress/label"));
+		Assert.Equal("12/200,000", Label("AchieveUI/dlg/grid/1/progress/label"));
 		Assert.Equal(50500, DataStoreAgent.Instance().getUserChip());
 		ServerFixture.Until(() => (int)User.Achievements[0]["status"] == 1);
 		Assert.False(Shown("xiaui/achieve/badge"));
 	}
 
 	[Fact]
-	public void AchievementCompletedInPlayPopsUpAfterTheListenersAreCleanedUp()
+	public void AchievementCompletedInAMachinePopsUpAndPays()
 	{
-		Messenger.Cleanup();
-		for (int i = 0; i < 10; i++) Messenger.Broadcast<int, long>(GameAchievement.ACH_KEY_CALL_BACK, GameAchievement.PlayerSpins, 1);
-		Assert.Equal("Spinner", Label("xiaui/MyInfo/AchieveNotifyPanel(Clone)/anim/name"));
-		Assert.Equal("500", Label("xiaui/MyInfo/AchieveNotifyPanel(Clone)/anim/coins"));
-		Assert.Equal(50500, DataStoreAgent.Instance().getUserChip());
-		ServerFixture.Until(() => User.Achievements.Count == 1 && (int)User.Achievements[0]["star"] == 1);
+		User.Chips = 60000;
+		Start();
+		Click("menuView/Widget/s1/BGSprite");
+		ServerFixture.Until(() => EngineHost.SceneName == "FruitFiesta" && User.Table != null && User.Table.SlotId == "s1");
+		EngineHost.RunFor(2);
+		Click("mainCamera/Bottom/BtnSpin");
+		ServerFixture.Until(() => Shown("mainCamera/Bottom/MyInfo/AchieveNotifyPanel(Clone)"));
+		Assert.Equal("Coin Holder", Label("mainCamera/Bottom/MyInfo/AchieveNotifyPanel(Clone)/anim/name"));
+		Assert.Equal("500", Label("mainCamera/Bottom/MyInfo/AchieveNotifyPanel(Clone)/anim/coins"));
+		ServerFixture.Until(() => User.Achievements.Count == 1 && (int)User.Achievements[0]["status"] == 1);
+		Assert.Equal(User.Chips + 500, DataStoreAgent.Instance().getUserChip());
 	}
 
 	[Fact]
