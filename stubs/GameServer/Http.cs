@@ -171,9 +171,27 @@ namespace GameServer
 						if (int.TryParse(Get(f, "picID"), out n)) u.PicID = n;
 						return Ok(new { });
 					case "/api/task_purchase_progress":
-						return Ok(_s.Data("tasks")["tasks"].AsArray().Select((t, i) => new { cnt_idx = i, cnt_accu = 0, cond_accu = (double)t["cond_accu"],
-							day = t["day"].AsArray().Select((d, j) => new { idx = j, st = 0 }) }));
-					case "/api/task_purchase_recv": return Ok(new { });
+					{
+						if (Get(f, "uid") != u.Uid) return Err(1, "uid does not match the session");
+						// The day in progress is the first one not yet paid; no purchase is verified here, so nothing is paid toward it.
+						return Ok(_s.Data("tasks")["tasks"].AsArray().Select((t, i) => {
+							int[] st = t["day"].AsArray().Select((d, j) => u.Tasks.GetValueOrDefault(i + "_" + j)).ToArray();
+							int cur = Array.IndexOf(st, 0);
+							return new { cnt_idx = cur < 0 ? st.Length - 1 : cur, cnt_accu = 0, cond_accu = (double)t["cond_accu"], day = st.Select((x, j) => new { idx = j, st = x }) };
+						}).ToList());
+					}
+					case "/api/task_purchase_recv":
+					{
+						int bonus = 0;
+						foreach (JsonNode id in JsonNode.Parse(Get(f, "task_ids") ?? "[]").AsArray())
+						{
+							string key = id["class_idx"] + "_" + id["day_idx"];
+							if (u.Tasks.GetValueOrDefault(key) != 1) continue;
+							u.Tasks[key] = 2;
+							bonus += (int)_s.Data("tasks")["tasks"][(int)id["class_idx"]]["day"][(int)id["day_idx"]]["bonus"];
+						}
+						return bonus > 0 ? Ok(new { bonus = bonus }) : Ok(new { });
+					}
 				}
 				if (path.StartsWith("/api/shop/special/"))
 				{
@@ -225,6 +243,10 @@ namespace GameServer
 			if (u.Seqs.Add(p[1]))
 			{
 				u.Chips += long.Parse(p[0]);
+				// After a trust-client mini-game the chips follow the client's reported total, up to what it may add.
+				long add = Math.Min(Math.Max(long.Parse(p[2]) - u.Chips, 0), u.Trust);
+				u.Chips += add;
+				u.Trust -= add;
 				u.Exp += long.Parse(p[3]);
 				if (p.Length == 5 && p[4].Length > 0) u.ExtraConf = JsonNode.Parse(p[4]).AsObject();
 			}

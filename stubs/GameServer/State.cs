@@ -14,6 +14,8 @@ namespace GameServer
 	{
 		public string Uid, Skey, DeviceId, FbId, Name = "", Gender = "0", InviteCode, InviteBy = "";
 		public long Chips, Exp, DailyWin;
+		// What the client may still add by its own count of a trust-client mini-game (DOND, wheels).
+		public long Trust;
 		public int VipPoints, Age, PicID;
 		public DateTime LastClaimFree = DateTime.UtcNow;
 		public bool FbConnected;
@@ -27,6 +29,8 @@ namespace GameServer
 		[JsonIgnore] public Dictionary<string, DALROVAN.Data.SlotEngine> Engines = new Dictionary<string, DALROVAN.Data.SlotEngine>();
 		public Dictionary<string, int> FreeSpins = new Dictionary<string, int>();
 		public Dictionary<string, JsonObject> Persist = new Dictionary<string, JsonObject>();
+		// Sales-promotion task days by "class_day": 1 finished (paid), 2 claimed.
+		public Dictionary<string, int> Tasks = new Dictionary<string, int>();
 	}
 
 	public class Table
