@@ -46,7 +46,7 @@ public class SlotTests : IDisposable
 		ServerFixture.Until(() => EngineHost.SceneName == "Lobby" && Label("UI Root/topUI/btnCollection/tokenCountLabel") != "" && HitMillionsCasinoSDK._isVerifyOK);
 	}
 
-	public void Dispose() { HitMillionsCasinoSDK.CloseSocket(); srv.Stop(); }
+	public void Dispose() { ServerFixture.Stop(srv); }
 
 	static string Here([CallerFilePath] string f = "") { return f; }
 
