@@ -43,7 +43,7 @@ public class MoreBonusEffect : MonoBehaviour {
 	
 	void OnMoreBonusEffect(int betPerLines, int totalMultiple, bool jackpot)
 	{
-		_hasJackpot = jackpot;
+		_hasJackpot = jackpot && totalMultiple >= SlotMachineInstance.Inst.Wins._jackpot;
 		
 		MoreBonusData data = new MoreBonusData();
 		data.betPerLine = betPerLines;
