@@ -26,7 +26,7 @@ public class MachineEffectsTests : IDisposable
 		EngineHost.RunFor(2);
 	}
 
-	public void Dispose() { HitMillionsCasinoSDK.CloseSocket(); srv.Stop(); }
+	public void Dispose() { ServerFixture.Stop(srv); }
 
 	static string Here([CallerFilePath] string f = "") { return f; }
 
