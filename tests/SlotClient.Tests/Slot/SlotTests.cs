@@ -48,6 +48,16 @@ public class SlotTests : IDisposable
 
 	public void Dispose() { ServerFixture.Stop(srv); }
 
+	// The start again, as the Player's next run, for a player the test has changed on the server; a chip log flush on its way ends first.
+	void Restart()
+	{
+		DataStoreAgent ds = DataStoreAgent.Instance();
+		bool flushed = false;
+		ServerFixture.Until(() => { if (!flushed) ds.FlushLocalLogToServer(ds.getUserChip(), ds.getUserExp(), (ok, c, e) => flushed = true); return flushed; });
+		HitMillionsCasinoSDK.CloseSocket();
+		Start();
+	}
+
 	static string Here([CallerFilePath] string f = "") { return f; }
 
 	static string Label(string path) { return EngineHost.Find(path).GetComponent<UILabel>().text; }
@@ -117,8 +127,7 @@ public class SlotTests : IDisposable
 	public void IceFireHasALobbyTileAndItsSceneSpinsWithItsEngine()
 	{
 		User.Exp = 30000;
-		HitMillionsCasinoSDK.CloseSocket();
-		Start();
+		Restart();
 		ServerFixture.Until(() => DataStoreAgent.Instance().IsGameDataCached("s10", 1));
 		EngineHost.Click("UI Root/menuView/Widget/s10/BGSprite");
 		ServerFixture.Until(() => DataStoreAgent.Instance().IsGameAssetBundleCached("s10", 1));
@@ -137,8 +146,7 @@ public class SlotTests : IDisposable
 	public void SpinRefusedForWantOfCoinsLeavesTheNextSpinOpen()
 	{
 		User.Chips = 5;
-		HitMillionsCasinoSDK.CloseSocket();
-		Start();
+		Restart();
 		Enter("s1", "FruitFiesta");
 		Assert.Equal("10", Label(Bottom + "TotalBet/TotalBetLabel"));
 		EngineHost.Click(Bottom + "BtnSpin");
@@ -157,8 +165,9 @@ public class SlotTests : IDisposable
 	{
 		Enter("s1", "FruitFiesta");
 		User.FreeSpins["s1"] = 2;
-		SlotSpinAck ack = Spin();
-		Assert.True(ack.isFreeSpin);
+		EngineHost.Click(Bottom + "BtnSpin");
+		ServerFixture.Until(() => SlotProtoHandler._spinAck != null);
+		Assert.True(SlotProtoHandler._spinAck.isFreeSpin);
 		User.Game = null;
 		EngineHost.RunFor(10);
 		Assert.Equal(1, User.FreeSpins["s1"]);
@@ -208,8 +217,7 @@ public class SlotTests : IDisposable
 	public void DiamondSpinsWithStickyWildsOfItsFreeSpins()
 	{
 		User.Exp = 30000;
-		HitMillionsCasinoSDK.CloseSocket();
-		Start();
+		Restart();
 		ServerFixture.Until(() => DataStoreAgent.Instance().IsGameDataCached("s8", 1));
 		EngineHost.Click("UI Root/menuView/Widget/s8/BGSprite");
 		ServerFixture.Until(() => DataStoreAgent.Instance().IsGameAssetBundleCached("s8", 1));
