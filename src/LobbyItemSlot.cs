@@ -330,8 +330,8 @@ public class LobbyItemSlot : LobbyItemBase
             {
                 SetDownloadFlag(1);
             }
-            else
-                SetDownloadFlag(2);
+
+            SetDownloadFlag(2);
 
             if (DataStoreAgent.Instance().IsInDownloadQueue(SlotMachineId))
             {

@@ -96,7 +96,15 @@ namespace GameServer
 				if (!file.StartsWith(Path.GetFullPath(_s.DataDir)) || !File.Exists(file) && !picture) { status = 404; return Err(404, "not found"); }
 				byte[] b = File.Exists(file) ? File.ReadAllBytes(file) : new UnityEngine.Texture2D(1, 1).EncodeToPNG();
 				c.Response.ContentType = "application/octet-stream";
-				c.Response.OutputStream.Write(b, 0, b.Length);
+				c.Response.ContentLength64 = b.Length;
+				// A machine's bundle comes at a phone network's pace, in five pieces over about a second and a half.
+				int piece = path.StartsWith("/static/gab") ? Math.Max(1, (b.Length + 4) / 5) : Math.Max(1, b.Length);
+				for (int at = 0; at < b.Length; at += piece)
+				{
+					if (piece < b.Length) System.Threading.Thread.Sleep(300);
+					c.Response.OutputStream.Write(b, at, Math.Min(piece, b.Length - at));
+					c.Response.OutputStream.Flush();
+				}
 				c.Response.Close();
 				return null;
 			}

@@ -87,8 +87,15 @@ namespace UnityEngine
 			g.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 			g.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 			g.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+			// A second tap on the same object within a quarter second is also a double click, as NGUI's UICamera tells it.
+			if ((object)g == lastClick && Time.realtimeSinceStartup - lastClickTime < 0.25f)
+				g.SendMessage("OnDoubleClick", null, SendMessageOptions.DontRequireReceiver);
+			lastClick = g;
+			lastClickTime = Time.realtimeSinceStartup;
 			return true;
 		}
+		static GameObject lastClick;
+		static float lastClickTime = -1f;
 
 		public static bool Press(string path, float seconds)
 		{

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.WWW and WWWForm: HTTP GET/POST over HttpClient, off the main thread, yieldable in coroutines.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
@@ -22,6 +23,7 @@ namespace UnityEngine
 	{
 		static readonly HttpClient client = new HttpClient();
 		volatile bool done;
+		long length, received;
 		byte[] body;
 		public string url { get; private set; }
 		public string error { get; private set; }
@@ -53,9 +55,18 @@ namespace UnityEngine
 		{
 			try
 			{
-				using (HttpResponseMessage res = await client.SendAsync(req))
+				using (HttpResponseMessage res = await client.SendAsync(req, HttpCompletionOption.ResponseHeadersRead))
 				{
-					byte[] b = await res.Content.ReadAsByteArrayAsync();
+					// The body is read as it comes, so progress tells the share received of the announced length.
+					length = res.Content.Headers.ContentLength ?? 0;
+					MemoryStream got = new MemoryStream();
+					using (Stream st = await res.Content.ReadAsStreamAsync())
+					{
+						byte[] chunk = new byte[8192];
+						int n;
+						while ((n = await st.ReadAsync(chunk, 0, chunk.Length)) > 0) { got.Write(chunk, 0, n); received = got.Length; }
+					}
+					byte[] b = got.ToArray();
 					Dictionary<string, string> h = new Dictionary<string, string>();
 					h["STATUS"] = "HTTP/" + res.Version + " " + (int)res.StatusCode + " " + res.ReasonPhrase;
 					foreach (KeyValuePair<string, IEnumerable<string>> p in res.Headers) h[p.Key.ToUpperInvariant()] = string.Join(", ", p.Value);
@@ -70,7 +81,7 @@ namespace UnityEngine
 		}
 
 		public bool isDone { get { return done; } }
-		public float progress { get { return done ? 1f : 0f; } }
+		public float progress { get { return done ? 1f : length > 0 ? (float)received / length : 0f; } }
 		public byte[] bytes { get { return done ? body : new byte[0]; } }
 		public string text { get { return done ? Encoding.UTF8.GetString(body) : ""; } }
 		public Texture2D texture

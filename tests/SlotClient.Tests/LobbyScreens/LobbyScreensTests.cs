@@ -10,12 +10,19 @@ using Assert = Xunit.Assert;
 [Collection("lobby")]
 public class LobbyScreensTests : IDisposable
 {
-	readonly GameServer.Server srv = new GameServer.Server();
+	readonly GameServer.Server srv;
 
 	public LobbyScreensTests()
 	{
 		EngineHost.Root = Path.GetFullPath(Path.Combine(Here(), "../../../.."));
 		EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "screens-tests-" + Guid.NewGuid().ToString("N"));
+		// FruitFiesta without trigger blocks: no mini-game holds the spin that completes an achievement.
+		string data = Path.Combine(EngineHost.DataPath, "server"), s1 = Path.Combine(data, "static", "gd", "s1_1");
+		Copy(Path.Combine(AppContext.BaseDirectory, "data"), data);
+		JsonObject c = JsonNode.Parse(File.ReadAllText(s1)).AsObject();
+		foreach (string k in new[] { "scatter", "bonus", "gift", "box", "prizePot" }) c.Remove(k);
+		File.WriteAllText(s1, c.ToJsonString());
+		srv = new GameServer.Server(data);
 		ServerFixture.Serve(srv);
 		StoreKeys.isNotShowProfileUI = false;
 		Start();
@@ -25,6 +32,13 @@ public class LobbyScreensTests : IDisposable
 	public void Dispose() { ServerFixture.Stop(srv); }
 
 	static string Here([CallerFilePath] string f = "") { return f; }
+
+	static void Copy(string from, string to)
+	{
+		Directory.CreateDirectory(to);
+		foreach (string f in Directory.GetFiles(from)) File.Copy(f, Path.Combine(to, Path.GetFileName(f)));
+		foreach (string d in Directory.GetDirectories(from)) Copy(d, Path.Combine(to, Path.GetFileName(d)));
+	}
 
 	static void Start()
 	{
@@ -209,6 +223,43 @@ public class LobbyScreensTests : IDisposable
 		Click("tournamentUI/view/scroll/0/icon");
 		Assert.True(HitMillionsCasinoSDK._isInTourmament);
 		HitMillionsCasinoSDK._isInTourmament = false;
-		ServerFixture.Until(() => User.Game == "s3");
+		ServerFixture.Until(() => User.Game == "s3" && EngineHost.SceneName == "Pirate");
+	}
+
+	[Fact]
+	public void DownloadShowsProgressOrWaitingOnItsTileAndADoubleTapCancelsIt()
+	{
+		User.Exp = 3000;
+		Start();
+		string s2 = "menuView/Widget/s2/", s4 = "menuView/Widget/s4/";
+		Click(s2 + "BGSprite");
+		Click(s4 + "BGSprite");
+		Assert.Equal("Waiting", Label(s4 + "progressWidget/progressLabel"));
+		ServerFixture.Until(() => Label(s2 + "progressWidget/progressLabel") == "40%");
+		ServerFixture.Until(() => DataStoreAgent.Instance().IsGameAssetBundleCached("s2", 1) && WebServiceClient.Instance().IsDownloadingGAB("s4"));
+		Assert.False(Shown(s2 + "progressWidget"));
+		ServerFixture.Until(() => Label(s4 + "progressWidget/progressLabel") == "20%");
+		Click(s4 + "BGSprite");
+		Click(s4 + "BGSprite");
+		Assert.False(Shown(s4 + "progressWidget"));
+		Assert.True(Shown(s4 + "BGSprite/download"));
+		Assert.False(WebServiceClient.Instance().IsDownloadingGAB("s4"));
+		EngineHost.RunFor(2);
+		Assert.False(DataStoreAgent.Instance().IsGameAssetBundleCached("s4", 1));
+	}
+
+	[Fact]
+	public void LongPressOnADownloadedMachineDeletesIt()
+	{
+		Click("menuView/Widget/s2/BGSprite");
+		ServerFixture.Until(() => DataStoreAgent.Instance().IsGameAssetBundleCached("s2", 1));
+		EngineHost.RunFor(0.5f);
+		Assert.False(Shown("menuView/Widget/s2/BGSprite/download"));
+		EngineHost.Press("UI Root/menuView/Widget/s2/BGSprite", 1.2f);
+		EngineHost.Step(0.02f);
+		Assert.Equal("LuckyVegas ?", Label("delSlotUI(Clone)/name"));
+		Click("delSlotUI(Clone)/yes");
+		Assert.False(DataStoreAgent.Instance().IsGameAssetBundleCached("s2", 1));
+		Assert.True(Shown("menuView/Widget/s2/BGSprite/download"));
 	}
 }
