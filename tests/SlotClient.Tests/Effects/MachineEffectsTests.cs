@@ -50,6 +50,12 @@ public class MachineEffectsTests : IDisposable
 	public void WinPanelFollowsTheMultipleAndHidesItselfOnceAfterItsTime()
 	{
 		DALROVAN.Data.ConfigDataWins wins = SlotBase.Inst.Wins;
+		Messenger.Broadcast<int, int, bool>("GAME_MSG_MORE_BONUS_EFFECT", 10, wins._jackpot, true);
+		EngineHost.RunFor(2);
+		Assert.True(Shown("Jackpot"));
+		Assert.Equal((10 * wins._jackpot).ToString("#,##0"), EngineHost.Find("UI Root/effectCamera/Jackpot/label").GetComponent<UILabel>().text);
+		EngineHost.RunFor(3.6f);
+		Assert.False(Shown("Jackpot"));
 		Messenger.Broadcast<int, int, bool>("GAME_MSG_MORE_BONUS_EFFECT", 100, wins._big, true);
 		EngineHost.RunFor(3.2f);
 		Assert.True(Shown("BigWin"));
