@@ -56,9 +56,7 @@ public class FruitFiestaMiniGameTests : IDisposable
 		ServerFixture.Until(S.Idle);
 		Assert.False(S.Shown(Mini + "Wheel/root"));
 		Assert.Equal(before + 2 * win, DataStoreAgent.Instance().getUserChip());
-		bool done = false;
-		DataStoreAgent.Instance().FlushLocalLogToServer(DataStoreAgent.Instance().getUserChip(), DataStoreAgent.Instance().getUserExp(), (ok, c, e) => done = true);
-		ServerFixture.Until(() => done);
+		S.Flush();
 		Assert.Equal(before + 2 * win, s.User.Chips);
 	}
 
@@ -80,5 +78,21 @@ public class FruitFiestaMiniGameTests : IDisposable
 		EngineHost.RunFor(5);
 		Assert.Equal(s.User.Chips, S.Cash());
 		Assert.False(S.Shown(Mini + "Box/root/Box1"));
+	}
+
+	[Fact]
+	public void LevelUpShowsTheRewardAndPaysItThroughTheClientsReport()
+	{
+		long before = DataStoreAgent.Instance().getUserChip();
+		Assert.Equal(s.User.Chips, before);
+		Func<bool> done = S.Play(1, DALROVAN.Data.MiniGameResultType.BONUS, 0, 1500, 2, 2, 1000, 1500, 0, 0);
+		EngineHost.RunFor(1);
+		Assert.Equal("2", S.Label("UpgradeLevel/UpgradLevelRoot/level"));
+		Assert.Equal("1,500", S.Label("UpgradeLevel/UpgradLevelRoot/free/coins"));
+		ServerFixture.Until(done);
+		Assert.False(S.Shown("UpgradeLevel/UpgradLevelRoot"));
+		Assert.Equal(before + 1500, DataStoreAgent.Instance().getUserChip());
+		S.Flush();
+		Assert.Equal(before + 1500, s.User.Chips);
 	}
 }

@@ -29,7 +29,22 @@ public class MiniGameScene : IDisposable
 		ServerFixture.Until(() => EngineHost.SceneName == "Lobby" && Label("topUI/btnCollection/tokenCountLabel") != "" && HitMillionsCasinoSDK._isVerifyOK);
 	}
 
-	public void Dispose() { HitMillionsCasinoSDK.CloseSocket(); Srv.Stop(); }
+	// A chip flush still on its way when the server stops would hold the client's flush flag for the next test.
+	public void Dispose()
+	{
+		FieldInfo flushing = typeof(DataStoreAgent).GetField("flushingLogToServer", BindingFlags.NonPublic | BindingFlags.Instance);
+		for (int i = 0; i < 1500 && (bool)flushing.GetValue(DataStoreAgent.Instance()); i++) { EngineHost.Step(0.02f); System.Threading.Thread.Sleep(10); }
+		HitMillionsCasinoSDK.CloseSocket();
+		Srv.Stop();
+	}
+
+	// The client's report of its chips and exp (the chip log and its total), as the kept DataStoreAgent sends it.
+	public static void Flush()
+	{
+		DataStoreAgent ds = DataStoreAgent.Instance();
+		bool flushed = false;
+		ServerFixture.Until(() => { if (!flushed) ds.FlushLocalLogToServer(ds.getUserChip(), ds.getUserExp(), (ok, c, e) => flushed = true); return flushed; });
+	}
 
 	static string Here([CallerFilePath] string f = "") { return f; }
 
