@@ -29,14 +29,7 @@ public class MiniGameScene : IDisposable
 		ServerFixture.Until(() => EngineHost.SceneName == "Lobby" && Label("topUI/btnCollection/tokenCountLabel") != "" && HitMillionsCasinoSDK._isVerifyOK);
 	}
 
-	// A chip flush still on its way when the server stops would hold the client's flush flag for the next test.
-	public void Dispose()
-	{
-		FieldInfo flushing = typeof(DataStoreAgent).GetField("flushingLogToServer", BindingFlags.NonPublic | BindingFlags.Instance);
-		for (int i = 0; i < 1500 && (bool)flushing.GetValue(DataStoreAgent.Instance()); i++) { EngineHost.Step(0.02f); System.Threading.Thread.Sleep(10); }
-		HitMillionsCasinoSDK.CloseSocket();
-		Srv.Stop();
-	}
+	public void Dispose() { ServerFixture.Stop(Srv); }
 
 	// The client's report of its chips and exp (the chip log and its total), as the kept DataStoreAgent sends it.
 	public static void Flush()
