@@ -31,6 +31,14 @@ public class MiniGameScene : IDisposable
 
 	public void Dispose() { ServerFixture.Stop(Srv); }
 
+	// The client's report of its chips and exp (the chip log and its total), as the kept DataStoreAgent sends it.
+	public static void Flush()
+	{
+		DataStoreAgent ds = DataStoreAgent.Instance();
+		bool flushed = false;
+		ServerFixture.Until(() => { if (!flushed) ds.FlushLocalLogToServer(ds.getUserChip(), ds.getUserExp(), (ok, c, e) => flushed = true); return flushed; });
+	}
+
 	static string Here([CallerFilePath] string f = "") { return f; }
 
 	static void Copy(string from, string to)
