@@ -1,5 +1,5 @@
 /*
- * Owns one share panel that is created on demand after a win and kept across scene loads. OnShare
+ * Owns one share panel that is created on demand after a big win (SlotBase) and kept across scene loads. OnShare
  * does nothing unless the social kit reports a login; the first call loads the SharePanel prefab
  * under the mini-game node, later calls reactivate it, and both broadcast GAME_MSG_ON_WINS so the
  * panel's view can set itself up.
@@ -31,7 +31,7 @@ public class SNSShareManger : MonoBehaviour
     }
 
 
-    private void OnShare(long win, bool isPostToTimeline)
+    public void OnShare(long win, bool isPostToTimeline)
     {
         sk = DALROVANSocialKitFacebook.Inst();
         if (!sk.hasLoggedIn())

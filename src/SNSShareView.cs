@@ -1,8 +1,9 @@
 /*
  * Sets up the share panel whenever GAME_MSG_ON_WINS is broadcast: it shows the mini-game
  * background and then exactly one of three sections, timeline post, friend invite or gift sending.
- * Each button only reports a tagged analytics string with the player's current chips to the
- * server, and the close button hides the panel and the background.
+ * Each button reports a tagged analytics string with the player's current chips to the server,
+ * the timeline button also posts the win to the player's Facebook feed, and the close button
+ * hides the panel and the background.
  */
 using UnityEngine;
 using DALROVAN.Data;
@@ -110,6 +111,11 @@ public class SNSShareView : MonoBehaviour
         // Sends the tag followed by the chip count, for example "postTimeline coin 5000".
         string analData = "postTimeline coin " + DataStoreAgent.Instance().getUserChip();
         WebServiceClient.Instance().SendUserAnalysisToServer(analData);
+        DALROVANSocialKitFacebook.Inst().Feed(title: StoreKeys.linkName, desc: StoreKeys.linkDescription, caption: StoreKeys.linkCaption, cb: (bool posted) =>
+        {
+            if (posted && SlotBase.Inst != null)
+                SlotBase.Inst._shareTimes++;
+        });
     }
 
     /// <summary>

@@ -1087,6 +1087,12 @@ public class SlotBase : MonoBehaviour
 					StartCoroutine(Utilities.DelayAction(lastDelayTime, ()=> result.CheckCanSpin(false)));
 					
 					Messenger.Broadcast<int, int, bool>("GAME_MSG_MORE_BONUS_EFFECT", _slotData._betPerLines, (int)_result.TotalLine, _slotData._hasJackpot);
+					if (_result.TotalLine >= _slotEngine.ShareBigWin)
+					{
+						_triggerShareTimes++;
+						long shareWin = _slotData._totalWin;
+						StartCoroutine(Utilities.DelayAction(lastDelayTime, () => SNSShareManger.Instance().OnShare(shareWin, true)));
+					}
 					StartCoroutine(Utilities.DelayAction(3f,  ()=>result.SlotWinsAchievement()));
 				}
 			}

@@ -15,7 +15,7 @@ using Assert = Xunit.Assert;
 [Collection("lobby")]
 public class SocialTests : IDisposable
 {
-	readonly GameServer.Server srv = new GameServer.Server();
+	GameServer.Server srv = new GameServer.Server();
 
 	public SocialTests()
 	{
@@ -200,7 +200,7 @@ public class SocialTests : IDisposable
 	static void EnterFruitFiesta()
 	{
 		EngineHost.Click("UI Root/menuView/Widget/s1/BGSprite");
-		ServerFixture.Until(() => EngineHost.SceneName == "FruitFiesta" && HitMillionsCasinoSDK._isInitGameOK && SlotProtoHandler._joinTableAck != null);
+		ServerFixture.Until(() => EngineHost.SceneName == "FruitFiesta" && HitMillionsCasinoSDK._isInitGameOK && HitMillionsCasinoSDK._isSocketConnect && SlotProtoHandler._joinTableAck != null);
 		EngineHost.RunFor(2);
 	}
 
@@ -250,5 +250,40 @@ public class SocialTests : IDisposable
 			bob.Send(GameServer.Tcp.TableChat, new TableChatNtf { fromUserId = "77", chatInfo = new DALROVAN.Protocol.slot.ChatInfo { type = 2, content = "Nice win!" } });
 			ServerFixture.Until(() => EngineHost.Find(Seats + "1/shortWordItem(Clone)/Label") != null && Label("mainCamera/GameMain/OtherPlayersRoot/1/shortWordItem(Clone)/Label") == "Nice win!");
 		}
+	}
+
+	static void Copy(string from, string to)
+	{
+		Directory.CreateDirectory(to);
+		foreach (string f in Directory.GetFiles(from)) File.Copy(f, Path.Combine(to, Path.GetFileName(f)));
+		foreach (string d in Directory.GetDirectories(from)) Copy(d, Path.Combine(to, Path.GetFileName(d)));
+	}
+
+	[Fact]
+	public void AWinOverTheShareMultipleIsSharedToTheTimeline()
+	{
+		// Every reel all 8s: five 8s on every line, far over the share multiple (300), and no mini-game.
+		string data = Path.Combine(EngineHost.DataPath, "server");
+		Copy(Path.Combine(EngineHost.Root, "stubs/GameServer/data"), data);
+		string gd = Path.Combine(data, "static", "gd", "s1_1");
+		var c = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(gd)).AsObject();
+		foreach (string k in new[] { "scatter", "bonus", "box" }) c.Remove(k);
+		c["reels"] = System.Text.Json.Nodes.JsonNode.Parse("[[[8,1]],[[8,1]],[[8,1]],[[8,1]],[[8,1]]]");
+		File.WriteAllText(gd, c.ToJsonString());
+		HitMillionsCasinoSDK.CloseSocket();
+		srv.Stop();
+		srv = new GameServer.Server(data);
+		ServerFixture.Serve(srv);
+		Start();
+		Connect();
+		EnterFruitFiesta();
+		EngineHost.Click("UI Root/mainCamera/Bottom/BtnSpin");
+		ServerFixture.Until(() => SlotProtoHandler._spinAck != null);
+		string panel = "mainCamera/MiniGame/SharePanel(Clone)/";
+		ServerFixture.Until(() => Find(panel + "timeline") != null && Find(panel + "timeline").activeSelf);
+		EngineHost.Click("UI Root/" + panel + "timeline/post");
+		Assert.Equal(1, SlotBase.Inst._shareTimes);
+		EngineHost.Click("UI Root/" + panel + "close");
+		Assert.False(Find(panel.TrimEnd('/')).activeSelf);
 	}
 }
