@@ -81,6 +81,17 @@ public class SocialTests : IDisposable
 	}
 
 	[Fact]
+	public void SettingsInviteSendsTheRequestWhenAlreadyConnected()
+	{
+		Connect();
+		EngineHost.Click("UI Root/topUI/btnSetting");
+		EngineHost.RunFor(0.1f);
+		EngineHost.Click("UI Root/settingUI/dlg/invite");
+		EngineHost.RunFor(1);
+		Assert.Null(Find("settingUI"));
+	}
+
+	[Fact]
 	public void InviteCodePaysOnceAndHidesItsButtonAfter()
 	{
 		lock (srv.State.Lock) srv.State.Users["9"] = new GameServer.User { Uid = "9", Skey = "k", DeviceId = "other", InviteCode = "109999" };
