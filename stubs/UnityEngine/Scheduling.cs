@@ -74,6 +74,8 @@ namespace UnityEngine
 		{
 			foreach (Component c in g.components.ToArray())
 			{
+				// As the engine does by default, an Animator whose object goes inactive starts again from its defaults.
+				if (c is Animator && !g.activeInHierarchy) ((Animator)c).Rebind();
 				MonoBehaviour mb = c as MonoBehaviour;
 				if (mb == null || mb.destroyed) continue;
 				if (g.activeInHierarchy)

@@ -70,19 +70,22 @@ public class WitchMiniGameTests : IClassFixture<WitchScene>
 	[Theory]
 	[InlineData(603, "OneIn3/root/freePlay2", "OneIn3")]
 	[InlineData(602, "WildMini/root/gameItem2", "WildMini")]
-	public void PrizePotBarThenOneIn3PaysThePotTimesThePick(int id, string pick, string view)
+	public void PrizePotBarThenOneIn3PaysThePotTimesThePickEachTime(int id, string pick, string view)
 	{
 		S.Tile(2, 3, 10);
 		ServerFixture.Until(S.Play(604, MiniGameResultType.PRIZEPOT, 0, 40));
 		Assert.Equal(0.4f, S.Find(Mini + "Pot/bar").GetComponent<UISlider>().value, 3);
-		Func<bool> done = S.Play(id, MiniGameResultType.TOKEN, 3, 300, 100, 2, 5);
-		EngineHost.RunFor(0.5f);
-		S.Click(Mini + pick);
-		EngineHost.RunFor(5);
-		Assert.Equal("3", S.Label(Mini + pick + "/OrderPanel/betLabel"));
-		Assert.Equal("100 x 3 = 300", S.Label(Mini + view + "/resultDlg/label"));
-		S.Click(Mini + view + "/resultDlg/returnBtn");
-		ServerFixture.Until(done);
+		for (int round = 0; round < 2; round++)
+		{
+			Func<bool> done = S.Play(id, MiniGameResultType.TOKEN, 3, 300, 100, 2, 5);
+			EngineHost.RunFor(0.5f);
+			S.Click(Mini + pick);
+			EngineHost.RunFor(5);
+			Assert.Equal("3", S.Label(Mini + pick + "/OrderPanel/betLabel"));
+			Assert.Equal("100 x 3 = 300", S.Label(Mini + view + "/resultDlg/label"));
+			S.Click(Mini + view + "/resultDlg/returnBtn");
+			ServerFixture.Until(done);
+		}
 		Assert.Equal(0f, S.Find(Mini + "Pot/bar").GetComponent<UISlider>().value);
 	}
 
