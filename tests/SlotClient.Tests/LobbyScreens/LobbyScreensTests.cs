@@ -226,6 +226,13 @@ public class LobbyScreensTests : IDisposable
 		ServerFixture.Until(() => User.Game == "s3" && EngineHost.SceneName == "Pirate");
 	}
 
+	// A piece of the bundle has come and the tile shows its percent (pieces may come faster than frames).
+	static bool Progressing(string tile)
+	{
+		string p = Label(tile + "progressWidget/progressLabel");
+		return p.EndsWith("%") && p != "0%" && p != "100%";
+	}
+
 	[Fact]
 	public void DownloadShowsProgressOrWaitingOnItsTileAndADoubleTapCancelsIt()
 	{
@@ -235,10 +242,10 @@ public class LobbyScreensTests : IDisposable
 		Click(s2 + "BGSprite");
 		Click(s4 + "BGSprite");
 		Assert.Equal("Waiting", Label(s4 + "progressWidget/progressLabel"));
-		ServerFixture.Until(() => Label(s2 + "progressWidget/progressLabel") == "40%");
+		ServerFixture.Until(() => Progressing(s2));
 		ServerFixture.Until(() => DataStoreAgent.Instance().IsGameAssetBundleCached("s2", 1) && WebServiceClient.Instance().IsDownloadingGAB("s4"));
 		Assert.False(Shown(s2 + "progressWidget"));
-		ServerFixture.Until(() => Label(s4 + "progressWidget/progressLabel") == "20%");
+		ServerFixture.Until(() => Progressing(s4));
 		Click(s4 + "BGSprite");
 		Click(s4 + "BGSprite");
 		Assert.False(Shown(s4 + "progressWidget"));

@@ -31,8 +31,7 @@ public class FruitFiestaMiniGameTests : IDisposable
 		Assert.Equal(0, s.User.FreeSpins["s1"]);
 		S.Click("MiniGame/freeMiniGameResult/collect");
 		ServerFixture.Until(S.Idle);
-		EngineHost.RunFor(5);
-		Assert.Equal(s.User.Chips, S.Cash());
+		ServerFixture.Until(() => S.Cash() == s.User.Chips);
 	}
 
 	[Fact]
@@ -75,8 +74,7 @@ public class FruitFiestaMiniGameTests : IDisposable
 		EngineHost.RunFor(1.2f);
 		Assert.Equal((7 * ack.gameResults[1].lineNum > 0 ? ack.gameResults[1].totalPayout : 0).ToString("#,##0"), S.Label(Mini + "Envelope/root/envelopTokenLabel"));
 		ServerFixture.Until(S.Idle);
-		EngineHost.RunFor(5);
-		Assert.Equal(s.User.Chips, S.Cash());
+		ServerFixture.Until(() => S.Cash() == s.User.Chips);
 		Assert.False(S.Shown(Mini + "Box/root/Box1"));
 	}
 
