@@ -18,7 +18,7 @@ public class LobbyScreensTests : IDisposable
 		EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "screens-tests-" + Guid.NewGuid().ToString("N"));
 		// FruitFiesta without trigger blocks: no mini-game holds the spin that completes an achievement.
 		string data = Path.Combine(EngineHost.DataPath, "server"), s1 = Path.Combine(data, "static", "gd", "s1_1");
-		Copy(Path.Combine(AppContext.BaseDirectory, "data"), data);
+		ServerFixture.Copy(Path.Combine(AppContext.BaseDirectory, "data"), data);
 		JsonObject c = JsonNode.Parse(File.ReadAllText(s1)).AsObject();
 		foreach (string k in new[] { "scatter", "bonus", "gift", "box", "prizePot" }) c.Remove(k);
 		File.WriteAllText(s1, c.ToJsonString());
@@ -32,13 +32,6 @@ public class LobbyScreensTests : IDisposable
 	public void Dispose() { ServerFixture.Stop(srv); }
 
 	static string Here([CallerFilePath] string f = "") { return f; }
-
-	static void Copy(string from, string to)
-	{
-		Directory.CreateDirectory(to);
-		foreach (string f in Directory.GetFiles(from)) File.Copy(f, Path.Combine(to, Path.GetFileName(f)));
-		foreach (string d in Directory.GetDirectories(from)) Copy(d, Path.Combine(to, Path.GetFileName(d)));
-	}
 
 	static void Start()
 	{

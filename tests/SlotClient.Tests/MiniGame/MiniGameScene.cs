@@ -22,7 +22,7 @@ public class MiniGameScene : IDisposable
 		EngineHost.Root = Path.GetFullPath(Path.Combine(Here(), "../../../.."));
 		EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "minigame-tests-" + Guid.NewGuid().ToString("N"));
 		data = Path.Combine(EngineHost.DataPath, "server");
-		Copy(Path.Combine(EngineHost.Root, "stubs/GameServer/data"), data);
+		ServerFixture.Copy(Path.Combine(EngineHost.Root, "stubs/GameServer/data"), data);
 		Srv = new GameServer.Server(data);
 		ServerFixture.Serve(Srv);
 		EngineHost.LoadScene("Loading");
@@ -40,13 +40,6 @@ public class MiniGameScene : IDisposable
 	}
 
 	static string Here([CallerFilePath] string f = "") { return f; }
-
-	static void Copy(string from, string to)
-	{
-		Directory.CreateDirectory(to);
-		foreach (string f in Directory.GetFiles(from)) File.Copy(f, Path.Combine(to, Path.GetFileName(f)));
-		foreach (string d in Directory.GetDirectories(from)) Copy(d, Path.Combine(to, Path.GetFileName(d)));
-	}
 
 	public GameServer.User User { get { return Srv.State.Users[DataStoreAgent.Instance().Uid]; } }
 

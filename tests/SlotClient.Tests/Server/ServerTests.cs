@@ -39,6 +39,14 @@ public sealed class ServerFixture : IDisposable
 		return p;
 	}
 
+	// A copy of a folder and all below it (a server data copy a test may rewrite).
+	public static void Copy(string from, string to)
+	{
+		Directory.CreateDirectory(to);
+		foreach (string f in Directory.GetFiles(from)) File.Copy(f, Path.Combine(to, Path.GetFileName(f)));
+		foreach (string d in Directory.GetDirectories(from)) Copy(d, Path.Combine(to, Path.GetFileName(d)));
+	}
+
 	// Starts server on two free loopback ports and points the client's web prefix and socket at them, with no socket open.
 	public static void Serve(GameServer.Server server)
 	{

@@ -17,7 +17,7 @@ public class SlotTests : IDisposable
 	{
 		EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "slot-tests-" + Guid.NewGuid().ToString("N"));
 		data = Path.Combine(EngineHost.DataPath, "server");
-		Copy(Path.Combine(Root, "stubs/GameServer/data"), data);
+		ServerFixture.Copy(Path.Combine(Root, "stubs/GameServer/data"), data);
 		// Plain line spins: no trigger blocks, so no mini-game (their views are not under test here) holds a spin.
 		foreach (string f in Directory.GetFiles(Path.Combine(data, "static", "gd")))
 		{
@@ -30,13 +30,6 @@ public class SlotTests : IDisposable
 	}
 
 	static string Root { get { return Path.GetFullPath(Path.Combine(Here(), "../../../..")); } }
-
-	static void Copy(string from, string to)
-	{
-		Directory.CreateDirectory(to);
-		foreach (string f in Directory.GetFiles(from)) File.Copy(f, Path.Combine(to, Path.GetFileName(f)));
-		foreach (string d in Directory.GetDirectories(from)) Copy(d, Path.Combine(to, Path.GetFileName(d)));
-	}
 
 	void Start()
 	{

@@ -263,19 +263,12 @@ public class SocialTests : IDisposable
 		}
 	}
 
-	static void Copy(string from, string to)
-	{
-		Directory.CreateDirectory(to);
-		foreach (string f in Directory.GetFiles(from)) File.Copy(f, Path.Combine(to, Path.GetFileName(f)));
-		foreach (string d in Directory.GetDirectories(from)) Copy(d, Path.Combine(to, Path.GetFileName(d)));
-	}
-
 	[Fact]
 	public void AWinOverTheShareMultipleIsSharedToTheTimeline()
 	{
 		// Every reel all 8s: five 8s on every line, far over the share multiple (300), and no mini-game.
 		string data = Path.Combine(EngineHost.DataPath, "server");
-		Copy(Path.Combine(EngineHost.Root, "stubs/GameServer/data"), data);
+		ServerFixture.Copy(Path.Combine(EngineHost.Root, "stubs/GameServer/data"), data);
 		string gd = Path.Combine(data, "static", "gd", "s1_1");
 		var c = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(gd)).AsObject();
 		foreach (string k in new[] { "scatter", "bonus", "box" }) c.Remove(k);
