@@ -89,7 +89,6 @@ public class OtherPlayersInRoom : MonoBehaviour
 		_btnChatPrefeb = Resources.Load("Chat/btnChat") as GameObject;
 		_shortWodsUIPrefeb = Resources.Load("Chat/shortWords") as GameObject;
 		
-		ChatProtoHandler._chatRoomNotify += OnRoomMessageNotify;
 
 		_shortWordsItemPrefab = Resources.Load("Chat/shortWordItem") as GameObject;
 		

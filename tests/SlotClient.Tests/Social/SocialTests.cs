@@ -258,8 +258,13 @@ public class SocialTests : IDisposable
 			Chat.ChatPublicNtf heard = bob.Wait<Chat.ChatPublicNtf>(1020);
 			Assert.Equal(Me, heard.fromUserId);
 			Assert.Equal("Good luck!", heard.chatInfo.content);
+			TextWriter console = Console.Out, log = new StringWriter();
+			Console.SetOut(log);
 			bob.Send(GameServer.Tcp.TableChat, new TableChatNtf { fromUserId = "77", chatInfo = new DALROVAN.Protocol.slot.ChatInfo { type = 2, content = "Nice win!" } });
 			ServerFixture.Until(() => EngineHost.Find(Seats + "1/shortWordItem(Clone)/Label") != null && Label("mainCamera/GameMain/OtherPlayersRoot/1/shortWordItem(Clone)/Label") == "Nice win!");
+			EngineHost.RunFor(0.5f);
+			Console.SetOut(console);
+			Assert.Single(log.ToString().Split('\n'), l => l.StartsWith("OnRoomMessageNotify fromId: 77"));
 		}
 	}
 
