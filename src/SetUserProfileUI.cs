@@ -161,6 +161,7 @@ public class SetUserProfileUI : MonoBehaviour {
 	    DataStoreAgent.Instance().userPicID = _picID;
 	    DataStoreAgent.Instance().name = _labelName.text;
 		LobbySceneCtrl.Instance().UpdateMyHead();
+		LobbyManager.Instance().UpdateMyName();
 		
 		// update userdata
 		UserData ud = DataStoreAgent.Instance().GetLocalUserData();

@@ -144,6 +144,7 @@ public class LobbyScreensTests : IDisposable
 		Click("setUserProfileUI/dlg/pics/4");
 		Click("setUserProfileUI/dlg/ok");
 		ServerFixture.Until(() => User.Name == "Ann");
+		Assert.Equal("Ann", Label("xiaui/MyInfo/name"));
 		Assert.Equal(("FEMALE", 33, 4), (User.Gender, User.Age, User.PicID));
 		Click("xiaui/MyInfo");
 		Assert.Equal("Ann", Label("MyDetailInfo/dlg/MyInfo/MyNameLabel"));
