@@ -168,7 +168,7 @@ namespace GameServer
 					case "/api/user/updvip": u.VipPoints = int.Parse(Get(f, "pts") ?? "0"); return Ok(new { });
 					case "/api/user/chkinv":
 						string code = Get(f, "code");
-						if (code == u.InviteCode || !_s.Users.Values.Any(x => x.InviteCode == code)) return Err(2, "bad invite code");
+						if (code == u.InviteCode || !_s.Users.Values.Any(x => x.InviteCode == code)) { status = 400; return Err(2, "bad invite code"); }
 						u.InviteBy = code;
 						return Ok(new { });
 					case "/api/user/setprofile":

@@ -102,6 +102,12 @@ public class SocialTests : IDisposable
 		Assert.Equal(User.InviteCode, Label(dlg + "inviteCodeLabel/codeLabel"));
 		long before = Chips;
 		EngineHost.Click("UI Root/" + dlg + "activeCodeBtn");
+		Assert.True(TouchScreenKeyboard.Type("999999"));
+		EngineHost.RunFor(0.1f);
+		System.Threading.Thread.Sleep(500);
+		EngineHost.RunFor(0.1f);
+		Assert.Equal(before, Chips);
+		EngineHost.Click("UI Root/" + dlg + "activeCodeBtn");
 		Assert.True(TouchScreenKeyboard.Type("109999"));
 		ServerFixture.Until(() => Chips == before + 4000);
 		Assert.Equal("109999", User.InviteBy);
