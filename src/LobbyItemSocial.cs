@@ -29,6 +29,7 @@ public class LobbyItemSocial : LobbyItemBase
     bgSprite = GetComponent<UISprite>();
     button = GetComponent<UIButton>();
     socialKit = DALROVANSocialKitFacebook.Inst();
+    if (LocalStorageHelper.GetMiscIntConf("last_user_use_fb").GetValueOrDefault() == 1) status = LobbyItemSocialStatus.Invite;
 
     //connect disabled状态时本身collider为关闭，次级collider开启，方便清理connect需要全部清理，这里独立一个预制体负责状态二.
     secondaryCollider = transform.FindChild("secondaryCollider").GetComponent<Collider>();

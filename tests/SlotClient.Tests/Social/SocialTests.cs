@@ -58,6 +58,8 @@ public class SocialTests : IDisposable
 		ServerFixture.Until(() => Find("xiaui/MyInfo/head").GetComponent<UITexture>().mainTexture != null);
 		Assert.Equal("Local Player", Label("xiaui/MyInfo/name"));
 		Assert.Equal(1, LocalStorageHelper.GetMiscIntConf("last_user_use_fb"));
+		Start();
+		Assert.Equal("friends", Find("social/facebook").GetComponent<UISprite>().spriteName);
 	}
 
 	[Fact]
