@@ -58,6 +58,8 @@ public class SocialTests : IDisposable
 		ServerFixture.Until(() => Find("xiaui/MyInfo/head").GetComponent<UITexture>().mainTexture != null);
 		Assert.Equal("Local Player", Label("xiaui/MyInfo/name"));
 		Assert.Equal(1, LocalStorageHelper.GetMiscIntConf("last_user_use_fb"));
+		Start();
+		Assert.Equal("friends", Find("social/facebook").GetComponent<UISprite>().spriteName);
 	}
 
 	[Fact]
@@ -101,6 +103,12 @@ public class SocialTests : IDisposable
 		string dlg = "inviteFriends(Clone)/Dlg/";
 		Assert.Equal(User.InviteCode, Label(dlg + "inviteCodeLabel/codeLabel"));
 		long before = Chips;
+		EngineHost.Click("UI Root/" + dlg + "activeCodeBtn");
+		Assert.True(TouchScreenKeyboard.Type("999999"));
+		EngineHost.RunFor(0.1f);
+		System.Threading.Thread.Sleep(500);
+		EngineHost.RunFor(0.1f);
+		Assert.Equal(before, Chips);
 		EngineHost.Click("UI Root/" + dlg + "activeCodeBtn");
 		Assert.True(TouchScreenKeyboard.Type("109999"));
 		ServerFixture.Until(() => Chips == before + 4000);
@@ -258,8 +266,13 @@ public class SocialTests : IDisposable
 			Chat.ChatPublicNtf heard = bob.Wait<Chat.ChatPublicNtf>(1020);
 			Assert.Equal(Me, heard.fromUserId);
 			Assert.Equal("Good luck!", heard.chatInfo.content);
+			TextWriter console = Console.Out, log = new StringWriter();
+			Console.SetOut(log);
 			bob.Send(GameServer.Tcp.TableChat, new TableChatNtf { fromUserId = "77", chatInfo = new DALROVAN.Protocol.slot.ChatInfo { type = 2, content = "Nice win!" } });
 			ServerFixture.Until(() => EngineHost.Find(Seats + "1/shortWordItem(Clone)/Label") != null && Label("mainCamera/GameMain/OtherPlayersRoot/1/shortWordItem(Clone)/Label") == "Nice win!");
+			EngineHost.RunFor(0.5f);
+			Console.SetOut(console);
+			Assert.Single(log.ToString().Split('\n'), l => l.StartsWith("OnRoomMessageNotify fromId: 77"));
 		}
 	}
 
