@@ -1183,7 +1183,7 @@ public class SlotBase : MonoBehaviour
 			
 			long userExp = DataManager.Instance.GetUserExp();
 			if (userExp >= _newLevelExp)
-				result.UpgradeLevel(_oldListData);
+				result.UpgradeLevel(DataManager.Instance.GetLevelData(userExp));
 			if (totalLinePayout > 0)
 			{
 				StatGameData.Instance.IncreaseWeeklyData("numberOfTotalwinOfThisWeek",(int)(result._result.TotalPayout + totalLinePayout));
@@ -1306,8 +1306,8 @@ public class SlotBase : MonoBehaviour
 				_slotData._lastUserExp = DataManager.Instance.GetUserExp();
 
 				_oldListData = DataManager.Instance.GetLevelData(_slotData._lastUserExp);
-				_newLevelExp = DataManager.Instance.GetLevelExp((int)_oldListData[0]); 
-				if (_lastLevelExp != _newLevelExp)
+				int levelExp = DataManager.Instance.GetLevelExp((int)_oldListData[0]);
+				if (_lastLevelExp != levelExp)
 				{
 					beExp = _lastLevelExp - tmpLevelExp;
 					oldWidth = (int)((_oldUserExp - tmpLevelExp) * 1000.0f / beExp);
@@ -1315,6 +1315,7 @@ public class SlotBase : MonoBehaviour
 				}
 				else
 				{
+					_newLevelExp = levelExp;
 					beExp = _lastLevelExp - tmpLevelExp;
 					oldWidth = (int)((_oldUserExp - tmpLevelExp) * 1000.0f / beExp);
 					newWidth = (int)((_slotData._lastUserExp - tmpLevelExp) * 1000.0f / beExp);
@@ -1349,6 +1350,7 @@ public class SlotBase : MonoBehaviour
 		result.ListData = new List<int>();
 		for (int i = 0; i < listLevelData.Count; i++)
 			result.ListData.Add((int)listLevelData[i]);
+		_newLevelExp = DataManager.Instance.GetLevelExp(result.Multiplier);
 		
         Action action = () =>
         {

@@ -104,6 +104,7 @@ namespace DALROVAN.MiniGame
             {
                 _gameRoot.SetActive(false);
                 DataManager.Instance.ModifyUserChip(_result.TotalPayout, null);
+                Messenger.Broadcast<long>("PLUS_MYCASH_ANIMATION", _result.TotalPayout);
                 if (apreture != null)
                 {
                     GameObject.DestroyObject(apreture);

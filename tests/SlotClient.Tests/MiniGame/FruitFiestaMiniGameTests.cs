@@ -79,18 +79,15 @@ public class FruitFiestaMiniGameTests : IDisposable
 	}
 
 	[Fact]
-	public void LevelUpShowsTheRewardAndPaysItThroughTheClientsReport()
+	public void SpinAcrossALevelShowsTheNewLevelAndPaysItsRewardToTheCashAndTheServer()
 	{
-		long before = DataStoreAgent.Instance().getUserChip();
-		Assert.Equal(s.User.Chips, before);
-		Func<bool> done = S.Play(1, DALROVAN.Data.MiniGameResultType.BONUS, 0, 1500, 2, 2, 1000, 1500, 0, 0);
-		EngineHost.RunFor(1);
-		Assert.Equal("2", S.Label("UpgradeLevel/UpgradLevelRoot/level"));
-		Assert.Equal("1,500", S.Label("UpgradeLevel/UpgradLevelRoot/free/coins"));
-		ServerFixture.Until(done);
-		Assert.False(S.Shown("UpgradeLevel/UpgradLevelRoot"));
-		Assert.Equal(before + 1500, DataStoreAgent.Instance().getUserChip());
+		s.Trigger("{}");
+		DataStoreAgent.Instance().setUserExp(32399);
+		s.Spin();
+		ServerFixture.Until(() => S.Shown("UpgradeLevel/UpgradLevelRoot"));
+		Assert.Equal("19", S.Label("UpgradeLevel/UpgradLevelRoot/level"));
+		ServerFixture.Until(() => S.Cash() == s.User.Chips + 9500);
 		S.Flush();
-		Assert.Equal(before + 1500, s.User.Chips);
+		ServerFixture.Until(() => S.Cash() == s.User.Chips);
 	}
 }
