@@ -168,6 +168,11 @@ public class SocialTests : IDisposable
 		ServerFixture.Until(() => ticker.text == "Welcome to the casino!");
 		User.Session.Send(1051, new SysUserWinLargeChipsNtf { nickname = "Ann", winchips = 90000, gamename = "s1" });
 		ServerFixture.Until(() => ticker.text.Contains("Ann") && ticker.text.Contains("90000") && ticker.text.Contains("s1"));
+		EngineHost.Click("UI Root/menuView/Widget/s1/BGSprite");
+		ServerFixture.Until(() => EngineHost.SceneName == "FruitFiesta" && HitMillionsCasinoSDK._isInitGameOK);
+		ticker = Find("mainCamera/BroadcastRoot(Clone)/Broadcast/labelH").GetComponent<UILabel>();
+		User.Session.Send(1051, new SysUserWinLargeChipsNtf { nickname = "Bo", winchips = 70000, gamename = "s2" });
+		ServerFixture.Until(() => ticker.text.Contains("Bo") && ticker.text.Contains("70000"));
 	}
 
 	string Me { get { return DataStoreAgent.Instance().Uid; } }
