@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// The sales-promotion dialog (Prefabs/SalesPromotion, built on first use): per-tab counts of finished days, and a refresh of its day items after a sync.
+// The sales-promotion dialog (Prefabs/SalesPromotion, built on first use): per-tab counts of finished days, and a refresh of its counts and day items after a sync.
 public class SalesPromotionUI : MonoBehaviour
 {
 	static SalesPromotionUI _instance;
@@ -52,6 +52,8 @@ public class SalesPromotionUI : MonoBehaviour
 		if (!_dirty)
 			return;
 		_dirty = false;
+		for (int i = 0; i < _finishedCountLabels.Length; i++)
+			SetFinishedItemCount(i);
 		foreach (SalesPromotionItemUI item in GetComponentsInChildren<SalesPromotionItemUI>())
 		{
 			item.SetItemLabel();

@@ -247,6 +247,7 @@ public class ShopTests : IDisposable
 		Assert.True(Shown("SalesPromotion/t0d0/stat1"));
 		Assert.True(Shown("SalesPromotion/t0d2/stat3"));
 		Assert.True(Shown("SalesPromotion/t1d0/stat0"));
+		Assert.Equal("1", Label("SalesPromotion/tab0/count"));
 		Click("SalesPromotion/t0d0/stat1");
 		ServerFixture.Until(() => Shown("SalesPromotion/t0d0/stat2"));
 		Assert.Equal(55000, DataStoreAgent.Instance().getUserChip());
