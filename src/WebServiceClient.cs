@@ -218,7 +218,7 @@ public class WebServiceClient : MonoBehaviour
             w = new WWW(fullURL, null, reqHeaders);
 
         float timeoutTmp = timeout;
-        while (!w.isDone && Time.time < startTime + timeoutTmp)
+        while (!w.isDone && Time.time < startTime + timeoutTmp && gabDownFinishFuncs.ContainsKey(gameId))
         {
             if (gabDownProgressFuncs.ContainsKey(gameId))
             {
@@ -233,7 +233,9 @@ public class WebServiceClient : MonoBehaviour
 
         isDownloading = false;
 
-        if (!w.isDone)
+        if (!gabDownFinishFuncs.ContainsKey(gameId)) // cancelled: DeleteGameFromQueue has finished it
+            Debug.Log("gab download " + gameId + " cancelled");
+        else if (!w.isDone)
         {
             try
             {
@@ -562,6 +564,8 @@ public class WebServiceClient : MonoBehaviour
         {
             this.gabDownloading.Remove(gameId);
             this.gabDownFinishFuncs.Remove(gameId);
+            if (err == "cancel") // the tile has reset itself (LobbyItemSlot.OnDoubleClick)
+                return;
             if (!string.IsNullOrEmpty(err))
             {
                 foreach (var onProgress in listOnProgress)

@@ -239,12 +239,16 @@ public class LobbyScreensTests : IDisposable
 		ServerFixture.Until(() => DataStoreAgent.Instance().IsGameAssetBundleCached("s2", 1) && WebServiceClient.Instance().IsDownloadingGAB("s4"));
 		Assert.False(Shown(s2 + "progressWidget"));
 		ServerFixture.Until(() => Progressing(s4));
+		string errors = "";
+		Application.RegisterLogCallback((text, stack, type) => { if (type == LogType.Error || type == LogType.Exception) errors += text; });
 		Click(s4 + "BGSprite");
 		Click(s4 + "BGSprite");
 		Assert.False(Shown(s4 + "progressWidget"));
 		Assert.True(Shown(s4 + "BGSprite/download"));
 		Assert.False(WebServiceClient.Instance().IsDownloadingGAB("s4"));
 		EngineHost.RunFor(2);
+		Application.RegisterLogCallback(null);
+		Assert.Equal("", errors);
 		Assert.False(DataStoreAgent.Instance().IsGameAssetBundleCached("s4", 1));
 	}
 
