@@ -44,9 +44,7 @@ public class SlotTests : IDisposable
 	// The start again, as the Player's next run, for a player the test has changed on the server; a chip log flush on its way ends first.
 	void Restart()
 	{
-		DataStoreAgent ds = DataStoreAgent.Instance();
-		bool flushed = false;
-		ServerFixture.Until(() => { if (!flushed) ds.FlushLocalLogToServer(ds.getUserChip(), ds.getUserExp(), (ok, c, e) => flushed = true); return flushed; });
+		MiniGameScene.Flush();
 		HitMillionsCasinoSDK.CloseSocket();
 		Start();
 	}
@@ -283,6 +281,7 @@ public class SlotTests : IDisposable
 		EngineHost.RunFor(12);
 		Assert.Same(last, SlotProtoHandler._spinAck);
 		Assert.True(SpinButton.isEnabled);
+		MiniGameScene.Flush(); // the spins cross level 2, whose reward the client reports
 		Assert.Equal(User.Chips.ToString("#,##0"), Label(Bottom + "MyInfo/MyCashLabel"));
 	}
 
