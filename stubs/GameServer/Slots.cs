@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using DALROVAN.Data;
@@ -99,6 +100,10 @@ namespace GameServer
 			u.FreeSpins.TryGetValue(u.Game, out free);
 			if (free == 0 && u.Chips < (long)betLines * betUnit) { ack.result = 208; ack.matrix = "[]"; return ack; }
 			bool wasFree = free > 0;
+			// SlotEngine spins its free reels only while its own count runs, at its kept bet: it gets this user's count and the bet asked (an engine made after a restart kept none).
+			if (wasFree)
+				foreach (var f in new[] { ("_freeSpinsRemaining", free), ("_betUnit", betUnit), ("_betPaylines", betLines) })
+					typeof(SlotEngine).GetField(f.Item1, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(engine, f.Item2);
 			ISpinResult r = With(s, u, () => engine.Spin(betUnit, betLines, wasFree));
 			int pay = wasFree ? 0 : r.PayToken;
 			u.Chips -= pay;

@@ -18,10 +18,11 @@ public class FruitFiestaMiniGameTests : IDisposable
 	[Fact]
 	public void FreePlayPickGivesFreeSpinsThatRunDownAndPayTheirTotal()
 	{
-		s.Trigger("{\"scatter\":{\"percent\":100,\"trigger\":\"freePlay\"}}", "{\"freePlay\":[3]}");
+		// Scatters on every base cell and none on the free reels (the server's engine made again from them): the free spins end only on the free reels.
+		s.Trigger("{\"scatter\":{\"count\":3,\"trigger\":\"freePlay\"},\"reels\":[[[10,1]],[[10,1]],[[10,1]],[[10,1]],[[10,1]]],\"freeSpinReels\":[[[1,1]],[[2,1]],[[3,1]],[[4,1]],[[5,1]]]}", "{\"freePlay\":[3]}");
+		s.User.Engines.Clear();
 		SlotSpinAck ack = s.Spin();
 		Assert.Equal(151, ack.gameResults[0].resultId);
-		s.Trigger("{}");
 		ServerFixture.Until(() => S.Shown(Mini + "FreePlay/root/freePlay2"));
 		EngineHost.RunFor(1);
 		S.Click(Mini + "FreePlay/root/freePlay2");
