@@ -55,6 +55,7 @@ public class FruitFiestaMiniGameTests : IDisposable
 		S.Click(result + "backMainGameBtn");
 		ServerFixture.Until(S.Idle);
 		Assert.False(S.Shown(Mini + "Wheel/root"));
+		Assert.False(S.Find(result.TrimEnd('/')).activeSelf);
 		Assert.Equal(before + 2 * win, DataStoreAgent.Instance().getUserChip());
 		S.Flush();
 		Assert.Equal(before + 2 * win, s.User.Chips);
