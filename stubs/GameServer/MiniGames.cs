@@ -40,10 +40,15 @@ namespace GameServer
 			return l;
 		}
 
+		// A symbol counts where the reels show it: of a 5-row matrix, 3-4-5-4-3 rows (SlotDiamond, SlotWitch), as the views count.
+		static readonly int[] Rows = { 3, 4, 5, 4, 3 };
+
 		static int Count(short[,] m, int symbol)
 		{
 			int n = 0;
-			foreach (short s in m) if (PandoraConst.PANDORA_ICON_GET_ID(s) == symbol) n++;
+			for (int i = 0; i < m.GetLength(0); i++)
+				for (int j = 0; j < m.GetLength(1); j++)
+					if ((m.GetLength(0) < 5 || i < Rows[j]) && PandoraConst.PANDORA_ICON_GET_ID(m[i, j]) == symbol) n++;
 			return n;
 		}
 

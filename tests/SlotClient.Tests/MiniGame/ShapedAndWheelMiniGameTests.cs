@@ -15,10 +15,17 @@ public class Classic7Scene : MiniGameScene { public Classic7Scene() { Enter("s6"
 public class DiamondMiniGameTests : IClassFixture<DiamondScene>
 {
 	const string Mini = "MiniGame/DiamondMiniGames/";
+	readonly DiamondScene s;
+	public DiamondMiniGameTests(DiamondScene s) { this.s = s; }
 
 	[Fact]
 	public void RedRoseFillsABoxAndTheFifthBringsFreePlay()
 	{
+		// Roses fill the first reel, two below the three it shows: the server counts three, as the view does.
+		s.Trigger("{\"box\":{\"count\":4,\"trigger\":\"redRose\"},\"reels\":[[[18,1]],[[1,1]],[[2,1]],[[3,1]],[[4,1]]]}");
+		s.User.Engines.Clear();
+		Assert.Empty(s.Spin().gameResults);
+		ServerFixture.Until(S.Idle);
 		for (int n = 1; n <= 5; n++)
 		{
 			S.Tile(2, 2, 17);
