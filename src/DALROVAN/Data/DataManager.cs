@@ -95,7 +95,11 @@ namespace DALROVAN.Data
 		public int GetLevelExp(int level)
 		{
 			int exp = 0;
-			foreach (List<long> row in LevelDataList)
+			List<List<long>> rows = LevelDataList;
+			// The last level has no end: a player past its exp stays at it and levels up no more.
+			if (rows.Count > 0 && level >= rows[rows.Count - 1][(int)PandoraLevelConfig.LEVEL])
+				return int.MaxValue;
+			foreach (List<long> row in rows)
 				if (row[(int)PandoraLevelConfig.LEVEL] <= level)
 					exp = (int)row[(int)PandoraLevelConfig.EXP];
 			return exp;
