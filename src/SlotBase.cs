@@ -1537,6 +1537,7 @@ public class SlotBase : MonoBehaviour
         }
 		if (spinAck.gameResults.Count > 0)
 			ParseMiniGameResult(spinAck);
+		_slotEngine.OnServerSpin(_result);
 		
 		SpinResultCallback();
 	}

@@ -251,10 +251,6 @@ namespace GameServer
 			if (u.Seqs.Add(p[1]))
 			{
 				u.Chips += long.Parse(p[0]);
-				// After a trust-client mini-game the chips follow the client's reported total, up to what it may add.
-				long add = Math.Min(Math.Max(long.Parse(p[2]) - u.Chips, 0), u.Trust);
-				u.Chips += add;
-				u.Trust -= add;
 				u.Exp += long.Parse(p[3]);
 				if (p.Length == 5 && p[4].Length > 0) u.ExtraConf = JsonNode.Parse(p[4]).AsObject();
 			}

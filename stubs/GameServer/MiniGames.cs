@@ -59,8 +59,8 @@ namespace GameServer
 		}
 
 		// Adds this spin's results to ack. mini gets what the server pays now (TOKEN, DELAYTOKEN, BONUS: as SpinResult.CalculatePayout
-		// counts them); trust gets the most the client may add by its own count (DELAYTOKENTRUSTC: PlusMyTokens' bound).
-		public static void Play(JsonNode conf, ISpinResult r, User u, SlotEngine engine, SlotSpinAck ack, ref int free, ref long mini, ref long trust)
+		// counts them); the client counts a DELAYTOKENTRUSTC payout and sends it in its chip log (SlotEngine.PlusMyTokens).
+		public static void Play(JsonNode conf, ISpinResult r, User u, SlotEngine engine, SlotSpinAck ack, ref int free, ref long mini)
 		{
 			var rnd = new Random();
 			foreach (var b in conf.AsObject().Where(p => p.Key == "scatter" || p.Key == "bonus" || p.Key == "gift" || p.Key == "box" || p.Key == "prizePot").ToList())
@@ -71,11 +71,11 @@ namespace GameServer
 				int sym = spec.Count > 2 ? (int)spec[2] : 0;
 				bool hit = b.Value["percent"] != null ? rnd.Next(100) < (int)b.Value["percent"]
 					: (sym > 0 ? Count(r.Matrix, sym) : b.Key == "scatter" ? r.Scatter : r.Bonus) >= (int)b.Value["count"];
-				if (hit) Add(conf, trig, b.Value["collect"] == null ? 1 : (int)b.Value["collect"], r, u, engine, ack, rnd, ref free, ref mini, ref trust);
+				if (hit) Add(conf, trig, b.Value["collect"] == null ? 1 : (int)b.Value["collect"], r, u, engine, ack, rnd, ref free, ref mini);
 			}
 		}
 
-		static void Add(JsonNode conf, string trig, int step, ISpinResult r, User u, SlotEngine engine, SlotSpinAck ack, Random rnd, ref int free, ref long mini, ref long trust)
+		static void Add(JsonNode conf, string trig, int step, ISpinResult r, User u, SlotEngine engine, SlotSpinAck ack, Random rnd, ref int free, ref long mini)
 		{
 			JsonArray spec = conf["results"]?[trig]?.AsArray();
 			if (spec == null) return;
@@ -130,20 +130,18 @@ namespace GameServer
 					// Deal or no deal: 20 case multiples; the client's banker offer decides the payout.
 					picks = list.Select(x => x is JsonArray ? (int)x[0] : (int)x).OrderBy(x => rnd.Next()).ToList();
 					g.bonusPayout = bet;
-					trust += picks.Max() * bet;
 					break;
 				case 451:
-					// Classic7: the wheel's segment value, the arrow's multiple ×10, shown as "mult x value x lines".
+					// Classic7: the wheel's segment value, the arrow's multiple ×10, shown as "mult x value x lines", within what PlusMyTokens takes.
+					do { v = Pick(list, rnd); g.multiplier = Pick(conf["miniGame"]?[trig + "Multiplier"]?.AsArray(), rnd); }
+					while (g.multiplier * v * r.BetLines / 10 > engine.Wins._jackpot * bet);
 					g.bonusPayout = v;
-					g.multiplier = Pick(conf["miniGame"]?[trig + "Multiplier"]?.AsArray(), rnd);
 					g.totalPayout = g.multiplier * v * r.BetLines / 10;
-					trust += engine.Wins._jackpot * bet;
 					break;
 				case 153: case 613:
 					// The wheel's multiple (PandoraConst.wheelPayDegree); each "continue" adds it again on the client.
 					g.multiplier = v;
 					g.bonusPayout = g.totalPayout = v * bet;
-					trust += engine.Wins._jackpot * bet;
 					break;
 				case 502:
 					// Diamond: coins into the pot; BonusPayout is the pot before.
@@ -193,7 +191,7 @@ namespace GameServer
 				u.Chips += g.totalPayout;
 			}
 			ack.gameResults.Add(g);
-			if (fire && next != null) Add(conf, next, 1, r, u, engine, ack, rnd, ref free, ref mini, ref trust);
+			if (fire && next != null) Add(conf, next, 1, r, u, engine, ack, rnd, ref free, ref mini);
 		}
 	}
 }

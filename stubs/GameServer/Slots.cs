@@ -109,9 +109,8 @@ namespace GameServer
 			u.Chips -= pay;
 			if (wasFree) free--;
 			JsonNode conf = Config(s, u.Game);
-			long mini = r.TotalMiniGamePayout, trust = 0;
-			MiniGames.Play(conf, r, u, engine, ack, ref free, ref mini, ref trust);
-			u.Trust += trust;
+			long mini = r.TotalMiniGamePayout;
+			MiniGames.Play(conf, r, u, engine, ack, ref free, ref mini);
 			u.FreeSpins[u.Game] = free;
 			short[,] mx = r.Matrix;
 			ack.matrix = JsonSerializer.Serialize(Enumerable.Range(0, mx.GetLength(0)).Select(i => Enumerable.Range(0, mx.GetLength(1)).Select(j => mx[i, j])));

@@ -14,8 +14,6 @@ namespace GameServer
 	{
 		public string Uid, Skey, DeviceId, FbId, Name = "", Gender = "0", InviteCode, InviteBy = "";
 		public long Chips, Exp, DailyWin;
-		// What the client may still add by its own count of a trust-client mini-game (DOND, wheels).
-		public long Trust;
 		public int VipPoints, Age, PicID;
 		public DateTime LastClaimFree = DateTime.UtcNow;
 		public bool FbConnected;

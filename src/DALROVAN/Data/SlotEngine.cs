@@ -361,6 +361,13 @@ public abstract class SlotEngine : ISlotEngine
         get { return DataManager.Instance.GetUserChip(); }
     }
 
+    // A spin the game server made: PlusMyTokens checks the client's count of its trust-client mini-game by its bet and results.
+    public void OnServerSpin(ISpinResult result)
+    {
+        _betUnit = result.BetUnit;
+        _hasDelayTokenTrustC = result.MiniGameResults != null && Array.Exists(result.MiniGameResults, r => r.ResultType == MiniGameResultType.DELAYTOKENTRUSTC);
+    }
+
     public virtual bool PlusMyTokens(int spinNumber, int detaTokens)
     {
         if (spinNumber != _spinNumber) return false;

@@ -57,8 +57,10 @@ public class FruitFiestaMiniGameTests : IDisposable
 		Assert.False(S.Shown(Mini + "Wheel/root"));
 		Assert.False(S.Find(result.TrimEnd('/')).activeSelf);
 		Assert.Equal(before + 2 * win, DataStoreAgent.Instance().getUserChip());
-		S.Flush();
-		Assert.Equal(before + 2 * win, s.User.Chips);
+		// The next run, with no report between: the chip log carries the client's count to the server.
+		HitMillionsCasinoSDK.CloseSocket();
+		EngineHost.LoadScene("Loading");
+		ServerFixture.Until(() => EngineHost.SceneName == "Lobby" && s.User.Chips == before + 2 * win);
 	}
 
 	[Fact]

@@ -48,12 +48,14 @@ public class LuckyVegasMiniGameTests : IClassFixture<LuckyVegasScene>
 	[Fact]
 	public void DealOrNoDealAutoRemovesFiveTakesTheBankersOfferAndPaysItTimesTheBet()
 	{
-		for (int reel = 0; reel < 3; reel++) S.Tile(reel, 0, 9);
-		S.Busy();
-		int[] cases = { 1, 2, 5, 10, 20, 25, 50, 75, 100, 150, 200, 250, 300, 400, 500, 750, 1000, 2, 5, 10 };
-		var r = new MiniGameResult { ResultId = 202, ResultType = MiniGameResultType.DELAYTOKENTRUSTC, BonusPayout = 5, ListData = cases.ToList() };
-		bool done = false;
-		MiniGameController.Instance.ProcessMiniGame(new IMiniGameResult[] { r }, () => done = true);
+		// Scatters on the first three reels, as the view finds them.
+		scene.Trigger("{\"scatter\":{\"count\":3,\"trigger\":\"dond\"},\"reels\":[[[10,1]],[[10,1]],[[10,1]],[[1,1]],[[2,1]]]}");
+		scene.User.Engines.Clear();
+		var r = scene.Spin().gameResults[0];
+		scene.User.Engines.Clear();
+		scene.Trigger("{}");
+		long before = scene.User.Chips;
+		int[] cases = System.Text.Json.JsonSerializer.Deserialize<int[]>(r.listData);
 		string root = Mini + "Dond/root/";
 		ServerFixture.Until(() => S.Shown(root + "chooseBox/roundTips/autoChoose"));
 		Assert.Equal("5 CARDS TO REMOVE", S.Label(root + "chooseBox/roundTips/case"));
@@ -66,10 +68,11 @@ public class LuckyVegasMiniGameTests : IClassFixture<LuckyVegasScene>
 		Assert.Equal(offer + "x", S.Label(root + "bankOfferDetail/betValue/label"));
 		S.Click(root + "bankOfferDetail/dealOrNotBtns/dealBtn");
 		ServerFixture.Until(() => S.Shown(root + "bankOfferDeal/dealYesBtns/exitMiniGame"));
-		Assert.Equal((offer * 5).ToString("#,##0"), S.Label(root + "bankOfferDeal/winTokens"));
+		Assert.Equal((offer * r.bonusPayout).ToString("#,##0"), S.Label(root + "bankOfferDeal/winTokens"));
 		S.Click(root + "bankOfferDeal/dealYesBtns/exitMiniGame");
-		ServerFixture.Until(() => done);
-		Assert.Equal(offer * 5, r.TotalPayout);
+		ServerFixture.Until(() => S.Idle() && S.Cash() == before + offer * r.bonusPayout);
+		S.Flush();
+		Assert.Equal(S.Cash(), scene.User.Chips);
 		Assert.True(S.Shown("mainCamera/GameMain/Reels"));
 	}
 }

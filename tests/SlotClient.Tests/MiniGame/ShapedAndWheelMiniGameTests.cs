@@ -169,28 +169,33 @@ public class IceFireMiniGameTests : IClassFixture<IceFireScene>
 public class Classic7MiniGameTests : IClassFixture<Classic7Scene>
 {
 	const string Mini = "MiniGame/Classic7MiniGames/";
+	readonly Classic7Scene s;
+	public Classic7MiniGameTests(Classic7Scene s) { this.s = s; }
 
 	[Fact]
 	public void WheelShowsMultipleTimesValueTimesLinesContinuesAndReturns()
 	{
-		for (int reel = 0; reel < 3; reel++) S.Tile(reel, 1, 10);
-		S.Busy();
-		var r = new MiniGameResult { ResultId = 451, ResultType = MiniGameResultType.DELAYTOKENTRUSTC, BonusPayout = 100, TotalPayout = 2000, Multiplier = 20, LineNum = 10, ListData = new System.Collections.Generic.List<int>() };
-		bool done = false;
-		MiniGameController.Instance.ProcessMiniGame(new IMiniGameResult[] { r }, () => done = true);
+		// Bonus symbols on the first three reels, as the view finds them.
+		s.Trigger("{\"bonus\":{\"count\":3,\"mustOnActivePayLine\":true,\"trigger\":\"wheel\"},\"reels\":[[[11,1]],[[11,1]],[[11,1]],[[1,1]],[[2,1]]]}", "{\"wheel\":[100],\"wheelMultiplier\":[20]}");
+		s.User.Engines.Clear();
+		var r = s.Spin().gameResults[0];
+		s.User.Engines.Clear();
+		s.Trigger("{}");
+		long before = s.User.Chips;
 		ServerFixture.Until(() => S.Shown("mainCamera/Bottom/BtnSpin") && S.Shown(Mini + "Wheel/root/Wheel(Clone)/wheelMain"));
 		EngineHost.RunFor(2);
 		S.Click("mainCamera/Bottom/BtnSpin");
 		ServerFixture.Until(() => S.Shown(Mini + "Wheel/result/continueWheelGameBtn"));
-		Assert.Equal("2 x 100 x 10", S.Label(Mini + "Wheel/result/label"));
+		Assert.Equal("2 x 100 x " + r.lineNum, S.Label(Mini + "Wheel/result/label"));
 		S.Click(Mini + "Wheel/result/continueWheelGameBtn");
 		EngineHost.RunFor(1);
 		S.Click("mainCamera/Bottom/BtnSpin");
 		ServerFixture.Until(() => S.Shown(Mini + "Wheel/result/backMainGameBtn"));
 		EngineHost.RunFor(3);
-		Assert.Equal("2,100", S.Label(Mini + "Wheel/result/total"));
+		Assert.Equal((r.totalPayout + 100).ToString("#,##0"), S.Label(Mini + "Wheel/result/total"));
 		S.Click(Mini + "Wheel/result/backMainGameBtn");
-		ServerFixture.Until(() => done);
-		Assert.Equal(2100, r.TotalPayout);
+		ServerFixture.Until(() => S.Idle() && S.Cash() == before + r.totalPayout + 100);
+		S.Flush();
+		Assert.Equal(S.Cash(), s.User.Chips);
 	}
 }
