@@ -91,14 +91,28 @@ public class ForestAdventureMiniGameTests : IClassFixture<ForestAdventureScene>
 public class MythsOfGreeceMiniGameTests : IClassFixture<MythsOfGreeceScene>
 {
 	const string Mini = "MiniGame/MythsOfGreeceMiniGames/";
+	readonly MythsOfGreeceScene s;
+	public MythsOfGreeceMiniGameTests(MythsOfGreeceScene s) { this.s = s; }
 
 	[Fact]
-	public void FreePlayHandsBackWithTheFreeSpinsShown()
+	public void FreePlayRunWithAFindMeLeavesTheServerWithTheCashShown()
 	{
-		for (int reel = 0; reel < 3; reel++) S.Tile(reel, 1, 9);
-		ServerFixture.Until(S.Play(551, MiniGameResultType.FREEPLAY, 10));
-		Assert.True(S.Shown("mainCamera/Bottom/FreeSpin"));
-		S.Find("effectCamera/FxFreeGame").SetActive(false);
+		// Scatters on the first three base reels, find-me symbols on the free reels: one free spin that brings a find-me.
+		s.Trigger("{\"scatter\":{\"count\":3,\"trigger\":\"freePlay\"},\"bonus\":{\"count\":3,\"trigger\":\"findMe\"},\"reels\":[[[10,1]],[[10,1]],[[10,1]],[[1,1]],[[2,1]]],\"freeSpinReels\":[[[11,1]],[[11,1]],[[11,1]],[[1,1]],[[2,1]]]}", "{\"freePlay\":[1],\"findMe\":[50]}");
+		s.User.Engines.Clear();
+		s.Spin();
+		ServerFixture.Until(() => S.Shown("mainCamera/Bottom/FreeSpin"));
+		ServerFixture.Until(() => S.Shown(Mini + "FindMe/entity") && S.Label(Mini + "FindMe/entity/Under/leftNum") == "3");
+		EngineHost.RunFor(5);
+		S.Click(Mini + "FindMe/entity/Item1");
+		ServerFixture.Until(() => S.Shown(Mini + "FindMe/resultDlg"));
+		S.Click(Mini + "FindMe/resultDlg/returnGameBtn");
+		ServerFixture.Until(() => S.Shown("MiniGame/freeMiniGameResult"));
+		S.Click("MiniGame/freeMiniGameResult/collect");
+		ServerFixture.Until(S.Idle);
+		EngineHost.RunFor(3);
+		S.Flush();
+		ServerFixture.Until(() => S.Cash() == s.User.Chips);
 	}
 
 	[Fact]
