@@ -63,7 +63,9 @@ namespace GameServer
 		public static void Play(JsonNode conf, ISpinResult r, User u, SlotEngine engine, SlotSpinAck ack, ref int free, ref long mini)
 		{
 			var rnd = new Random();
-			foreach (var b in conf.AsObject().Where(p => p.Key == "scatter" || p.Key == "bonus" || p.Key == "gift" || p.Key == "box" || p.Key == "prizePot").ToList())
+			// Prize pots first, as the client plays them before tokens (SlotBase.AddMiniGameResultByType): Witch's one-in-3 empties the bar its pot filled.
+			foreach (var b in conf.AsObject().Where(p => p.Key == "scatter" || p.Key == "bonus" || p.Key == "gift" || p.Key == "box" || p.Key == "prizePot")
+				.OrderBy(p => (string)conf["results"]?[(string)p.Value["trigger"]]?[1] != "PRIZEPOT").ToList())
 			{
 				string trig = (string)b.Value["trigger"];
 				JsonArray spec = conf["results"]?[trig]?.AsArray();
@@ -154,12 +156,13 @@ namespace GameServer
 					p[potKey] = 0;
 					break;
 				case 602: case 603:
-					// Witch one-in-3: the pot times the picked multiple; the other two are shown.
+					// Witch one-in-3: the pot times the picked multiple; the other two are shown. Its return empties the pot and the bar, as the views do.
 					picks = Picks(list, rnd, 2);
 					g.multiplier = (int)Math.Max(Get(p, potKey), bet);
 					g.bonusPayout = v;
 					g.totalPayout = g.multiplier * v;
 					p[potKey] = 0;
+					p[Counter[604]] = 0;
 					break;
 				case 606:
 					// Cells (row << 16 | reel) on the 3-4-5-4-3 reels that turn wild.

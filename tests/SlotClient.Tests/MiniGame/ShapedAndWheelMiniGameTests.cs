@@ -60,6 +60,24 @@ public class DiamondMiniGameTests : IClassFixture<DiamondScene>
 public class WitchMiniGameTests : IClassFixture<WitchScene>
 {
 	const string Mini = "MiniGame/WitchMiniGames/";
+	readonly WitchScene s;
+	public WitchMiniGameTests(WitchScene s) { this.s = s; }
+
+	[Fact]
+	public void WildMiniOneIn3EmptiesTheServersBarAfterThePotFillsIt()
+	{
+		s.User.Persist["s9"] = new System.Text.Json.Nodes.JsonObject { ["s9_Percent"] = 40 };
+		s.Trigger("{\"scatter\":{\"percent\":100,\"trigger\":\"wildMini\"},\"bonus\":{\"percent\":100,\"collect\":20,\"trigger\":\"prizePot\"}}");
+		s.Spin();
+		s.Trigger("{}");
+		Assert.Equal(0, (int)s.User.Persist["s9"]["s9_Percent"]);
+		ServerFixture.Until(() => S.Shown(Mini + "WildMini/root/gameItem1"));
+		EngineHost.RunFor(0.5f);
+		S.Click(Mini + "WildMini/root/gameItem1");
+		ServerFixture.Until(() => S.Shown(Mini + "WildMini/resultDlg/returnBtn"));
+		S.Click(Mini + "WildMini/resultDlg/returnBtn");
+		ServerFixture.Until(S.Idle);
+	}
 
 	[Fact]
 	public void GhostKeyFillsABoxAndTheFullRowBringsFreePlay()
