@@ -64,6 +64,23 @@ public class WitchMiniGameTests : IClassFixture<WitchScene>
 	public WitchMiniGameTests(WitchScene s) { this.s = s; }
 
 	[Fact]
+	public void FreePlayFromTheFifthKeyRunsDownAndTheServerKeepsTheCash()
+	{
+		s.User.Persist["s9"] = new System.Text.Json.Nodes.JsonObject { ["s9_Count"] = 4 };
+		s.Trigger("{\"box\":{\"percent\":100,\"trigger\":\"flyGhost\"}}", "{\"freePlay\":[5]}");
+		s.Spin();
+		// A key during the free spins would bring 50 more: the free reels hold no ghost.
+		s.Trigger("{\"box\":{\"count\":1,\"trigger\":\"flyGhost\"}}", "{\"freePlay\":[50]}");
+		s.User.Persist["s9"]["s9_Count"] = 4;
+		ServerFixture.Until(() => s.User.FreeSpins["s9"] == 0);
+		ServerFixture.Until(() => S.Shown("MiniGame/freeMiniGameResult"));
+		S.Click("MiniGame/freeMiniGameResult/collect");
+		ServerFixture.Until(S.Idle);
+		S.Flush();
+		ServerFixture.Until(() => S.Cash() == s.User.Chips);
+	}
+
+	[Fact]
 	public void WildMiniOneIn3EmptiesTheServersBarAfterThePotFillsIt()
 	{
 		s.User.Persist["s9"] = new System.Text.Json.Nodes.JsonObject { ["s9_Percent"] = 40 };
