@@ -40,7 +40,7 @@ namespace GameServer
 			return l;
 		}
 
-		// A symbol counts where the reels show it: of a 5-row matrix, 3-4-5-4-3 rows (SlotDiamond, SlotWitch), as the views count.
+		// A symbol counts where the reels show it: of a 5-row matrix, 3-4-5-4-3 rows (SlotDiamond, SlotWitch), of IceFire's 4 rows the first 3, as the views count.
 		static readonly int[] Rows = { 3, 4, 5, 4, 3 };
 
 		static int Count(short[,] m, int symbol)
@@ -48,7 +48,7 @@ namespace GameServer
 			int n = 0;
 			for (int i = 0; i < m.GetLength(0); i++)
 				for (int j = 0; j < m.GetLength(1); j++)
-					if ((m.GetLength(0) < 5 || i < Rows[j]) && PandoraConst.PANDORA_ICON_GET_ID(m[i, j]) == symbol) n++;
+					if (i < (m.GetLength(0) < 5 ? 3 : Rows[j]) && PandoraConst.PANDORA_ICON_GET_ID(m[i, j]) == symbol) n++;
 			return n;
 		}
 
