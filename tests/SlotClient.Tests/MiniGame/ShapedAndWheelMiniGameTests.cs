@@ -72,6 +72,7 @@ public class WitchMiniGameTests : IClassFixture<WitchScene>
 		// A key during the free spins would bring 50 more: the free reels hold no ghost.
 		s.Trigger("{\"box\":{\"count\":1,\"trigger\":\"flyGhost\"}}", "{\"freePlay\":[50]}");
 		s.User.Persist["s9"]["s9_Count"] = 4;
+		ServerFixture.Until(() => s.User.FreeSpins["s9"] <= 2);
 		ServerFixture.Until(() => s.User.FreeSpins["s9"] == 0);
 		ServerFixture.Until(() => S.Shown("MiniGame/freeMiniGameResult"));
 		S.Click("MiniGame/freeMiniGameResult/collect");
