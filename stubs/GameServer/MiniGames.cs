@@ -166,8 +166,7 @@ namespace GameServer
 					break;
 				case 606:
 					// Cells (row << 16 | reel) on the 3-4-5-4-3 reels that turn wild.
-					int[] rows = { 3, 4, 5, 4, 3 };
-					picks = Enumerable.Range(0, Math.Max(1, v)).Select(i => rnd.Next(5)).Distinct().Select(c => rnd.Next(rows[c]) << 16 | c).ToList();
+					picks = Enumerable.Range(0, Math.Max(1, v)).Select(i => rnd.Next(5)).Distinct().Select(c => rnd.Next(Rows[c]) << 16 | c).ToList();
 					break;
 				case 302: case 552:
 					// Find me: picks revealed in this order, three tries; the largest is the find, Myths pays it times the multiplier.
