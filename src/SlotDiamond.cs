@@ -181,6 +181,13 @@ public class SlotDiamond : SlotBase
                 }
             }
         }
+        // A run that reaches the bottom gets its head above it too, as one that ends earlier does.
+        if (matchCount != 0)
+        {
+            curItem = line.FindChild("ReelItem" + (curIdx + 4 - matchCount).ToString("00")).gameObject.GetComponent<ReelItem>();
+            curItem.SetTileType(wildType);
+            curItem.SetSortingOrder(3);
+        }
     }
 
     void ResetReelData(int reel)
@@ -440,7 +447,7 @@ public class SlotDiamond : SlotBase
 
     ReelItem getRealReelItem(Transform lineTrans, int index)
     {
-        for (int i = index + 1; i < 10; ++i)
+        for (int i = index + 1; i <= 10; ++i)
         {
             string tileName = "ReelItem" + i.ToString("00");
             ReelItem curItem = lineTrans.FindChild(tileName).gameObject.GetComponent<ReelItem>();

@@ -134,9 +134,10 @@ namespace GameServer
 					g.bonusPayout = bet;
 					break;
 				case 451:
-					// Classic7: the wheel's segment value, the arrow's multiple ×10, shown as "mult x value x lines", within what PlusMyTokens takes.
+					// Classic7: the wheel's segment value, the arrow's multiple ×10, shown as "mult x value x lines". The view's continue
+					// rebuilds the value as value / multiple * multiple, so the value is a multiple of it; with the continue's value, within what PlusMyTokens takes.
 					do { v = Pick(list, rnd); g.multiplier = Pick(conf["miniGame"]?[trig + "Multiplier"]?.AsArray(), rnd); }
-					while (g.multiplier * v * r.BetLines / 10 > engine.Wins._jackpot * bet);
+					while (v % g.multiplier != 0 || g.multiplier * v * r.BetLines / 10 + v > engine.Wins._jackpot * bet);
 					g.bonusPayout = v;
 					g.totalPayout = g.multiplier * v * r.BetLines / 10;
 					break;

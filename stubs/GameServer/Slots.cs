@@ -117,7 +117,8 @@ namespace GameServer
 			ack.longWins = JsonSerializer.Serialize(r.LineWins);
 			ack.bonusPayout = r.BonusPayout;
 			ack.isFreeSpin = wasFree;
-			ack.freeSpinRemaining = free;
+			// BonusFreeGame (result 2) adds its BonusPayout to the spin's count itself, so the count leaves that award out.
+			ack.freeSpinRemaining = free - ack.gameResults.Where(g => g.resultId == 2).Sum(g => g.bonusPayout);
 			ack.payToken = pay;
 			ack.presentSpinRemaining = r.PresentSpinRemaining;
 			ack.totalLinePayout = r.TotalLinePayout;

@@ -64,6 +64,8 @@ static class Program
 			case "scene": Console.WriteLine(EngineHost.SceneName); break;
 			case "open": EngineHost.Open(arg); break;
 			case "gui": EngineHost.Gui(arg); break;
+			case "pause": EngineHost.Pause(true); break;
+			case "resume": EngineHost.Pause(false); break;
 			case "quit": return false;
 			default: Console.WriteLine("unknown command " + cmd); break;
 		}

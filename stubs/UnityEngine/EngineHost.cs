@@ -155,5 +155,12 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in Engine.behaviours.ToArray())
 				if (!mb.destroyed) Engine.Invoke(mb, "OnApplicationQuit", null, false);
 		}
+
+		// The app going to the background (true) or coming back (false), as the host tells the running behaviours.
+		public static void Pause(bool paused)
+		{
+			foreach (MonoBehaviour mb in Engine.behaviours.ToArray())
+				if (!mb.destroyed) Engine.Invoke(mb, "OnApplicationPause", paused, false);
+		}
 	}
 }

@@ -83,7 +83,7 @@ public class FruitFiestaMiniGameTests : IDisposable
 	}
 
 	[Fact]
-	public void SpinAcrossALevelShowsTheNewLevelAndPaysItsRewardToTheCashAndTheServer()
+	public void SpinAcrossALevelPaysItsRewardAndGoingToTheBackgroundSendsTheCashToTheServer()
 	{
 		s.Trigger("{}");
 		DataStoreAgent.Instance().setUserExp(32399);
@@ -91,7 +91,11 @@ public class FruitFiestaMiniGameTests : IDisposable
 		ServerFixture.Until(() => S.Shown("UpgradeLevel/UpgradLevelRoot"));
 		Assert.Equal("19", S.Label("UpgradeLevel/UpgradLevelRoot/level"));
 		ServerFixture.Until(() => S.Cash() == s.User.Chips + 9500);
-		S.Flush();
+		// A win's achievements pay 3 s after the spin ends.
+		ServerFixture.Until(S.Idle);
+		EngineHost.RunFor(3.5f);
+		EngineHost.Pause(true);
 		ServerFixture.Until(() => S.Cash() == s.User.Chips);
+		EngineHost.Pause(false);
 	}
 }

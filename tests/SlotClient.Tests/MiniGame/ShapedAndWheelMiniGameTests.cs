@@ -98,6 +98,16 @@ public class WitchMiniGameTests : IClassFixture<WitchScene>
 	}
 
 	[Fact]
+	public void EmptyPotShowsAnEmptyBarOnEntry()
+	{
+		s.User.Persist["s9"] = new System.Text.Json.Nodes.JsonObject { ["s9_Percent"] = 0 };
+		S.Click("mainCamera/Top/Home");
+		ServerFixture.Until(() => EngineHost.SceneName == "Lobby");
+		s.Enter("s9", "Witch");
+		Assert.Equal(0f, S.Find(Mini + "Pot/bar").GetComponent<UISlider>().value);
+	}
+
+	[Fact]
 	public void GhostKeyFillsABoxAndTheFullRowBringsFreePlay()
 	{
 		S.Tile(1, 1, 9);
@@ -212,7 +222,7 @@ public class Classic7MiniGameTests : IClassFixture<Classic7Scene>
 	public void WheelShowsMultipleTimesValueTimesLinesContinuesAndReturns()
 	{
 		// Bonus symbols on the first three reels, as the view finds them.
-		s.Trigger("{\"bonus\":{\"count\":3,\"mustOnActivePayLine\":true,\"trigger\":\"wheel\"},\"reels\":[[[11,1]],[[11,1]],[[11,1]],[[1,1]],[[2,1]]]}", "{\"wheel\":[100],\"wheelMultiplier\":[20]}");
+		s.Trigger("{\"bonus\":{\"count\":3,\"mustOnActivePayLine\":true,\"trigger\":\"wheel\"},\"reels\":[[[11,1]],[[11,1]],[[11,1]],[[1,1]],[[2,1]]]}", "{\"wheel\":[75],\"wheelMultiplier\":[[10,19],[15,1]]}");
 		s.User.Engines.Clear();
 		var r = s.Spin().gameResults[0];
 		s.User.Engines.Clear();
@@ -222,15 +232,15 @@ public class Classic7MiniGameTests : IClassFixture<Classic7Scene>
 		EngineHost.RunFor(2);
 		S.Click("mainCamera/Bottom/BtnSpin");
 		ServerFixture.Until(() => S.Shown(Mini + "Wheel/result/continueWheelGameBtn"));
-		Assert.Equal("2 x 100 x " + r.lineNum, S.Label(Mini + "Wheel/result/label"));
+		Assert.Equal("1.5 x 75 x " + r.lineNum, S.Label(Mini + "Wheel/result/label"));
 		S.Click(Mini + "Wheel/result/continueWheelGameBtn");
 		EngineHost.RunFor(1);
 		S.Click("mainCamera/Bottom/BtnSpin");
 		ServerFixture.Until(() => S.Shown(Mini + "Wheel/result/backMainGameBtn"));
 		EngineHost.RunFor(3);
-		Assert.Equal((r.totalPayout + 100).ToString("#,##0"), S.Label(Mini + "Wheel/result/total"));
+		Assert.Equal((r.totalPayout + 75).ToString("#,##0"), S.Label(Mini + "Wheel/result/total"));
 		S.Click(Mini + "Wheel/result/backMainGameBtn");
-		ServerFixture.Until(() => S.Idle() && S.Cash() == before + r.totalPayout + 100);
+		ServerFixture.Until(() => S.Idle() && S.Cash() == before + r.totalPayout + 75);
 		S.Flush();
 		Assert.Equal(S.Cash(), s.User.Chips);
 	}

@@ -57,13 +57,24 @@ public class CandyMagicMiniGameTests : IClassFixture<CandyMagicScene>
 public class ForestAdventureMiniGameTests : IClassFixture<ForestAdventureScene>
 {
 	const string Mini = "MiniGame/ForestAdventureMiniGames/";
+	readonly ForestAdventureScene s;
+	public ForestAdventureMiniGameTests(ForestAdventureScene s) { this.s = s; }
 
 	[Fact]
-	public void BonusFreeGameAddsItsFreeSpins()
+	public void BonusFreeGameCountsItsFreeSpinsOnceAndTheServerKeepsTheCash()
 	{
-		ServerFixture.Until(S.Play(2, MiniGameResultType.FREEPLAY, 7));
-		Assert.Equal("7", S.Label("mainCamera/Bottom/FreeSpin/FreeSpinsLabel"));
-		S.Find("effectCamera/FxFreeGame").SetActive(false);
+		s.Trigger("{\"scatter\":{\"percent\":100,\"trigger\":\"freePlay\"}}", "{\"freePlay\":[3]}");
+		s.Spin();
+		s.Trigger("{}");
+		ServerFixture.Until(() => S.Shown("mainCamera/Bottom/FreeSpin"));
+		EngineHost.RunFor(1);
+		Assert.Equal("3", S.Label("mainCamera/Bottom/FreeSpin/FreeSpinsLabel"));
+		ServerFixture.Until(() => S.Shown("MiniGame/freeMiniGameResult"));
+		Assert.Equal("Free Spins: 3", S.Label("MiniGame/freeMiniGameResult/freeSpinTotal"));
+		S.Click("MiniGame/freeMiniGameResult/collect");
+		ServerFixture.Until(S.Idle);
+		S.Flush();
+		ServerFixture.Until(() => S.Cash() == s.User.Chips);
 	}
 
 	[Fact]
