@@ -152,15 +152,19 @@ namespace UnityEngine
 
 		public static void Quit()
 		{
-			foreach (MonoBehaviour mb in Engine.behaviours.ToArray())
-				if (!mb.destroyed) Engine.Invoke(mb, "OnApplicationQuit", null, false);
+			Tell("OnApplicationQuit", null);
 		}
 
 		// The app going to the background (true) or coming back (false), as the host tells the running behaviours.
 		public static void Pause(bool paused)
 		{
+			Tell("OnApplicationPause", paused);
+		}
+
+		static void Tell(string message, object value)
+		{
 			foreach (MonoBehaviour mb in Engine.behaviours.ToArray())
-				if (!mb.destroyed) Engine.Invoke(mb, "OnApplicationPause", paused, false);
+				if (!mb.destroyed) Engine.Invoke(mb, message, value, false);
 		}
 	}
 }
