@@ -2251,9 +2251,7 @@ public class SlotBase : MonoBehaviour
 	{
 		if (st)
 		{
-			var ddd = LocalStorageHelper.GetMiscIntConf("DAILY_WIN");
-			var dailyWin = ddd.HasValue ? ddd.Value : 0;
-			LocalStorageHelper.UpdateMiscIntConf("DAILY_WIN", dailyWin + _dailyWin);
+			LocalStorageHelper.UpdateMiscIntConf("DAILY_WIN", _dailyWin);
 		}
 		else
 			CheckConnection();
@@ -2328,10 +2326,7 @@ public class SlotBase : MonoBehaviour
 		if (Messenger.eventTable.ContainsKey("GAME_MSG_PLAY_SOUND"))
 			Messenger.RemoveListener<string, bool>("GAME_MSG_PLAY_SOUND", PlayGameSound);
 		
-		var ddd = LocalStorageHelper.GetMiscIntConf("DAILY_WIN");
-		var dailyWin = ddd.HasValue ? ddd.Value : 0;
-		
-		LocalStorageHelper.UpdateMiscIntConf("DAILY_WIN", dailyWin + _dailyWin);
+		LocalStorageHelper.UpdateMiscIntConf("DAILY_WIN", _dailyWin);
 		
 		int time = (int)(Time.time - startTime);
 		Umeng.Analytics.EventEndWithPrimarykey("slot", _slotEngine.Id);

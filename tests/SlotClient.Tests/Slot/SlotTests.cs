@@ -188,20 +188,65 @@ public class SlotTests : IDisposable
 			Assert.Equal(m[0, reel] - 1, Reel(reel, 5));
 	}
 
-	[Fact]
-	public void BigWinIsJudgedByTheWinMultipleNotByTheCountOfLines()
+	// Three of the symbol on every line, then two others: three 8s pay 25 each, ten lines 250 times the bet per line, a big win (80) with no five of a kind.
+	void EveryLineWins(int symbol)
 	{
-		// Three 8s on every line pay 25 each: ten lines win 250 times the bet per line, a big win (80) with no five of a kind.
 		string f = Path.Combine(data, "static", "gd", "s1_1");
 		var c = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(f)).AsObject();
 		var reels = new System.Text.Json.Nodes.JsonArray();
-		for (int i = 0; i < 5; i++) reels.Add(System.Text.Json.Nodes.JsonNode.Parse(i < 3 ? "[[8,1]]" : "[[" + (i - 2) + ",1]]"));
+		for (int i = 0; i < 5; i++) reels.Add(System.Text.Json.Nodes.JsonNode.Parse("[[" + (i < 3 ? symbol : (symbol + i - 3) % 8 + 1) + ",1]]"));
 		c["reels"] = reels;
 		File.WriteAllText(f, c.ToJsonString());
+	}
+
+	[Fact]
+	public void BigWinIsJudgedByTheWinMultipleNotByTheCountOfLines()
+	{
+		EveryLineWins(8);
 		Enter("s1", "FruitFiesta");
 		SlotSpinAck ack = Spin();
 		Assert.Equal(250 * 5, ack.totalLinePayout);
 		ServerFixture.Until(() => EngineHost.Find("UI Root/effectCamera/BigWin").activeSelf);
+	}
+
+	[Fact]
+	public void DailyWinSavedByAPauseAndALeaveEqualsTheWinsOverTwoVisits()
+	{
+		EveryLineWins(1); // 50 times the bet per line: under the cap (100) that the engine holds a free present spin to
+		for (int visit = 0; visit < 2; visit++)
+		{
+			Enter("s1", "FruitFiesta");
+			Spin();
+			EngineHost.RunFor(10);
+			EngineHost.Pause(true);
+			EngineHost.Pause(false);
+			Spin();
+			EngineHost.RunFor(10);
+			EngineHost.Click("UI Root/mainCamera/Top/Home");
+			ServerFixture.Until(() => EngineHost.Find("UI Root/menuView/Widget/s1/BGSprite") != null);
+		}
+		Assert.Equal(4 * 250, User.DailyWin);
+		Assert.Equal(User.DailyWin, (long)LocalStorageHelper.GetMiscIntConf("DAILY_WIN"));
+	}
+
+	[Fact]
+	public void SpinWithNoAnswerWithinTheTimeOutShowsTheNetworkErrorAndALaterSpinPlays()
+	{
+		Enter("s1", "FruitFiesta");
+		System.Threading.Monitor.Enter(srv.State.Lock);
+		try
+		{
+			EngineHost.Click(Bottom + "BtnSpin");
+			EngineHost.RunFor(12);
+		}
+		finally { System.Threading.Monitor.Exit(srv.State.Lock); }
+		Assert.True(Active("UI Root/networkErroUI(Clone)/label"));
+		ServerFixture.Until(() => SlotProtoHandler._spinAck != null);
+		EngineHost.RunFor(1);
+		SlotSpinAck ack = Spin();
+		Assert.Equal(0, ack.result);
+		EngineHost.RunFor(8);
+		Assert.Equal((50000 - ack.payToken + ack.totalLinePayout).ToString("#,##0"), Label(Bottom + "MyInfo/MyCashLabel"));
 	}
 
 	[Fact]
