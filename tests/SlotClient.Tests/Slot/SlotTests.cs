@@ -25,6 +25,8 @@ public class SlotTests : IDisposable
 			foreach (string k in new[] { "scatter", "bonus", "gift", "box", "prizePot" }) c.Remove(k);
 			File.WriteAllText(f, c.ToJsonString());
 		}
+		// No achievements: one that a random big win completes pays into the cash before the server has it.
+		File.WriteAllText(Path.Combine(data, "achievements.json"), "{\"ver\":\"1\",\"all\":{}}");
 		srv = new GameServer.Server(data);
 		Start();
 	}
@@ -98,7 +100,8 @@ public class SlotTests : IDisposable
 				Assert.Equal(m[row, reel] - 1, Reel(reel, 5 - row));
 		EngineHost.RunFor(8);
 		Assert.Equal(50000 - ack.payToken + ack.totalLinePayout + ack.totalMiniGamePayout, User.Chips);
-		Assert.Equal(User.Chips.ToString("#,##0"), Label(Bottom + "MyInfo/MyCashLabel"));
+		// A big win holds its count-up for longer.
+		ServerFixture.Until(() => Label(Bottom + "MyInfo/MyCashLabel") == User.Chips.ToString("#,##0"));
 		Assert.Equal(User.Chips, DataStoreAgent.Instance().getUserChip());
 	}
 
@@ -213,6 +216,8 @@ public class SlotTests : IDisposable
 	public void DailyWinSavedByAPauseAndALeaveEqualsTheWinsOverTwoVisits()
 	{
 		EveryLineWins(1); // 50 times the bet per line: under the cap (100) that the engine holds a free present spin to
+		// The machine that the test before left open saved its own tally here as this test's lobby loaded.
+		int before = LocalStorageHelper.GetMiscIntConf("DAILY_WIN") ?? 0;
 		for (int visit = 0; visit < 2; visit++)
 		{
 			Enter("s1", "FruitFiesta");
@@ -226,12 +231,13 @@ public class SlotTests : IDisposable
 			ServerFixture.Until(() => EngineHost.Find("UI Root/menuView/Widget/s1/BGSprite") != null);
 		}
 		Assert.Equal(4 * 250, User.DailyWin);
-		Assert.Equal(User.DailyWin, (long)LocalStorageHelper.GetMiscIntConf("DAILY_WIN"));
+		Assert.Equal(before + User.DailyWin, (long)LocalStorageHelper.GetMiscIntConf("DAILY_WIN"));
 	}
 
 	[Fact]
 	public void SpinWithNoAnswerWithinTheTimeOutShowsTheNetworkErrorAndALaterSpinPlays()
 	{
+		EveryLineWins(1); // no big win, whose count-up holds the cash for longer
 		Enter("s1", "FruitFiesta");
 		System.Threading.Monitor.Enter(srv.State.Lock);
 		try
@@ -245,8 +251,7 @@ public class SlotTests : IDisposable
 		EngineHost.RunFor(1);
 		SlotSpinAck ack = Spin();
 		Assert.Equal(0, ack.result);
-		EngineHost.RunFor(8);
-		Assert.Equal((50000 - ack.payToken + ack.totalLinePayout).ToString("#,##0"), Label(Bottom + "MyInfo/MyCashLabel"));
+		ServerFixture.Until(() => Label(Bottom + "MyInfo/MyCashLabel") == (50000 - ack.payToken + ack.totalLinePayout).ToString("#,##0"));
 	}
 
 	[Fact]
