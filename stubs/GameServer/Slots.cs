@@ -51,6 +51,9 @@ namespace GameServer
 			return null;
 		}
 
+		// The Player and the tests run the client in this process, on the same DataManager: only the thread in With sees this user's store.
+		[ThreadStatic] static bool _here;
+
 		// Runs f with DataManager's delegates pointed at this user's server-side store, then puts the host's back.
 		static T With<T>(State s, User u, Func<T> f)
 		{
@@ -60,18 +63,23 @@ namespace GameServer
 				var keep = (d.readDataFile, d.getUserChip, d.modifyUserChip, d.getUserExp, d.getGameDataLong, d.setGameDataLong, d.getInterSceneParamInt, d.clearInterSceneParamInt, d.getAsyncParamIntData, d.outputLog);
 				_s = s;
 				_u = u;
-				d.readDataFile = Read;
-				d.getUserChip = () => _u.Chips;
-				d.modifyUserChip = (delta, c) => _u.Chips += delta;
-				d.getUserExp = () => _u.Exp;
-				d.getGameDataLong = GameData;
-				d.setGameDataLong = (k, v) => _u.ExtraConf[k] = v;
-				d.getInterSceneParamInt = Param;
-				d.clearInterSceneParamInt = k => _u.ExtraConf.Remove(k);
-				d.getAsyncParamIntData = (k, cb) => cb(null);
-				d.outputLog = Console.WriteLine;
+				_here = true;
+				d.readDataFile = (string id, out byte[] b) => _here ? Read(id, out b) : keep.readDataFile(id, out b);
+				d.getUserChip = () => _here ? _u.Chips : keep.getUserChip();
+				d.modifyUserChip = (delta, c) => { if (_here) _u.Chips += delta; else keep.modifyUserChip(delta, c); };
+				d.getUserExp = () => _here ? _u.Exp : keep.getUserExp();
+				d.getGameDataLong = k => _here ? GameData(k) : keep.getGameDataLong(k);
+				d.setGameDataLong = (k, v) => { if (_here) _u.ExtraConf[k] = v; else keep.setGameDataLong(k, v); };
+				d.getInterSceneParamInt = k => _here ? Param(k) : keep.getInterSceneParamInt(k);
+				d.clearInterSceneParamInt = k => { if (_here) _u.ExtraConf.Remove(k); else keep.clearInterSceneParamInt(k); };
+				d.getAsyncParamIntData = (k, cb) => { if (_here) cb(null); else keep.getAsyncParamIntData(k, cb); };
+				d.outputLog = m => { if (_here) Console.WriteLine(m); else keep.outputLog(m); };
 				try { return f(); }
-				finally { (d.readDataFile, d.getUserChip, d.modifyUserChip, d.getUserExp, d.getGameDataLong, d.setGameDataLong, d.getInterSceneParamInt, d.clearInterSceneParamInt, d.getAsyncParamIntData, d.outputLog) = keep; }
+				finally
+				{
+					_here = false;
+					(d.readDataFile, d.getUserChip, d.modifyUserChip, d.getUserExp, d.getGameDataLong, d.setGameDataLong, d.getInterSceneParamInt, d.clearInterSceneParamInt, d.getAsyncParamIntData, d.outputLog) = keep;
+				}
 			}
 		}
 
