@@ -191,7 +191,7 @@ public class SlotTests : IDisposable
 			Assert.Equal(m[0, reel] - 1, Reel(reel, 5));
 	}
 
-	// Three of the symbol on every line, then two others: three 8s pay 25 each, ten lines 250 times the bet per line, a big win (80) with no five of a kind.
+	// Three of the symbol on every line, then two others: ten lines of three of a kind, with no five of a kind.
 	void EveryLineWins(int symbol)
 	{
 		string f = Path.Combine(data, "static", "gd", "s1_1");
@@ -205,7 +205,7 @@ public class SlotTests : IDisposable
 	[Fact]
 	public void BigWinIsJudgedByTheWinMultipleNotByTheCountOfLines()
 	{
-		EveryLineWins(8);
+		EveryLineWins(8); // three 8s pay 25 each: ten lines win 250 times the bet per line, a big win (80)
 		Enter("s1", "FruitFiesta");
 		SlotSpinAck ack = Spin();
 		Assert.Equal(250 * 5, ack.totalLinePayout);
