@@ -62,6 +62,7 @@ public class ActivityProcessor : MonoBehaviour
         if (trans == null)
         {
             GameObject go = (GameObject)GameObject.Instantiate(freeNumPrefab);
+            go.name = "Free_number";
             go.transform.parent = SlotBase.Inst.ButtonSpin.transform;
             go.transform.localScale = new Vector3(1f, 1f, 1f);
             go.transform.localPosition = new Vector3(0f, 44, 0);
@@ -77,6 +78,8 @@ public class ActivityProcessor : MonoBehaviour
             }
             _transPresentSpin.gameObject.SetActive(true);
         }
+        else
+            trans.GetComponent<UILabel>().text = Count.ToString();
 
     }
 }
