@@ -19,6 +19,7 @@ public class AvailablePromos : IJSONObj {
 	public bool LoadFromJSONObj(Dictionary<string, object> objDict)
 	{  
         {
+        if (!objDict.ContainsKey("items")) return false;
         List<object> jsonObjs = objDict["items"] as List<object>;
         if (jsonObjs == null) return false;
         items = JsonHelper.LoadFromListOfObjs<PromoItemData>(jsonObjs);
