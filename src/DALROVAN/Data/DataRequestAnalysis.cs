@@ -336,6 +336,10 @@ namespace DALROVAN.Data
 	            }
 	            catch (Exception)
 	            {
+	                string path = fs.Name;
+	                fs.Close();
+	                File.Delete(path);
+	                throw;
 	            }
 	            finally
 	            {
