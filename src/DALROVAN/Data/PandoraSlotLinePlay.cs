@@ -282,8 +282,11 @@ namespace DALROVAN.Data
                 }
                 else if (PANDORA_ICON_GET_ID(firstIcon) == 12)
                 {
-                    line = 8;
-                    lineWins[i] = _payTable[line][countSymbol] * multiplier;
+                    if (combine == 5)
+                    {
+                        line = 8;
+                        lineWins[i] = _payTable[line][countSymbol] * multiplier;
+                    }
                 }
                 if (lineWins[i] != 0)
                     lineWins[i] = PandoraConst.PANDORA_LINE_SET_COMBINE_POS(line, countSymbol, lineWins[i]);
