@@ -297,7 +297,7 @@ public abstract class SlotEngine : ISlotEngine
         if (freeCount > 0)
         {
             _freeSpinsRemaining += freeCount;
-            result.FreeSpinRemaining += _freeSpinsRemaining;
+            result.FreeSpinRemaining = _freeSpinsRemaining;
         }
     }
 
