@@ -78,7 +78,7 @@ namespace DALROVAN.Data
                 return allowedBets[0];
 
             //最大
-            if (betBaseAmount > allowedBets[allowedBets.Length - 1])
+            if (betBaseAmount >= allowedBets[allowedBets.Length - 1])
                 return allowedBets[allowedBets.Length - 1];
 
 
@@ -100,7 +100,7 @@ namespace DALROVAN.Data
                         return allowedBets[i];
                 }
             }
-            return allowedBets[1];
+            return allowedBets[0];
         }
     }
 
