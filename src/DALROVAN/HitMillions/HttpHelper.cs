@@ -28,6 +28,13 @@ namespace DALROVAN.HitMillions
                 }
             }
             req.AddHeader("Content-Type", "application/x-www-form-urlencoded");
+            if (reqHeaders != null)
+            {
+                foreach (KeyValuePair<string, string> pair in reqHeaders)
+                {
+                    req.AddHeader(pair.Key, pair.Value);
+                }
+            }
             req.Send();
             // The timeout is in Time.time seconds, which follow the game's time scale; with a
             // timeout of 10 started at 3.5, the loop gives up once Time.time reaches 13.5.
@@ -54,12 +61,12 @@ namespace DALROVAN.HitMillions
             {
                 Dictionary<string, string> cookies = new Dictionary<string, string>();
                 // Only the name=value part before the first semicolon of each Set-Cookie header is
-                // kept: sid=abc; Path=/ gives sid mapped to abc, while a=b=c splits into three
-                // parts and is skipped; a repeated name keeps its last value.
+                // kept: sid=abc; Path=/ gives sid mapped to abc, while a=b=c splits at the first
+                // equals sign into a mapped to b=c; a repeated name keeps its last value.
                 foreach (string header in req.response.GetHeaders("Set-Cookie"))
                 {
                     var main = header.Split(';')[0].Trim();
-                    var cookiePair = main.Split('=');
+                    var cookiePair = main.Split(new char[] { '=' }, 2);
                     if (cookiePair.Length != 2)
                         continue; //the server should give me 2 pair
                     cookies[cookiePair[0]] = cookiePair[1];
@@ -99,6 +106,7 @@ namespace DALROVAN.HitMillions
                 callback(w.error,w.text, null);
             else
                 callback(null, w.text, w.responseHeaders);
+            w.Dispose();
 
         }
 
@@ -113,9 +121,8 @@ namespace DALROVAN.HitMillions
             else
                 w = new WWW(fullURL, null, reqHeaders);
 
-            // Yielding the WWW suspends the coroutine until the download finishes, before the
-            // timeout loop is reached.
-            yield return w;
+            // Waits one frame before the timeout loop is reached.
+            yield return null;
             while (!w.isDone && Time.time < startTime + timeout)
                 yield return null;
             if (!w.isDone)
@@ -124,6 +131,7 @@ namespace DALROVAN.HitMillions
                 callback(w.error,null , null);
             else
                 callback(null,w.text , w.responseHeaders);
+            w.Dispose();
         }
 
         /// <summary>
