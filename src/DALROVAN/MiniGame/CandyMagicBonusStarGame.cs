@@ -60,7 +60,7 @@ namespace DALROVAN.MiniGame
             ReelItem item = null;
             _bonusGameObject = null;
 
-            for (int outIndex = 0; outIndex < 5; ++outIndex)
+            for (int outIndex = 0; outIndex < 5 && item == null; ++outIndex)
             {
                 for (int startIndex = 0; startIndex < 3; ++startIndex)
                 {
