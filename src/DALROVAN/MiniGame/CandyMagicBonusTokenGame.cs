@@ -57,7 +57,7 @@ namespace DALROVAN.MiniGame
 
                         List<Vector3> listLineData = SlotBase.Inst.ListLineData[(2 + startIndex) % 3];
                         Vector3 pos = listLineData[1 + outIndex];
-                        if (++iconCounts < 3)
+                        if (++iconCounts <= 3)
                             bonusButtonTrans[iconCounts - 1] = pos;
                         else
                             break;
