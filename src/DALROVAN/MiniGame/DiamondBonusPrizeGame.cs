@@ -85,6 +85,7 @@ namespace DALROVAN.MiniGame
             // 4초 후에 종료.
             yield return new WaitForSeconds(4f);
             _tokenLabel.text = "0";
+            Destroy(UILabelGO);
 
             ExitMiniGame();
         }

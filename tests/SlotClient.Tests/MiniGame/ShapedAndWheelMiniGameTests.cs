@@ -48,8 +48,11 @@ public class DiamondMiniGameTests : IClassFixture<DiamondScene>
 		Assert.Equal("3/9", S.Label("mainCamera/GameMain/blueRoseLabel"));
 		ServerFixture.Until(S.Play(502, MiniGameResultType.PRIZEPOT, 100, 50));
 		Assert.Equal("150", S.Label("mainCamera/GameMain/tokenLabel"));
-		ServerFixture.Until(S.Play(503, MiniGameResultType.TOKEN, 0, 150));
-		Assert.Equal("150", S.Label("effectCamera/GoldNumber(Clone)"));
+		string shown = null;
+		Func<bool> done = S.Play(503, MiniGameResultType.TOKEN, 0, 150);
+		ServerFixture.Until(() => { GameObject g = S.Find("effectCamera/GoldNumber(Clone)"); if (g != null) shown = g.GetComponent<UILabel>().text; return done(); });
+		Assert.Equal("150", shown);
+		Assert.Null(S.Find("effectCamera/GoldNumber(Clone)"));
 		Assert.Equal("0", S.Label("mainCamera/GameMain/tokenLabel"));
 		Assert.Equal("0/9", S.Label("mainCamera/GameMain/blueRoseLabel"));
 	}
