@@ -86,7 +86,7 @@ public class DiamondRedRoseFly : MiniGame
 
 		ReelItem reelItem = null;
 		short[] colCount = new short[]{3,4,5,4,3};
-		for (int i = 0; i < 5; i++)
+		for (int i = 0; i < 5 && reelItem == null; i++)
 		{
 			for(int j = 0; j < colCount[i]; ++j)
 			{
