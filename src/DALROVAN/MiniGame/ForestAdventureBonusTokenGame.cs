@@ -147,6 +147,8 @@ namespace DALROVAN.MiniGame
             ta.from = 0;
             ta.to = 1;
             ta.duration = 2.0f;
+            if(!isShow)
+                ta.PlayReverse();
         }
         else
         {
@@ -239,6 +241,7 @@ namespace DALROVAN.MiniGame
         {   
             if(m_leftNum <= 0 || _showSnake)
                 return;
+            UIEventListener.Get(button).onClick = null;
             Debug.Log(button.name);
 
             Utilities.PlayEffect(m_effCamera, m_clickEff, false, 1.0f, new Vector3?(button.transform.position));
