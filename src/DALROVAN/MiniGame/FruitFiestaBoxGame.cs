@@ -74,7 +74,7 @@ namespace DALROVAN.MiniGame
 
             ReelItem choiceObj = null;
             _bonusGameObject = null;
-            for (int x = 0; x < 5; ++x)
+            for (int x = 0; x < 5 && choiceObj == null; ++x)
             {
                 for (int y = 0; y < 3; ++y)
                 {
