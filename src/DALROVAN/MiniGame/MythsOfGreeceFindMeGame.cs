@@ -67,6 +67,12 @@ TweenAlpha ta = bottom.AddComponent<TweenAlpha>();
 ta.from = 0;
 ta.to = 1;
 ta.duration = 2;
+if (isShow) ta.PlayForward();
+else
+{
+ta.tweenFactor = 1f;
+ta.PlayReverse();
+}
 }
 else
 {

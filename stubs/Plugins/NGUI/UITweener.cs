@@ -67,6 +67,8 @@ public abstract class UITweener : MonoBehaviour
 		else Sample(mFactor, false);
 	}
 
+	public float tweenFactor { get { return mFactor; } set { mFactor = Mathf.Clamp01(value); } }
+
 	public void AddOnFinished(EventDelegate.Callback del) { EventDelegate.Add(onFinished, del); }
 
 	public void Sample(float factor, bool isFinished)
