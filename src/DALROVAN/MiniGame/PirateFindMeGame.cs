@@ -58,6 +58,8 @@ namespace DALROVAN.MiniGame
             m_label = m_entity.transform.FindChild("Under/leftNum").GetComponent<UILabel>();
             m_label.text = "" + m_leftNum;
             m_items.Clear();
+            m_meGOs.Clear();
+            m_isInitOK = false;
             m_openedItem.Clear();
             m_hasFoundMe = false;
             m_isOnClick = false;
@@ -170,7 +172,7 @@ namespace DALROVAN.MiniGame
         private List<int> shulffList(List<int> orgList)
         {
             List<int> newList = new List<int>();
-            foreach (int i in orgList) newList.Insert(UnityEngine.Random.Range(0, newList.Count), i);
+            foreach (int i in orgList) newList.Insert(UnityEngine.Random.Range(0, newList.Count + 1), i);
             return newList;
         }
 
@@ -225,7 +227,7 @@ namespace DALROVAN.MiniGame
 
             if (m_leftNum > 0 && Time.time >= _startTime + 3.0f && m_meGOs.Count > 0)
             {
-                index = UnityEngine.Random.Range(0, m_meGOs.Count - 1);
+                index = UnityEngine.Random.Range(0, m_meGOs.Count);
                 if (lastIndex == index)
                 {
                     if (index < m_meGOs.Count - 1)
