@@ -68,7 +68,7 @@ namespace DALROVAN.MiniGame
 
             ReelItem bonusItem = null;
             this._bonusGameObject = null;
-            for (int _nRealIdx = 0; _nRealIdx < 5; _nRealIdx++)
+            for (int _nRealIdx = 0; _nRealIdx < 5 && bonusItem == null; _nRealIdx++)
             {
                 for (int _nTile = 0; _nTile < 3; _nTile++)
                 {
