@@ -163,7 +163,8 @@ namespace DALROVAN.MiniGame
 				_result.TotalPayout = _listItems.Count;
 			}
 			float randTime = UnityEngine.Random.Range(0.6f,0.8f);
-			var dest = _listItems[_result.TotalPayout-1].transform;
+			int destIndex = Mathf.Max(0, _result.TotalPayout - _itemGOs.Count + _itemGOs.IndexOf(go));
+			var dest = _listItems[destIndex].transform;
 			Vector3 moveTo = dest.transform.position + _fxCameraTran.position;
 			go.SetActive(true);
 			Vector3[] path = new Vector3[3];
