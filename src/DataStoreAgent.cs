@@ -946,6 +946,7 @@ public partial class DataStoreAgent : MonoBehaviour {
             }
 
             Debug.LogError(" bad type of updatechipexpresstatus");
+            callback(false, null, null);
         });
     }
 
@@ -1083,6 +1084,13 @@ public partial class DataStoreAgent : MonoBehaviour {
                     return;
                 }
                 Debug.LogError("bad type of updateChipExpResStatus");
+                flushingLogToServer = false;
+                callback(false, null, null);
+                if (needReloadAfterFlushDone)
+                {
+                    needReloadAfterFlushDone = false;
+                    reloadGame();
+                }
             });
             return;
         }
