@@ -262,7 +262,7 @@ public class DragWheel : MonoBehaviour {
 		_bonusMultiple = result.Multiplier;
 		_result = result;
 		_callBackSpined = action;
-		_baseBet = result.BonusPayout / result.Multiplier;
+		_baseBet = result.Multiplier != 0 ? result.BonusPayout / result.Multiplier : 0;
 		ResetWheelData();
 	}
 
@@ -330,7 +330,8 @@ public class DragWheel : MonoBehaviour {
 		_rotating = false;
 		_startTime = Time.time;
 		_bonusWheelDegree = GetRandomDegreeByMultiple(_bonusMultiple);
-		_firingPinObj = this.transform.parent.Find("wedge").gameObject;
+		Transform wedge = this.transform.parent.Find("wedge");
+		_firingPinObj = wedge ? wedge.gameObject : null;
 		if(_firingPinObj)
 		{
 			_firingPinRB = _firingPinObj.GetComponent<Rigidbody>();
