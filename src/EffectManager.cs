@@ -44,8 +44,10 @@ public class EffectManager : MonoBehaviour {
 		path[0] = startPos;
 		path[size - 1] = endPos;
 		float distance = Vector3.Distance(startPos, endPos);
-		path[1] = Vector3.Lerp(startPos, endPos, startCurve) + Vector3.up * distance * statOffset;
-		path[2] = Vector3.Lerp(startPos, endPos, endCurve) + Vector3.up * distance * endOffset;
+		for(int i = 1; i < size - 1; i++) {
+			float t = (float)(i - 1) / Mathf.Max(1, size - 3);
+			path[i] = Vector3.Lerp(startPos, endPos, Mathf.Lerp(startCurve, endCurve, t)) + Vector3.up * distance * Mathf.Lerp(statOffset, endOffset, t);
+		}
 		return path;
 	}
 }
