@@ -17,6 +17,7 @@ public class EnableOrDisable : MonoBehaviour {
 	}
 	public void OnSwitch(){
 		if (this.gameObject.activeSelf == true){
+			bool reversing = false;
 			if (_onDisableGO != null){
 				// Each tween is enabled, reset and reversed the same way, and a tween type that is
 				// absent is skipped.
@@ -24,20 +25,28 @@ public class EnableOrDisable : MonoBehaviour {
 					this.GetComponent<TweenAlpha>().enabled = true;
 					
 					this.GetComponent<TweenAlpha>().ResetToBeginning();
+					EventDelegate.Add(this.GetComponent<TweenAlpha>().onFinished, OnReverseFinished, true);
 					this.GetComponent<TweenAlpha>().PlayReverse();
+					reversing = true;
 				}
 				if (null != this.GetComponent<TweenScale>()){
 					this.GetComponent<TweenScale>().enabled = true;
 					this.GetComponent<TweenScale>().ResetToBeginning();
+					EventDelegate.Add(this.GetComponent<TweenScale>().onFinished, OnReverseFinished, true);
 					this.GetComponent<TweenScale>().PlayReverse();
+					reversing = true;
 				}
 				if (null != this.GetComponent<TweenPosition>()){
 					this.GetComponent<TweenPosition>().enabled = true;
 					this.GetComponent<TweenPosition>().ResetToBeginning();
+					EventDelegate.Add(this.GetComponent<TweenPosition>().onFinished, OnReverseFinished, true);
 					this.GetComponent<TweenPosition>().PlayReverse();
+					reversing = true;
 				}
 			}
-			this.gameObject.SetActive(false);
+			if (!reversing){
+				this.gameObject.SetActive(false);
+			}
 			Debug.Log("---------------------");
 		}
 		else{
@@ -46,6 +55,12 @@ public class EnableOrDisable : MonoBehaviour {
 	}
 	void OnDisable(){
 		Debug.Log("script was removed");
+	}
+	private void OnReverseFinished(){
+		if (null != this.GetComponent<TweenAlpha>() && this.GetComponent<TweenAlpha>().enabled) return;
+		if (null != this.GetComponent<TweenScale>() && this.GetComponent<TweenScale>().enabled) return;
+		if (null != this.GetComponent<TweenPosition>() && this.GetComponent<TweenPosition>().enabled) return;
+		this.gameObject.SetActive(false);
 	}
 	void OnEnable() {
 		if (_onEnablGO != null){

@@ -9,6 +9,7 @@ public class EventDelegate
 
 	public MonoBehaviour target;
 	public string methodName;
+	public bool oneShot;
 	Callback mCallback;
 
 	public EventDelegate(Callback call) { mCallback = call; }
@@ -37,12 +38,15 @@ public class EventDelegate
 		foreach (EventDelegate d in list.ToArray())
 		{
 			if (d == null) continue;
+			if (d.oneShot) list.Remove(d);
 			try { d.Execute(); }
 			catch (System.Exception e) { Debug.LogException(e is TargetInvocationException && e.InnerException != null ? e.InnerException : e); }
 		}
 	}
 
 	public static void Add(List<EventDelegate> list, Callback callback) { Add(list, new EventDelegate(callback)); }
+
+	public static void Add(List<EventDelegate> list, Callback callback, bool oneShot) { Add(list, new EventDelegate(callback) { oneShot = oneShot }); }
 
 	public static void Add(List<EventDelegate> list, EventDelegate ev)
 	{
