@@ -12,7 +12,7 @@ public class ErrorHandler : MonoBehaviour {
     {
         get
         {
-            if(_inst == null) _inst = new ErrorHandler();
+            if(_inst == null) _inst = new GameObject("ErrorHandler").AddComponent<ErrorHandler>();
             return _inst;
         }
     }
@@ -31,10 +31,9 @@ public class ErrorHandler : MonoBehaviour {
 			case 208:
 				WebServiceClient.Instance().SendUserAnalysisToServer("spin_outTime");
 				Umeng.Analytics.Event("spin_outTime");
-				if(_outTimeErrorStart == 0)
-				   _outTimeErrorStart = Time.time;
-				if(Time.time < _outTimeErrorStart + OUT_TIME_ERROR_INTERVAL) 
+				if(_outTimeErrorStart != 0 && Time.time < _outTimeErrorStart + OUT_TIME_ERROR_INTERVAL) 
 			    {
+			        break;
 			    }
                 GameObject goErroPrefeb = Resources.Load<GameObject>(_errorPrefebPath);
                 UIRoot uiRoot = UnityEngine.Object.FindObjectOfType<UIRoot>();
