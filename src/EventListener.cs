@@ -24,7 +24,7 @@ public class EventListener<Delegate>
 			return base.Equals(obj);
 		}
 
-		return m_callback.Equals(eventListener.m_callback) && (m_userData == eventListener.m_userData);
+		return object.Equals(m_callback, eventListener.m_callback) && (m_userData == eventListener.m_userData);
 	}
 
 	public override int GetHashCode()
