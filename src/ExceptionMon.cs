@@ -28,11 +28,12 @@ public class ExceptionMon : MonoBehaviour
 		// The delegate is created once and reused for every subscription.
 		if (unhandledExceptionEventHandler == null)
 			unhandledExceptionEventHandler = new UnhandledExceptionEventHandler (LogUnhandledException);
+		AppDomain.CurrentDomain.UnhandledException -= unhandledExceptionEventHandler;
 		AppDomain.CurrentDomain.UnhandledException += unhandledExceptionEventHandler;
 	}
 	private void LogUnhandledException (object sender, UnhandledExceptionEventArgs args){
-		// Only an object whose exact type is Exception is reported; anything else is ignored.
-		if ((args == null) || (args.ExceptionObject == null) || (args.ExceptionObject.GetType () != typeof(Exception)))
+		// Only an object that is an Exception is reported; anything else is ignored.
+		if ((args == null) || (args.ExceptionObject == null) || !(args.ExceptionObject is Exception))
 			return;
 		try {
 			Exception e = (Exception)args.ExceptionObject;
@@ -43,6 +44,7 @@ public class ExceptionMon : MonoBehaviour
 	}
 	public void UnSetupExceptionHandling(){
 		Application.RegisterLogCallback (null);
+		AppDomain.CurrentDomain.UnhandledException -= unhandledExceptionEventHandler;
 		_isExceptionHandlingSetup = false;
 	}
 	private void LogCallbackHandler (string condition, string stackTrace, LogType type){
