@@ -36,6 +36,6 @@ public class FxEnablePlay : MonoBehaviour {
 
 		public void playNoParticleFx(){
 				NcCurveAnimation playOnce				=				GetComponentInChildren<NcCurveAnimation>();
-				playOnce.ResetAnimation();
+				if(playOnce != null)					playOnce.ResetAnimation();
 		}
 }
