@@ -92,7 +92,7 @@ public class FxTest : MonoBehaviour
         if (FxCameraOrRootGO != null)
             FxStart.transform.parent = FxCameraOrRootGO.transform;
         if (FlyStartFxAlign)
-			FxStart.transform.position = FlyStartPosition.transform.position + flyStartPositionOffset;
+			FxStart.transform.position = FlyStartPosition.transform.position + FlyStartPositionOffset + (OffsetToEffectCamera ? FxCameraOrRootGO.transform.position : Vector3.zero);
         else
             FxStart.transform.position = FxStartPosition;
 
@@ -187,7 +187,7 @@ public class FxTest : MonoBehaviour
         else
 			FxMiddle.transform.position = FlyStartPosition.transform.position + flyStartPositionOffset;
 
-        path[0] = FlyStartPosition.transform.position + flyStartPositionOffset;
+        path[0] = FxMiddle.transform.position;
 		path[3] = FlyEndPosition.transform.position + flyEndPositionOffset;
         float dist = Vector3.Distance(path[0], path[3]);
         path[1] = Vector3.Lerp(path[0], path[3], Fly_startX) + Vector3.up * dist * FlyStartCurve;
