@@ -527,12 +527,16 @@ public class GameAchievement : MonoBehaviour {
 			{
 				achItem = tmpList[i] as Dictionary<string, object>;
 				itemId = int.Parse(achItem["achid"].ToString());
-				if(_userAchieveList.TryGetValue(itemId,out itemStatus))
+				if(!_userAchieveList.TryGetValue(itemId,out itemStatus))
 				{
-					itemStatus.star = int.Parse(achItem["star"].ToString());
-					itemStatus.status = int.Parse(achItem["status"].ToString());
-					itemStatus.numer = int.Parse(achItem["value"].ToString());
+					itemStatus = new AchieveStatusItem();
+					itemStatus.achieveID = itemId;
+					_userAchieveList.Add(itemId,itemStatus);
 				}
+				itemStatus.star = int.Parse(achItem["star"].ToString());
+				itemStatus.status = int.Parse(achItem["status"].ToString());
+				itemStatus.numer = int.Parse(achItem["value"].ToString());
+				itemStatus.isChanged = true;
 			}
 		}
 	}
@@ -600,7 +604,17 @@ public class GameAchievement : MonoBehaviour {
 				LocalStorageHelper.UpdateMiscStringConf("achlist",string.Empty);
 			}else
 				{
-					SyncError();
+					List<object> failedList = MiniJSON.Json.Deserialize(jsonData) as List<object>;
+					AchieveStatusItem itemStatus = null;
+					if(failedList != null && _userAchieveList != null)
+					{
+						foreach(object obj in failedList)
+						{
+							Dictionary<string,object> failedItem = obj as Dictionary<string,object>;
+							if(failedItem != null && _userAchieveList.TryGetValue(int.Parse(failedItem["achid"].ToString()),out itemStatus))
+								itemStatus.isChanged = true;
+						}
+					}
 				}
 		});
 	}

@@ -119,6 +119,21 @@ public class LobbyScreensTests : IDisposable
 	}
 
 	[Fact]
+	public void AchievementClaimedWhileTheServerIsDownReachesItWithTheNextSync()
+	{
+		User.Achievements.Add(JsonNode.Parse("{\"achid\":1,\"status\":0,\"star\":1,\"value\":12}"));
+		Start();
+		Click("xiaui/achieve");
+		ServerFixture.Until(() => Shown("AchieveUI/dlg/grid/3"));
+		srv.Stop();
+		Click("AchieveUI/dlg/grid/1/claim");
+		EngineHost.RunFor(1);
+		ServerFixture.Serve(srv);
+		EngineHost.RunFor(50);
+		ServerFixture.Until(() => (int)User.Achievements[0]["status"] == 1);
+	}
+
+	[Fact]
 	public void AchievementCompletedInAMachinePopsUpAndPays()
 	{
 		User.Chips = 60000;
