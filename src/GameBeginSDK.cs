@@ -30,6 +30,7 @@ public class GameBeginSDK : MonoBehaviour
 		AndroidJavaClass jc = new AndroidJavaClass(FULL_CLASS_NAME);  
 		AndroidJavaObject jObject = jc.GetStatic<AndroidJavaObject>(JAVA_OBJ_NAME);  
 		jObject.Call("GameBeginLogin");  
+		jObject.Dispose(); jc.Dispose();
 	}
 
 
@@ -38,6 +39,7 @@ public class GameBeginSDK : MonoBehaviour
 		AndroidJavaClass jc = new AndroidJavaClass(FULL_CLASS_NAME);  
 		AndroidJavaObject jObject = jc.GetStatic<AndroidJavaObject>(JAVA_OBJ_NAME);  
 		jObject.Call("GameBeginLogout");  
+		jObject.Dispose(); jc.Dispose();
 	}
 
 	public void GameBeginPlay(string id,string name,string level,string coin)
@@ -45,6 +47,7 @@ public class GameBeginSDK : MonoBehaviour
 		AndroidJavaClass jc = new AndroidJavaClass(FULL_CLASS_NAME);  
 		AndroidJavaObject jObject = jc.GetStatic<AndroidJavaObject>(JAVA_OBJ_NAME);  
 		jObject.Call("GameBeginPlay", id, name, level, coin);  
+		jObject.Dispose(); jc.Dispose();
 	}
 
 	public void GameBeginPay(string order)
@@ -54,6 +57,7 @@ public class GameBeginSDK : MonoBehaviour
 		// The Java method here is JavaGameBeginPay, and a fixed second string is passed with the
 		// order.
 		jObject.Call("JavaGameBeginPay", order, "asdffdsa");
+		jObject.Dispose(); jc.Dispose();
 	}
 
 	public void FloatMenuOn()
@@ -61,6 +65,7 @@ public class GameBeginSDK : MonoBehaviour
 		AndroidJavaClass jc = new AndroidJavaClass(FULL_CLASS_NAME);  
 		AndroidJavaObject jObject = jc.GetStatic<AndroidJavaObject>(JAVA_OBJ_NAME);  
 		jObject.Call("FloatMenuOn");
+		jObject.Dispose(); jc.Dispose();
 	}
 
 	public void FloatMenuOff()
@@ -68,6 +73,7 @@ public class GameBeginSDK : MonoBehaviour
 		AndroidJavaClass jc = new AndroidJavaClass(FULL_CLASS_NAME);  
 		AndroidJavaObject jObject = jc.GetStatic<AndroidJavaObject>(JAVA_OBJ_NAME);  
 		jObject.Call("FloatMenuOff");
+		jObject.Dispose(); jc.Dispose();
 	}
 
     void OnApplicationQuit()
