@@ -43,7 +43,7 @@ public class GameNotificationMsgHandler
     {
         SysPopupMessageNtf ntf = ProtoHandler.ReadMessage(typeof(SysPopupMessageNtf), data) as SysPopupMessageNtf;
         if (ntf != null) _popupMsg.Add(ntf);
-        Debug.Log("_popupMsg : " + ntf.msg);
+        if (ntf != null) Debug.Log("_popupMsg : " + ntf.msg);
     }
 
     public static List<SysUserWinLargeChipsNtf> GetWinLargeChipsNtf()
