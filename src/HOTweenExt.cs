@@ -169,9 +169,9 @@ public static class HOTweenExt
         if (noWidget)
             ta.AddOnFinished(() => UnityEngine.Object.Destroy(widget));
 
-        ta.PlayForward();
+        ta.AddOnFinished(() => obj.SetActive(false));
 
-        obj.SetActive(false);
+        ta.PlayForward();
     }
     
     /// <summary>
