@@ -69,6 +69,10 @@ public class InviteFriends : UnityEngine.MonoBehaviour
             yield return null;
         }
 
+		if (_keyboard.wasCanceled) {
+			yield break;
+		}
+
 		string value = _keyboard.text;
 		Debug.Log("OnInputInvititionCode: " + value);
 		if (value != null && !value.Equals(string.Empty)) {
