@@ -126,6 +126,8 @@ public static class JsonHelper
     /// </summary>
     public static int ParseIntFromStringData(string data, string key) {
         Dictionary<string, object> objList = MiniJSON.Json.Deserialize(data) as Dictionary<string, object>;
+        if (null == objList)
+            return 0;
         System.Nullable<int> ValueList = parseIntFromJsonDict(objList, key);
         return ValueList.GetValueOrDefault();
     }
