@@ -138,7 +138,7 @@ public class LeaderBoardUI : MonoBehaviour
             if(k < dataList.Count){
                 Dictionary<string,object> item = dataList[k] as Dictionary<string,object>;
                 _userNamesLabel[k].text = item["fbName"].ToString();
-                int chips = int.Parse(item["chips"].ToString());
+                long chips = long.Parse(item["chips"].ToString());
                 _coinsLabel[k].text = chips.ToString("#,##0");
                 _coinsLabel[k].gameObject.SetActive(true);
 
@@ -152,13 +152,12 @@ public class LeaderBoardUI : MonoBehaviour
                         _myRewardLabel.text = _weeklyRewards[myRanking-1].ToString();
                         _myRewardLabel.gameObject.SetActive(true);
                     }
-                }else{
-                    int picId = int.Parse(item["picID"].ToString());
-                    Transform imgSp = _userPics[k].transform;
-                    UITexture img = imgSp.gameObject.GetComponent<UITexture>();
-                    string picUrl = "Lobby/PersonInfo/"+StoreKeys.prefixBuiltInPic+picId;
-                    img.mainTexture = Resources.Load(picUrl) as Texture2D;
                 }
+                int picId = int.Parse(item["picID"].ToString());
+                Transform imgSp = _userPics[k].transform;
+                UITexture img = imgSp.gameObject.GetComponent<UITexture>();
+                string picUrl = "Lobby/PersonInfo/"+StoreKeys.prefixBuiltInPic+picId;
+                img.mainTexture = Resources.Load(picUrl) as Texture2D;
             }else{
                 _userNamesLabel[k].text = NONE;
                 _coinsLabel[k].text = NONE;
@@ -230,6 +229,7 @@ public class LeaderBoardUI : MonoBehaviour
                     if (isSucess && !string.IsNullOrEmpty(result))
                     {
                         LocalStorageHelper.UpdateConfToFile("VIP_POINTS_RANK", result);
+                        if (this == null || tabStatus != LeaderBoardStatus.VIP) return;
                         SetVipPointsRank(result);
                     }
                 });
@@ -253,6 +253,7 @@ public class LeaderBoardUI : MonoBehaviour
                     if (isSucess && !string.IsNullOrEmpty(result))
                     {
                         LocalStorageHelper.UpdateConfToFile("MONTHLY_RANK", result);
+                        if (this == null || tabStatus != LeaderBoardStatus.COINS) return;
                         SetItemsCoin(result);
                     }
                 });
@@ -274,6 +275,7 @@ public class LeaderBoardUI : MonoBehaviour
                     if(isSucess && !string.IsNullOrEmpty(result))
                     {
                         LocalStorageHelper.UpdateConfToFile("WEEKLY_RANK", result);
+                        if (this == null || tabStatus != LeaderBoardStatus.LastWeek) return;
                         SetItemsCoin(result);
                     }
                 });
@@ -293,6 +295,7 @@ public class LeaderBoardUI : MonoBehaviour
                     if(isSucess && !string.IsNullOrEmpty(result))
                     {
                         ParseData(result);
+                        if (this == null || tabStatus != LeaderBoardStatus.TODAY) return;
                         SetDailyWin();
                     }
                 });
@@ -401,12 +404,16 @@ public class LeaderBoardUI : MonoBehaviour
                 if (isSucess && !string.IsNullOrEmpty(result))
                 {
                     LocalStorageHelper.UpdateConfToFile("VIP_POINTS_RANK", result);
+                    if (this == null || tabStatus != LeaderBoardStatus.VIP) return;
                     SetVipPointsRank(result);
                 }
             });
         }
         
-        PlayAnimEffect();
+        if (vipPionsJson != null)
+        {
+            PlayAnimEffect();
+        }
     }
 	private void TabStatusSwitch()
 	{
