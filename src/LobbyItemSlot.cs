@@ -157,6 +157,7 @@ public class LobbyItemSlot : LobbyItemBase
         {
             isEnableJackpot = false;
             jackpotPool = 0;
+            _jackpot.gameObject.SetActive(false);
         }
     }
     public void UpdateJackpotPool(string slotId, int value)
@@ -252,7 +253,7 @@ public class LobbyItemSlot : LobbyItemBase
     /// <value>The fetch scene progress.</value>
     public float fetchSceneProgress
     {
-        get { return fetchProgressSprite.fillAmount; }
+        get { return 1.0f - fetchProgressSprite.fillAmount; }
         set
         {
             fetchProgressSprite.fillAmount = 1.0f - value;
@@ -426,7 +427,11 @@ public class LobbyItemSlot : LobbyItemBase
             }
             else
             {
-                DeleteSlotGame(SlotMachineId, version);
+                if (!isOnDrag)
+                {
+                    DeleteSlotGame(SlotMachineId, version);
+                }
+                isOnDrag = false;
             }
         }
     }
