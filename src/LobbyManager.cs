@@ -102,7 +102,7 @@ public class LobbyManager : MonoBehaviour
     {
         long cash = DataStoreAgent.Instance().getUserChip();
         _myCashLabel.text = cash.ToString("#,##0");
-        _myCashLabel.TweenLabelNumber((int)_lastMyCash, (int)cash, 0.2f, EaseType.EaseOutQuad, "#,##0");
+        HOTweenExt.TweenLabelLongNumber(_myCashLabel, _lastMyCash, cash, 0.2f, EaseType.EaseOutQuad, "#,##0");
         _lastMyCash = cash;
 
         long userCash = DALROVAN.Data.DataManager.Instance.GetUserExp();
