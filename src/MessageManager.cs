@@ -81,7 +81,7 @@ public class MessageManager: MonoBehaviour
 			Dictionary<string, object> dict = Json.Deserialize(responseText) as Dictionary<string, object>;
 			object objData;
 			List<object> listDataObj = new List<object>();
-			if (dict.TryGetValue("data", out objData))
+			if (dict != null && dict.TryGetValue("data", out objData))
 					listDataObj = (List<object>)objData;
 		  return listDataObj;
 	}
@@ -122,7 +122,8 @@ public class MessageManager: MonoBehaviour
 							// invitedByCode.
 							if (data.StartsWith("invite"))
 							{
-								invitedByCode = data.Substring(6);
+								string inviteCode = data.Substring(6);
+								invitedByCode = inviteCode;
 								Debug.Log("Message, invitedByCode: " + invitedByCode);
 								mdi.data = null;
 								Dictionary<string, string> datas = new Dictionary<string, string>();
@@ -134,7 +135,7 @@ public class MessageManager: MonoBehaviour
 									{
 										mdi.message = "You accept the invitation by " + mdi.from_name + ", claim 4000 coins now.";
 										mdi.data = "{\"c\":" + 4000 + "}";
-										DataStoreAgent.Instance().SetUserExtraConfString("Invited_by", invitedByCode);
+										DataStoreAgent.Instance().SetUserExtraConfString("Invited_by", inviteCode);
 									}
 								});
 							}
