@@ -2,15 +2,16 @@
  * Static helpers that edit or read a legacy Animation component's clips by their position in its
  * enumeration order.
  */
+using System.Linq;
 using UnityEngine;
 
 public class NgAnimation {
 	public static AnimationClip SetAnimation(Animation tarAnimation, int tarIndex, AnimationClip srcClip ){
 		int index = 0;
-		// For example, with 5 clips and tarIndex 2, this holds 4 slots.
-		AnimationClip[] lastClipArray = new AnimationClip[tarAnimation.GetClipCount() - tarIndex + 1];
+		// For example, with 5 clips and tarIndex 2, this holds 2 slots.
+		AnimationClip[] lastClipArray = new AnimationClip[Mathf.Max( 0, tarAnimation.GetClipCount() - tarIndex - 1 )];
 
-		foreach( AnimationState Ani in tarAnimation ){
+		foreach( AnimationState Ani in tarAnimation.Cast<AnimationState>().ToArray() ){
 			if( tarIndex == index ){
 				tarAnimation.RemoveClip( Ani.clip );
 			}
@@ -19,6 +20,7 @@ public class NgAnimation {
 				lastClipArray[index - tarIndex - 1] = Ani.clip;
 				tarAnimation.RemoveClip( Ani.clip );
 			}
+			index++;
 		}
 		
 		tarAnimation.AddClip( srcClip , srcClip.name );
