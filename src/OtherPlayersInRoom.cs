@@ -367,7 +367,6 @@ public class OtherPlayersInRoom : MonoBehaviour
 		rectInfoWidget.rightAnchor.target = _uiRoot.transform;
 		rectInfoWidget.rightAnchor.relative = 0f;
 		rectInfoWidget.rightAnchor.absolute = 0;
-		rectInfoWidget.ResetAndUpdateAnchors();
 		
 		rectInfoWidget.topAnchor.target = _uiRoot.transform;
 		rectInfoWidget.topAnchor.relative = 0f;
@@ -375,5 +374,6 @@ public class OtherPlayersInRoom : MonoBehaviour
 		rectInfoWidget.bottomAnchor.target = _uiRoot.transform;
 		rectInfoWidget.bottomAnchor.relative = 0f;
 		rectInfoWidget.bottomAnchor.absolute = 0;
+		rectInfoWidget.ResetAndUpdateAnchors();
 	}
 }
