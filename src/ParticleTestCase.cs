@@ -64,7 +64,7 @@ private void UilabelCreate()
 	
 	private void CreateParticleB()
 	{
-		EffectManager.CreateParticle( particlePrefebB,  cameraGOB, Aposition,  Ascale, false);
+		EffectManager.CreateParticle( particlePrefebB,  cameraGOB, Aposition,  Bscale, false);
 	}
 	
 	private IEnumerator FlyFlowEffects()
