@@ -44,9 +44,9 @@ public class PathFlow : MonoBehaviour {
 	}
 
 	void FlowX () {
-		// Only the first five slots get set, ending back on upLeft so each lap closes on its
+		// All five slots get set, ending back on upLeft so each lap closes on its
 		// start.
-		Vector3[] path = new Vector3[size];
+		Vector3[] path = new Vector3[5];
 			path[0] = upLeft;
 			path[1] = upRight;
 			path[2] = downRight;
