@@ -93,7 +93,7 @@ public class PayoutCoinsControllerLobby : MonoBehaviour
         path[0] = coinStart.transform.position;
         path[2] = coinEnd.transform.position;
         float dist = Vector3.Distance(path[0], path[2]);
-        path[1] = Vector3.zero;
+        path[1] = Vector3.Lerp(path[0], path[2], 0.5f);
         iTween.MoveTo(coin, iTween.Hash(new object[] { "path", path, "time", flyTime, "easetype", iTween.EaseType.easeInOutSine }));
         iTween.ScaleTo(coin, backScale * 0.42f, 0.15f);
         object[] objArray = new object[] { "scale", backScale * midSize, "time", 0.1f, "delay", 0.15f, "easetype", iTween.EaseType.easeInQuad };
