@@ -85,11 +85,11 @@ public class ProtoHandler
 
     public static object ReadMessage(System.Type type, byte[] buffer, int offset = 0, int length = -1)
     {
-        // -1 stands for the whole buffer, so a 20-byte body read with the defaults is decoded from
-        // bytes 0 to 19.
+        // -1 stands for the rest of the buffer from offset, so a 20-byte body read with the defaults
+        // is decoded from bytes 0 to 19.
         if (length == -1)
         {
-            length = buffer.Length;
+            length = buffer.Length - offset;
         }
 
         object obj = null;
