@@ -38,6 +38,7 @@ public class PurchasePendingLogic : MonoBehaviour {
 	
 	public void Close() {
 		string buyLogStr = "buyPendingClose " + DataStoreAgent.Instance().getUserChip();
+		WebServiceClient.Instance().SendUserAnalysisToServer(buyLogStr);
 		
 		if (null != _onClose) {
 			foreach (System.Action f in _onClose)
