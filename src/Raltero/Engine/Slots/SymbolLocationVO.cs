@@ -15,13 +15,13 @@ namespace Raltero.Engine.Slots
     public float LocalHorizontal(Transform loc, int index)
     {
       Vector3 worldpt = origin + Vector3.right * horizontal[index];
-      return (loc.worldToLocalMatrix * worldpt).x;
+      return loc.worldToLocalMatrix.MultiplyPoint3x4(worldpt).x;
     }
 
     public float LocalVertical(Transform loc, int index)
     {
       Vector3 worldpt = origin + Vector3.up * vertical[index];
-      return (loc.worldToLocalMatrix * worldpt).y;
+      return loc.worldToLocalMatrix.MultiplyPoint3x4(worldpt).y;
     }
   }
 }
