@@ -31,7 +31,9 @@ namespace Raltero.Engine.Slots
 
     public void SetPoints(Vector3[] points)
     {
-      // Each call builds a new line and replaces the stored reference.
+      // Each call destroys any previous line, then builds a new line and stores its reference.
+      if (_line != null)
+        VectorLine.Destroy(ref _line);
       SetupLine(points);
     }
 
