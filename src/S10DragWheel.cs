@@ -146,7 +146,7 @@ public class S10DragWheel : MonoBehaviour
 		_bonusMultiple = result.Multiplier;
 		_result = result;
 		_callBackSpined = action;
-		_baseBet = result.BonusPayout / result.Multiplier;
+		_baseBet = result.Multiplier != 0 ? result.BonusPayout / result.Multiplier : 0;
 
 
 		ResetWheelData();
