@@ -28,7 +28,7 @@ public class ScrollDotsCtrl : MonoBehaviour {
 		float best = 2.0f;
 		int candidate = 0;
 		for(int i =0;i< itemCnt;i++) {
-			float dist = Mathf.Abs(par - ((float)i / itemCnt));
+			float dist = Mathf.Abs(par - ((float)i / Mathf.Max(1, itemCnt - 1)));
 			if(dist < best) {
 				candidate = i;
 				best = dist;
