@@ -30,7 +30,7 @@ public class ScrollIndicateDotsCtrl : MonoBehaviour {
 		float minx = 2.0f;
 		int ret = 0;
 		for(int i = 0; i < itemCnt; i++){
-			float cur = Mathf.Abs(par - (float)i/(float)itemCnt);
+			float cur = Mathf.Abs(par - (float)i/(float)(itemCnt-1));
 			if(cur < minx) {
 				ret = i;
 				minx = cur;
