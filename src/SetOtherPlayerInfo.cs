@@ -57,12 +57,12 @@ public class SetOtherPlayerInfo : MonoBehaviour
 	public void SetPlayerCoin( long coins ,bool ifTween )
 	{
 		if( ifTween ) {
-			int start = (int)_oldCoins;
-			int end = start + (int)coins;
+			long start = _oldCoins;
+			long end = start + coins;
 			_oldCoins = end ;
 
 			try{
-				_coinLable.TweenLabelNumber(start,end,0.2f,EaseType.EaseOutQuad,"#,##0");
+				HOTweenExt.TweenLabelLongNumber(_coinLable,start,end,0.2f,EaseType.EaseOutQuad,"#,##0");
 				
 			}catch( UnityException ex ) {
 				_coinLable.text = end.ToString("#,##0");	
