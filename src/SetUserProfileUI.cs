@@ -83,6 +83,7 @@ public class SetUserProfileUI : MonoBehaviour {
 
 		}
 
+        _gender = null;
         if (_isMaleChecked)
         {
             _gender = genderStr[0];
@@ -159,16 +160,17 @@ public class SetUserProfileUI : MonoBehaviour {
         if (string.IsNullOrEmpty(_gender)) _gender = "none";
 
 	    DataStoreAgent.Instance().userPicID = _picID;
-	    DataStoreAgent.Instance().name = _labelName.text;
+	    if (!string.IsNullOrEmpty(_labelName.text))
+	        DataStoreAgent.Instance().name = _labelName.text;
 		LobbySceneCtrl.Instance().UpdateMyHead();
 		LobbyManager.Instance().UpdateMyName();
 		
 		// update userdata
 		UserData ud = DataStoreAgent.Instance().GetLocalUserData();
-		ud.nick = _labelName.text;
+		ud.nick = DataStoreAgent.Instance().name;
 		DataStoreAgent.Instance().UpdateUserData(ud);
 		
-        WebServiceClient.Instance().SetUserProfile(_picID, _labelName.text, _labelAge.text, _gender, (bReslt) =>
+        WebServiceClient.Instance().SetUserProfile(_picID, DataStoreAgent.Instance().name, _labelAge.text, _gender, (bReslt) =>
         {
             if (bReslt)
             {
