@@ -46,12 +46,11 @@ public class ShopData : IJSONObj
 					tmpData.freePercent = promo ["freePercent"] as string;
 					long? expireTimeS = Utilities.parseIntFromJsonDict (promo, "expireTimeS");
 					tmpData.expireTime = DateTime.Now.AddSeconds ((double)expireTimeS.GetValueOrDefault());
-
+					promoItems.Add(tmpData);
 				}
 				catch(Exception e){
-					Debug.LogError("parse expireTime time failed " + e.Message);
+					Debug.LogError("parse promo failed " + e.Message);
 				}
-				promoItems.Add(tmpData);
 			}
 		}
 
