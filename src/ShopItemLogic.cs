@@ -71,7 +71,8 @@ public class ShopItemLogic : MonoBehaviour
 			Umeng.Analytics.EventEnd("shopbuy_begin");
 			string buyLogStr2 = "ShopItemBuy2 " + skuItemData.id + " " + DataStoreAgent.Instance().getUserChip() + " " + amount;
 			WebServiceClient.Instance().SendUserAnalysisToServer(buyLogStr2);
-			ShopCtrl.Instance().SetBuyButtonsStatus(true);
+			if (this != null)
+				ShopCtrl.Instance().SetBuyButtonsStatus(true);
 			if (amount >= 0) {
 				long originChip = DataStoreAgent.Instance().getUserChip();
 				Umeng.Analytics.Event("shopBuyOK");
@@ -93,7 +94,7 @@ public class ShopItemLogic : MonoBehaviour
 				
 				if ("Lobby" == Application.loadedLevelName) {
 					UILabel mycash = LobbyManager.Instance().GetMyCashLabel();
-					LobbyManager.Instance().FlyChipsTo((int)originChip, allChipLabel.transform, mycash.transform, mycash);
+					LobbyManager.Instance().FlyChipsTo((int)originChip, this != null ? allChipLabel.transform : mycash.transform, mycash.transform, mycash);
 				} else {
 					SlotBase.Inst.SendPurchasedCoins();
 					Messenger.Broadcast<long>("PLUS_MYCASH_ANIMATION", amount);

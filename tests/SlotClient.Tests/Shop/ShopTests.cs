@@ -124,6 +124,22 @@ public class ShopTests : IDisposable
 	}
 
 	[Fact]
+	public void ShopClosedWhileAPaymentIsPendingStillGetsItsVipPointsAndExtra()
+	{
+		PaidIAP store = PaidIAP.Use();
+		store.Hold = true;
+		OpenShop();
+		Click("ShopPrefab/dlg/shopItem2/anniu");
+		Click("ShopPrefab/dlg/close");
+		EngineHost.RunFor(0.1f);
+		store.Held("{\"purchase\":\"order-chips_3\",\"signature\":\"sig\"}");
+		EngineHost.RunFor(0.1f);
+		Assert.Equal(10, VipLogic.Instance.VipPoint);
+		Assert.Equal(120000, DataStoreAgent.Instance().GetUserExtraConfLong("VDK"));
+		Assert.Null(Obj("ShopPrefab"));
+	}
+
+	[Fact]
 	public void PaidPurchaseCreditsCoinsVipExtraAndPointsAndBonusListThenQueuesTheReceipt()
 	{
 		User.VipPoints = 100;
