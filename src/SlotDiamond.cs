@@ -428,7 +428,7 @@ public class SlotDiamond : SlotBase
                                 break;
                         }
                         if (tileItem.GetTileType() == SlotDiamond.SIGN_WILD)
-                            tileItem = this.getRealReelItem(lineTrans, tileId); // real item
+                            tileItem = this.getRealReelItem(lineTrans, tileId) ?? tileItem; // real item
                     }
                     tileItem.ResumeSlotTileColor();
                     tileItem.ShowChoiceNoFx(1f, null);
