@@ -10,7 +10,6 @@ public class SlotLineManager : MonoBehaviour{
 	private GameObject          _fxLineTrail;
     private GameObject          lineRoot;
     private List<Vector3[]>     lineEdgeArray;
-    private List<VectorLine>    _listVectorLine             = new List<VectorLine>();
     private Material[]          _material;
     private Texture2D[]         _tex2d;
     private int                 _colorLineIdx               = 0;
@@ -210,7 +209,6 @@ public class SlotLineManager : MonoBehaviour{
         LineManager lineManager     = VectorLine.lineManager;
         VectorLine line             = LineUtils.CreateChildLine(lineRoot,listData.ToArray(),20,Color.white,_material[_colorLineIdx % 5],_tex2d [_colorLineIdx % 5]);
         lineManager.AddLine(line, null, 0f);
-        _listVectorLine.Add(line);
         _colorLineIdx ++;
     }
 
@@ -223,7 +221,6 @@ public class SlotLineManager : MonoBehaviour{
         LineManager lineManager     = VectorLine.lineManager;
         VectorLine line             = LineUtils.CreateChildLine(lineRoot, listData.ToArray(), 20, Color.white, _material[_colorLineIdx % 5], _tex2d[_colorLineIdx % 5]);
         lineManager.AddLine(line, null, 0f);
-        _listVectorLine.Add(line);
 
         if (drawPointFx == true)
         {
