@@ -236,9 +236,9 @@ public static class SlotProtoHandler
         SlotJoinTableNtf slotJoinTableNtf = ProtoHandler.ReadMessage(typeof(SlotJoinTableNtf), data) as SlotJoinTableNtf;
         if (slotJoinTableNtf != null)
         {
-            // Relies on a join reply having been stored; notifications for any other tableId are
+            // Dropped when no join reply is stored; notifications for any other tableId are
             // dropped, so only players at this table are added.
-            if (slotJoinTableNtf.tableId == _joinTableAck.tableId)
+            if (_joinTableAck != null && slotJoinTableNtf.tableId == _joinTableAck.tableId)
             {
                 _joinTableNtfList.Add(slotJoinTableNtf);
                 _playersInRoom.Add(slotJoinTableNtf.player);
