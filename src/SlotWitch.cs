@@ -266,9 +266,9 @@ public class SlotWitch : SlotBase
             
             Transform lineTrans = _reelTransformArray[j];
             int num = _arrayReelItems[j];
-            for (int i = 0; i < num; ++ i)
+            for (int i = 0; i <= _matrixLineData.GetUpperBound(1); ++ i)
             {
-                string tileName = "ReelItem" + (3+i).ToString("00");
+                string tileName = "ReelItem" + (num + 2 - i).ToString("00");
                 ReelItem tileItem = lineTrans.FindChild(tileName).gameObject.GetComponent<ReelItem>();
                 if (tileItem != null)
                 {
