@@ -7,7 +7,7 @@ public static class StringExtensions {
 	public static float ParsePercent(string str) {
 		int i = str.IndexOf('%');
 		if (i != -1) {
-			return int.Parse(str.Substring(0, i)) * .01f;
+			return float.Parse(str.Substring(0, i)) * .01f;
 		}
 		float f = float.Parse(str);
 		if (f > 1) {
