@@ -86,7 +86,7 @@ public class TournamentUI : MonoBehaviour
 
     void Update()
     {
-        for (int i = 0; i < toutnamentItems.Count; i++)
+        for (int i = 0; i < toutnamentItems.Count && i < _items.Count; i++)
         {
             sb.Remove(0, sb.Length);
             expireTime = DateTime.Parse(toutnamentItems[i].expireTime);
