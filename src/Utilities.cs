@@ -384,7 +384,8 @@ public static class Utilities {
 			if (apreture != null) {
 				Renderer render = apreture.GetComponent<Renderer> ();
 				if (render == null) {
-					GameObject body = apreture.transform.Find ("body").gameObject;
+					Transform bodyTrans = apreture.transform.Find ("body");
+					GameObject body = bodyTrans != null ? bodyTrans.gameObject : null;
 					if (body) {
 						render = body.GetComponent<Renderer> ();
 					}
@@ -432,7 +433,8 @@ public static class Utilities {
 			if (apreture != null) {
 				Renderer render = apreture.GetComponent<Renderer> ();
 				if (render == null) {
-					GameObject body = apreture.transform.Find ("body").gameObject;
+					Transform bodyTrans = apreture.transform.Find ("body");
+					GameObject body = bodyTrans != null ? bodyTrans.gameObject : null;
 					if (body) {
 						render = body.GetComponent<Renderer> ();
 					}
@@ -491,7 +493,7 @@ public static class Utilities {
 					if (bodyTrans != null) {
 						Renderer renderBody = bodyTrans.gameObject.GetComponent<Renderer> ();
 						if (renderBody != null) {
-							render.sortingOrder = 51;
+							renderBody.sortingOrder = 51;
 						}
 					}
 				}
