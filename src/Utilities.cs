@@ -334,6 +334,7 @@ public static class Utilities {
 		if (apretureTrans == null) {
 			apreture = GameObject.Instantiate (EffectPrefab) as GameObject;
 			if (apreture != null) {
+				apreture.name = "Aperture";
 				Renderer render = apreture.GetComponent<Renderer> ();
 				if (render == null) {
 					for (int i = 0; i < apreture.transform.childCount; ++i) {
@@ -382,6 +383,7 @@ public static class Utilities {
 		if (apretureTrans == null) {
 			apreture = GameObject.Instantiate (EffectPrefab) as GameObject;
 			if (apreture != null) {
+				apreture.name = "Aperture";
 				Renderer render = apreture.GetComponent<Renderer> ();
 				if (render == null) {
 					Transform bodyTrans = apreture.transform.Find ("body");
@@ -431,6 +433,7 @@ public static class Utilities {
 		if (apretureTrans == null) {
 			apreture = GameObject.Instantiate (EffectPrefab) as GameObject;
 			if (apreture != null) {
+				apreture.name = "Aperture";
 				Renderer render = apreture.GetComponent<Renderer> ();
 				if (render == null) {
 					Transform bodyTrans = apreture.transform.Find ("body");
@@ -482,6 +485,7 @@ public static class Utilities {
 		if (apretureTrans == null) {
 			apreture = GameObject.Instantiate (EffectPrefab) as GameObject;
 			if (apreture != null) {
+				apreture.name = "Aperture";
 				Renderer render = apreture.GetComponent<Renderer> ();
 				if (render == null) {
 					Transform bodyTrans = apreture.transform.Find ("body");
