@@ -79,7 +79,7 @@ namespace DALROVAN.MiniGame
 
 			this._bonusGameObject = null;
 			this._bonusItem = null;
-			for (int i = 0; i < 5; i++)
+			for (int i = 0; i < 5 && this._bonusItem == null; i++)
 			{
 				for (int j = 0; j < 3; j++)
 				{
