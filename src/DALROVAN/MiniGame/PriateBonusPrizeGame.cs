@@ -22,6 +22,7 @@ namespace DALROVAN.MiniGame
 
         private long lPrizePot = 0;
         private long lPercent = 0;
+        private GameObject _goldNumber;
 
         protected override void Awake()
         {
@@ -61,7 +62,7 @@ namespace DALROVAN.MiniGame
             System.Action cb = () =>
             {
                 float delayExit = 7.0f;
-                StartCoroutine(Utilities.DelayAction(delayExit, () => ExitMiniGame()));
+                StartCoroutine(Utilities.DelayAction(delayExit, () => { Destroy(_goldNumber); ExitMiniGame(); }));
             };
 
             cb(); 
@@ -71,6 +72,7 @@ namespace DALROVAN.MiniGame
         void TweenGoldNumber(GameObject camera, GameObject prefab, int from, int to)
         {
             GameObject obj = GameObject.Instantiate(prefab) as GameObject;
+            _goldNumber = obj;
             UILabel uiLabel = obj.GetComponent<UILabel>();
             obj.transform.parent = camera.transform;
             obj.transform.localPosition = new Vector3(0f, 0f, 0f);
