@@ -36,7 +36,7 @@ public class FriendsProtoHandler
         // The `as` cast gives null when the decoded object is not a FriendMessageNtf.
         FriendMessageNtf friendMessageNtf = ProtoHandler.ReadMessage(typeof(FriendMessageNtf), data) as FriendMessageNtf;
         if (friendMessageNtf != null) _friendMsgNtfList.Add(friendMessageNtf);
-        Debug.Log("FriendMessageNtf, userId: " + friendMessageNtf.info.userId + " nickname: " + friendMessageNtf.info.nickname + " msgType: " + friendMessageNtf.info.msgType);
+        if (friendMessageNtf != null) Debug.Log("FriendMessageNtf, userId: " + friendMessageNtf.info.userId + " nickname: " + friendMessageNtf.info.nickname + " msgType: " + friendMessageNtf.info.msgType);
     }
     
     public static void FriendInviteAck(uint msgId, byte[] data)
