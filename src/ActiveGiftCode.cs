@@ -22,6 +22,10 @@ public class ActiveGiftCode : MonoBehaviour
             yield return null;
         }
 		
+		if (_keyboard.wasCanceled) {
+			yield break;
+		}
+		
 		string giftcode = _keyboard.text;
 		if(giftcode != null && giftcode.Equals("hitmillionscasino"))
 		{
