@@ -39,6 +39,10 @@ public class ChatLogic : MonoBehaviour
         OtherPlayersInRoom tiger = OtherPlayersInRoom.Instance;
         ChatProtoHandler._chatRoomNotify += OnRoomMessageNotify;
     }
+    void OnDestroy()
+    {
+        ChatProtoHandler._chatRoomNotify -= OnRoomMessageNotify;
+    }
     public void ShowChatWindow()
     {
         if(_chatWindowGO!=null)
