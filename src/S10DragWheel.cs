@@ -241,7 +241,8 @@ public class S10DragWheel : MonoBehaviour
 		
 		_bonusWheelDegree = GetRandomDegreeByMultiple(_bonusMultiple);
 		
-		_firingPinObj = transform.parent.Find("wedge").gameObject;
+		Transform wedge = transform.parent.Find("wedge");
+		_firingPinObj = wedge ? wedge.gameObject : null;
 
 		if (_firingPinObj)
 		{
