@@ -91,7 +91,7 @@ public class Classic7DragWheel : MonoBehaviour
         _bonusMultiple = _result.BonusPayout;
         _leftBet = _result.Multiplier*0.1f;
         _callBackSpined = action;
-        _baseBet = result.BonusPayout / result.Multiplier;
+        _baseBet = result.Multiplier != 0 ? result.BonusPayout / result.Multiplier : 0;
     } 
 
     public void OnExitWheelGame()

@@ -82,7 +82,7 @@ public class Classic7WheelGame : MiniGame
 	{
         if (!base.OnMiniGameResult(result, next)) return false;
         
-		_betUnit = _result.BonusPayout / _result.Multiplier;
+		_betUnit = _result.Multiplier != 0 ? _result.BonusPayout / _result.Multiplier : 0;
 
 		//보너스 배열 초기화..
 		bonusGameObject.Clear();

@@ -85,7 +85,7 @@ public class S10WheelGameResult : MonoBehaviour {
             true));
 
 		_multiple = result.Multiplier;
-		_betPerLine = result.BonusPayout / result.Multiplier;
+		_betPerLine = result.Multiplier != 0 ? result.BonusPayout / result.Multiplier : 0;
 		_winResultLable.text = result.BonusPayout.ToString("#,##0");
 		_winInfoLabel.text = "line:" + _betPerLine;
 		_winInfoLabel.text += " x ";

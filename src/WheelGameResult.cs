@@ -86,7 +86,7 @@ public class WheelGameResult : MonoBehaviour {
 		moveTo = new Vector3(oldPos.x, moveToY, oldPos.z);
 		StartCoroutine(HOTweenExt.MoveToEffect(this.gameObject.transform,animCurve, moveTo, duration, delay, true));
 		_multiple = result.Multiplier;
-		_betPerLine = result.BonusPayout / result.Multiplier;
+		_betPerLine = result.Multiplier != 0 ? result.BonusPayout / result.Multiplier : 0;
 		_winResultLable.text = result.BonusPayout.ToString("#,##0");
 		_winInfoLabel.text = "line:" + _betPerLine.ToString() ;
 		_winInfoLabel.text += " x ";

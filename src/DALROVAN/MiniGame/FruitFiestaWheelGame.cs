@@ -50,7 +50,7 @@ namespace DALROVAN.MiniGame
             if (!base.OnMiniGameResult(result, next))
                 return false;
 
-            _betUnit = _result.BonusPayout / _result.Multiplier;
+            _betUnit = _result.Multiplier != 0 ? _result.BonusPayout / _result.Multiplier : 0;
             SlotBase.Inst.DisEnableBottomBts();
             _gameRoot.SetActive(true);
             if (_wheelObj == null)

@@ -44,7 +44,7 @@ namespace DALROVAN.MiniGame
                 return false;
 
 
-            _betUnit = _result.BonusPayout / _result.Multiplier;
+            _betUnit = _result.Multiplier != 0 ? _result.BonusPayout / _result.Multiplier : 0;
 
             bonusGameObject.Clear();
 
