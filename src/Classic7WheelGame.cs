@@ -341,6 +341,6 @@ public class Classic7WheelGame : MiniGame
 	{		
         _totalWinLabel.text = val.ToString("#,##0");
 
-        HOTweenExt.TweenLabelNumber(_totalWinLabel, (int)_lastMyCash, (int)_myCash, during, EaseType.EaseOutQuad, "#,##0");
+        HOTweenExt.TweenLabelLongNumber(_totalWinLabel, _lastMyCash, _myCash, during, EaseType.EaseOutQuad, "#,##0");
 	}
 }

@@ -370,7 +370,7 @@ public class SlotBase : MonoBehaviour
 		_slotData._myCash = val;
 		_myCashLabel.text = val.ToString("#,##0");
 		
-		HOTweenExt.TweenLabelNumber(_myCashLabel, (int) _slotData._lastMyCash, (int) _slotData._myCash, during, EaseType.EaseOutQuad, "#,##0");
+		HOTweenExt.TweenLabelLongNumber(_myCashLabel, _slotData._lastMyCash, _slotData._myCash, during, EaseType.EaseOutQuad, "#,##0");
 		StartCoroutine(Utilities.DelayAction(.3f, () => Messenger.Broadcast<int>("RefreshMyCash", (int)_slotData._myCash)));
 	}
 	
@@ -380,7 +380,7 @@ public class SlotBase : MonoBehaviour
 		var cashB = _slotData._lastMyCash + delta;
 		_slotData._lastMyCash = cashB;
 		
-		HOTweenExt.TweenLabelNumber(_myCashLabel, (int) cashA, (int) cashB, 0.2f, EaseType.EaseOutQuad, "#,##0");
+		HOTweenExt.TweenLabelLongNumber(_myCashLabel, cashA, cashB, 0.2f, EaseType.EaseOutQuad, "#,##0");
 	}
 	
 	private void TweenMyCash()
