@@ -138,6 +138,7 @@ AnimEventListener.Get(_gameMain).onSlotAnim = slotEnd;
 private void buttonClick(GameObject button)
 { if (m_hasFoundMe) return; if (m_leftNum > 0)
 {
+UIEventListener.Get(button).onClick = null;
 Debug.Log(button.name); m_leftNum--;
 m_label.text = string.Empty + m_leftNum;
 _listClickedButtons.Add(button);

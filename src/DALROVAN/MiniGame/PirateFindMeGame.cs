@@ -195,6 +195,7 @@ namespace DALROVAN.MiniGame
 
             if (m_leftNum > 0)
             {
+                UIEventListener.Get(button).onClick = null;
                 m_leftNum--;
                 m_label.text = "" + m_leftNum;
                 m_items.Remove(button);
