@@ -113,6 +113,8 @@ namespace DALROVAN.MiniGame
                 ta.from = 0.0f;
                 ta.to = 1.0f;
                 ta.duration = 2.0f;
+                if(!isShow)
+                    ta.PlayReverse();
             }
             else
             {
