@@ -180,8 +180,8 @@ public static class SlotProtoHandler
     {
         object obj = ProtoHandler.ReadMessage(typeof(SlotGetDataAck), data);
         _getDataAck = (SlotGetDataAck)obj;
-        // persistData is parsed only for a successful reply; ParseStart expects a JSON object,
-        // which MiniJSON returns as a Dictionary<string, object>.
+        // persistData is parsed only for a successful reply; ParseStart reads only a JSON object,
+        // which MiniJSON returns as a Dictionary<string, object>, and skips anything else.
         if (_getDataAck.result == 0)
         {
             ParseStart(_getDataAck.persistData);
@@ -214,7 +214,7 @@ public static class SlotProtoHandler
     private static void ParseStart(string data)
     {
         Dictionary<string, object> dic = Json.Deserialize(data) as Dictionary<string, object>;
-        for (int i = 0; i < dic.Count; i++)
+        for (int i = 0; dic != null && i < dic.Count; i++)
         {
         }
     }
