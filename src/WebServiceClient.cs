@@ -72,7 +72,7 @@ public class WebServiceClient : MonoBehaviour
             foreach (string rawNameValuePair in req.response.GetHeaders("Set-Cookie"))
             {
                 string main = rawNameValuePair.Split(';')[0].Trim();
-                string[] cookiePair = main.Split('=');
+                string[] cookiePair = main.Split(new char[] { '=' }, 2);
                 if (cookiePair.Length != 2)
                     continue;
                 cookies[cookiePair[0]] = cookiePair[1];
@@ -98,6 +98,7 @@ public class WebServiceClient : MonoBehaviour
             callback(w.error, null, null);
         else
             callback(null, w.text, w.responseHeaders);
+        w.Dispose();
     }
 
     IEnumerator PostForText(string url,
@@ -131,6 +132,7 @@ public class WebServiceClient : MonoBehaviour
             callback(w.error, null, null);
         else
             callback(null, w.text, w.responseHeaders);
+        w.Dispose();
     }
 
     private string buildHTTPGetURL(string baseURL, Dictionary<string, string> paramDict)
@@ -176,6 +178,7 @@ public class WebServiceClient : MonoBehaviour
             onFinish(w.error, null, null);
         else
             onFinish(null, w.bytes, w.responseHeaders);
+        w.Dispose();
     }
 
     IEnumerator GetForText(string baseURL,
@@ -191,7 +194,6 @@ public class WebServiceClient : MonoBehaviour
             w = new WWW(fullURL);
         else
             w = new WWW(fullURL, null, reqHeaders);
-        yield return w;
         while (!w.isDone && Time.time < startTime + timeout)
             yield return null;
         if (!w.isDone)
@@ -200,6 +202,7 @@ public class WebServiceClient : MonoBehaviour
             callback(w.error, null, null);
         else
             callback(null, w.text, w.responseHeaders);
+        w.Dispose();
     }
 
     //get downloading asset
