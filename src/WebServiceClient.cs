@@ -1641,6 +1641,7 @@ public class WebServiceClient : MonoBehaviour
             else
             {
                 var jsonDict = Json.Deserialize(text) as Dictionary<string, System.Object>;
+                if (jsonDict == null) { callback(false, text); return; }
                 var ret = Json.Serialize(jsonDict["data"]);
                 if (!string.Equals (ret, "{}"))
                     callback(true, ret);
