@@ -134,10 +134,10 @@ namespace DALROVAN.MiniGame
 		private void InitMiniGameAnim(){
 			int itemsCount = _itemGOs.Count;
 			for(int i=0;i<itemsCount;i++){
-				var _do9 = new TweenParms().Prop("localScale", new Vector3(_fxScale, _fxScale, 1), false)
+				var scaleParms = new TweenParms().Prop("localScale", new Vector3(_fxScale, _fxScale, 1), false)
 					.Ease(EaseType.Linear)
 					.OnComplete(EnterMiniGameAnimOnComplete,i);//paraams 参数是动画结束时的回调，当动画循环时，不会回调，只会在整个动画结束后回调
-				Holoville.HOTween.HOTween.To(_itemGOs[i].transform, 0.8f, _do9);
+				Holoville.HOTween.HOTween.To(_itemGOs[i].transform, 0.8f, scaleParms);
 			}
 		
 		}
