@@ -121,8 +121,6 @@ namespace DALROVAN.HitMillions
             else
                 w = new WWW(fullURL, null, reqHeaders);
 
-            // Waits one frame before the timeout loop is reached.
-            yield return null;
             while (!w.isDone && Time.time < startTime + timeout)
                 yield return null;
             if (!w.isDone)
