@@ -288,6 +288,7 @@ public class DALROVANSocialKitFacebook : MonoBehaviour
                    if(null != maxProfitLOsTime && 0 == maxProfitLOsTime.Value)
                    {
                        cb(0);
+                       return ;
                    }
                    var toIds = FBUtil.DeserializeRequestToID(result.RawResult);
 
@@ -304,7 +305,8 @@ public class DALROVANSocialKitFacebook : MonoBehaviour
                        recordTime = maxProfitLOsTime.GetValueOrDefault() - real;
                        coinsAdd = real * 200;
                    }
-                   LocalStorageHelper.UpdateMiscIntConf("max_invite_times", recordTime);
+                   if(null != maxProfitLOsTime)
+                       LocalStorageHelper.UpdateMiscIntConf("max_invite_times", recordTime);
                    DataStoreAgent.Instance().modifyUserChip(coinsAdd, true);
                    if(coinsAdd > 0)
                        LobbyManager.Instance().SendPurchasedCoins();

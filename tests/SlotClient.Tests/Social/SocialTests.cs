@@ -80,6 +80,15 @@ public class SocialTests : IDisposable
 		ServerFixture.Until(() => Find("friendsUI/dlg/view/2") != null);
 		Assert.False(Find("friendsUI/dlg/view/1/btnInvite").activeSelf);
 		Assert.True(Find("friendsUI/dlg/view/2/btnInvite").activeSelf);
+		// The dialog invite stores no allowance where none is set; a spent one answers once and pays nothing.
+		int answers = 0;
+		DALROVANSocialKitFacebook.Inst().InteractiveInvite(r => answers++);
+		Assert.Null(LocalStorageHelper.GetMiscIntConf("max_invite_times"));
+		LocalStorageHelper.UpdateMiscIntConf("max_invite_times", 0);
+		long paid = Chips;
+		DALROVANSocialKitFacebook.Inst().InteractiveInvite(r => answers++);
+		Assert.Equal(paid, Chips);
+		Assert.Equal(2, answers);
 	}
 
 	[Fact]
