@@ -56,6 +56,8 @@ public class MoreBonusEffect : MonoBehaviour {
 				data.multiple = SlotBase.Inst.Wins._jackpot;
 				data.duration = 2.5f;
 			}
+			else
+				data.type = MoreBonusEffectType.MEGAWIN;
 		}
 		else if(totalMultiple >= SlotMachineInstance.Inst.Wins._mega)
 		{
@@ -193,7 +195,10 @@ public class MoreBonusEffect : MonoBehaviour {
 				StartCoroutine(Utilities.DelayAction(3.4f, ()=>{
 					this._hideStarted = false;
 					if(this._fxWinEffect != null)
+					{
+						GameObject.DestroyObject(this._fxWinEffect);
 						this._fxWinEffect = null;
+					}
 					
 					NGUITools.SetActive(this._winEffectObject, false);
 					this._winEffectObject = null;					

@@ -66,6 +66,11 @@ public class MachineEffectsTests : IDisposable
 		Assert.True(Shown("MegaWin"));
 		EngineHost.RunFor(3.5f);
 		Assert.False(Shown("MegaWin"));
+		Messenger.Broadcast<int, int, bool>("GAME_MSG_MORE_BONUS_EFFECT", 100, wins._jackpot, false);
+		EngineHost.RunFor(0.1f);
+		Assert.True(Shown("MegaWin"));
+		EngineHost.RunFor(3.5f);
+		Assert.DoesNotContain(EngineHost.Find("UI Root/effectCamera").GetComponentsInChildren<Transform>(true), t => t.name == "CoinStar(Clone)");
 		Messenger.Broadcast<int, int, bool>("GAME_MSG_MORE_BONUS_EFFECT", 0, 0, false);
 		EngineHost.RunFor(0.1f);
 		Assert.True(Shown("FreeSpins"));
