@@ -135,7 +135,7 @@ namespace DALROVAN.HitMillions
         /// <summary>
         /// A null dictionary returns the base URL unchanged; otherwise a question mark follows the
         /// base, and each pair is appended in dictionary order as an ampersand, the key, an equals
-        /// sign and the value, all written as given.
+        /// sign and the value, the value escaped so that it reaches the server as one value.
         /// </summary>
         public static string BuildHttpGetURL(string baseURL, Dictionary<string, string> paramDict)
         {
@@ -149,7 +149,7 @@ namespace DALROVAN.HitMillions
                     builder.Append("&");
                     builder.Append(pair.Key);
                     builder.Append("=");
-                    builder.Append(pair.Value);
+                    builder.Append(Uri.EscapeDataString(pair.Value));
                 }
             }
             return builder.ToString();
