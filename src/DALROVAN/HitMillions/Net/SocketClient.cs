@@ -225,7 +225,7 @@ namespace DALROVAN.HitMillions.Net
 				string base64 = Convert.ToBase64String (src.ToArray ());
 				byte[] bytes = Convert.FromBase64String (base64);
 				MemoryStream stream  = new MemoryStream(bytes);
-				return ProtoBuf.Serializer.Deserialize(type, src);
+				return ProtoBuf.Serializer.Deserialize(type, stream);
 			}catch(Exception ex) {
 				return null;
 			}
