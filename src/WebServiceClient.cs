@@ -1678,7 +1678,7 @@ public class WebServiceClient : MonoBehaviour
                     var ret = Json.Serialize(jsonDict["code"]);
                     if (!string.Equals (ret, "{}"))
                     {
-                        callback(isSucess);
+                        callback(string.Equals (ret, "0"));
                     }
                 }
                 
